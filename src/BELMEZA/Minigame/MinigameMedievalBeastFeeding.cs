@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace BELMEZA.Minigame
+{
+  public class MiniGameMedievalBeastFeeding : MiniGameTapBase
+  {
+  }
+}

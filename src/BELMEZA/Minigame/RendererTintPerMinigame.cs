@@ -1,0 +1,36 @@
+using UnityEngine;
+
+namespace BELMEZA.Minigame
+{
+public class RendererTintPerMinigame : MonoBehaviour
+{
+    [System.Serializable]
+	public class TintInfo
+	{
+		public MinigameTypes minigame;
+		public Color color = Color.white;
+	}
+
+	[SerializeField]
+	private TintInfo[] tintColors;
+
+    void OnEnable()
+    {
+		for (int i = 0; i < tintColors.Length; i++) {
+			TintInfo info = tintColors [i];
+			bool shouldSet = false;
+			if (MapController.Instance != null) {
+				shouldSet = info.minigame == MapController.Instance.minigamePopup.popupType;
+			} else {
+				shouldSet = info.minigame == GameStateManager.Instance.GameGlobals.MinigameType;
+			}
+
+			if (shouldSet) {				
+				Renderer rend = GetComponent<Renderer>();
+				rend.material.color = info.color;
+				break;
+			}
+		}
+    }
+}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class vertexcurve : MonoBehaviour {
+	
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}
