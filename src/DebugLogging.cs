@@ -26,10 +26,42 @@ public class DebugLogging
 
 	public void Log(string _message)
 	{
+		if (debugType == DebugTypes.None)
+			return;
+
+		if(prefix != null)
+			_message = prefix + _message;
+
+		switch (debugType)
+		{
+			case DebugTypes.OnScreen:
+				DebugConsole.Log(_message);
+				break;
+
+			case DebugTypes.Console:
+				Debug.Log(_message);
+				break;
+		}
 	}
 
 	public void LogWarning(string _message)
 	{
+		if (debugType == DebugTypes.None)
+			return;
+
+		if(prefix != null)
+			_message = prefix + _message;
+
+		switch (debugType)
+		{
+			case DebugTypes.OnScreen:
+				DebugConsole.LogWarning(_message);
+				break;
+
+			case DebugTypes.Console:
+				Debug.LogWarning(_message);
+				break;
+		}
 	}
 
 	public void LogError(string _message)

@@ -132,6 +132,11 @@ public class UTimerAlwaysActive : IUTimer
 	public void Resume() { paused = false; }
 }
 
+public interface IUTimer
+{
+	void Step(float dt);
+}
+
 public class UTimerGroup
 {
 	public List<IUTimer> timers;

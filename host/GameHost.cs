@@ -1,0 +1,138 @@
+// The start: boots the game as the player would (the boot scene with GameStartup), runs frames at 1/60 s
+// and carries out the typed commands.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+public class HostOptions
+{
+	public int sdkLevel = 30;
+	public bool storageReadable = true;
+	public bool permissionGranted = true;
+	public string country = "US";
+	public string dataPath = Path.Combine(Environment.CurrentDirectory, "savedata");
+
+	public static HostOptions Parse(string[] args)
+	{
+		var o = new HostOptions();
+		for (int i = 0; i + 1 < args.Length; i += 2)
+		{
+			string v = args[i + 1];
+			switch (args[i])
+			{
+				case "--sdk": o.sdkLevel = int.Parse(v); break;
+				case "--storage": o.storageReadable = v == "readable"; break;
+				case "--permission": o.permissionGranted = v == "grant"; break;
+				case "--country": o.country = v; break;
+				case "--data": o.dataPath = v; break;
+				default: throw new ArgumentException("unknown option " + args[i]);
+			}
+		}
+		return o;
+	}
+}
+
+public static class GameHost
+{
+	public static void Start(HostOptions options)
+	{
+		StandIn.Reset();
+		AndroidStandIn.SdkLevel = options.sdkLevel;
+		AndroidStandIn.StorageReadable = options.storageReadable;
+		AndroidStandIn.PermissionGranted = options.permissionGranted;
+		AndroidStandIn.Permitted = false;
+		AndroidStandIn.Country = options.country;
+		Application.persistentDataPath = options.dataPath;
+		Scenes.Register();
+		StandIn.LoadNow(Scenes.Boot);
+		StandIn.Run(0.5f);
+	}
+
+	// Carries out one typed command; returns false on quit.
+	public static bool Execute(string line, TextWriter output)
+	{
+		string[] w = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+		if (w.Length == 0) return true;
+		Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
+		switch (w[0])
+		{
+			case "wait": StandIn.Run(w.Length > 1 ? Num(w[1]) : 1f); break;
+			case "tap":
+				StandIn.Press(w.Length > 2 ? new Vector2(Num(w[1]), Num(w[2])) : centre);
+				StandIn.Frame();
+				StandIn.Release();
+				StandIn.Frame();
+				break;
+			case "press": StandIn.Press(new Vector2(Num(w[1]), Num(w[2]))); StandIn.Frame(); break;
+			case "move": StandIn.Move(new Vector2(Num(w[1]), Num(w[2]))); StandIn.Frame(); break;
+			case "release": StandIn.Release(); StandIn.Frame(); break;
+			case "swipe":
+				Vector2 dir = w[1] == "up" ? Vector2.up : w[1] == "down" ? Vector2.down : w[1] == "left" ? Vector2.left : Vector2.right;
+				StandIn.Press(centre);
+				StandIn.Frame();
+				for (int i = 1; i <= 6; i++) { StandIn.Move(centre + dir * (Screen.height / 4f) * i / 6f); StandIn.Frame(); }
+				StandIn.Release();
+				StandIn.Frame();
+				break;
+			case "tilt": StandIn.Tilt(new Vector3(Num(w[1]), Num(w[2]), w.Length > 3 ? Num(w[3]) : -1f)); StandIn.Frame(); break;
+			case "click":
+				Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == w[1] && b.isActiveAndEnabled && b.interactable);
+				if (button == null) output.WriteLine("no active button named " + w[1]);
+				else { button.onClick.Invoke(); StandIn.Frame(); }
+				break;
+			case "key": StandIn.Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); StandIn.Frame(); break;
+			case "screen": output.Write(Screenshot()); break;
+			case "state": output.WriteLine(State()); break;
+			case "quit": Application.Quit(); break;
+			default: output.WriteLine("unknown command: " + w[0]); break;
+		}
+		return !StandIn.QuitRequested;
+	}
+
+	static float Num(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+	public static string State()
+	{
+		return "scene: " + SceneManager.GetActiveScene().name;
+	}
+
+	// The active objects of the loaded scenes, with their texts and buttons.
+	public static string Screenshot()
+	{
+		var sb = new StringBuilder();
+		for (int i = 0; i < SceneManager.sceneCount; i++)
+		{
+			Scene s = SceneManager.GetSceneAt(i);
+			sb.AppendLine("[" + s.name + "]");
+			foreach (GameObject root in s.GetRootGameObjects()) Describe(root.transform, 1, sb);
+		}
+		return sb.ToString();
+	}
+
+	static void Describe(Transform t, int depth, StringBuilder sb)
+	{
+		if (!t.gameObject.activeInHierarchy) return;
+		sb.Append(new string(' ', depth * 2)).Append(t.name);
+		Text text = t.GetComponent<Text>();
+		if (text != null && text.enabled) sb.Append(": \"").Append(text.text).Append('"');
+		if (t.GetComponent<Button>() != null) sb.Append(" [button]");
+		sb.AppendLine();
+		foreach (Transform child in t) Describe(child, depth + 1, sb);
+	}
+}
+
+public static class Program
+{
+	public static void Main(string[] args)
+	{
+		GameHost.Start(HostOptions.Parse(args));
+		string line;
+		while (!StandIn.QuitRequested && (line = Console.ReadLine()) != null)
+			if (!GameHost.Execute(line, Console.Out)) break;
+	}
+}

@@ -1,0 +1,82 @@
+// The scene builders: each scene's objects created in code and wired as the inspector would.
+using System;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+public static class Scenes
+{
+	public const string Boot = "Boot";
+
+	public static void Register()
+	{
+		StandIn.RegisterScene(Boot, BuildBoot);
+		foreach (string name in new[] { "Intro", "Overworld", "Game", "Shop", "Loading", "Pledging" })
+			StandIn.RegisterScene(name, () => { });
+	}
+
+	static void BuildBoot()
+	{
+		GameObject loc = new GameObject("LocManager");
+		loc.AddComponent<LocManager>();
+		loc.AddComponent<LocNotifier>();
+		GameObject canvas = UI(null, "Canvas", typeof(Canvas));
+		var startup = new GameObject("GameStartup").AddComponent<GameStartup>();
+		startup.popupUI = Popups(canvas.transform);
+		startup.loadingUIContainer = UI(canvas.transform, "LoadingUI");
+		startup.loadingUIContainer.SetActive(false);
+	}
+
+	// The popup window UI: one window a popup kind (Default, YesNo), hidden until a popup shows.
+	public static PopupWindowUI Popups(Transform parent)
+	{
+		GameObject root = UI(parent, "Popups");
+		var ui = root.AddComponent<PopupWindowUI>();
+		ui.popups = new[]
+		{
+			PopupWindow(root.transform, PopupWindowContainer.PopupIDs.Default, false),
+			PopupWindow(root.transform, PopupWindowContainer.PopupIDs.YesNo, true),
+		};
+		return ui;
+	}
+
+	static PopupWindowContainer PopupWindow(Transform parent, PopupWindowContainer.PopupIDs id, bool withCancel)
+	{
+		GameObject go = UI(parent, "Popup_" + id);
+		var window = go.AddComponent<PopupWindowContainer>();
+		window.popupID = id;
+		window.titleText = Label(go.transform, "Txt_Title", "");
+		window.messageText = Label(go.transform, "Txt_Message", "");
+		window.imageParent = UI(go.transform, "Image").transform;
+		window.buttonText = Button(go.transform, "Btn_Confirm", "OK", window.ConfirmPressed).GetComponentInChildren<Text>();
+		if (withCancel)
+			window.cancelButton = Button(go.transform, "Btn_Cancel", "Cancel", window.CancelPressed).gameObject;
+		go.SetActive(false);
+		return window;
+	}
+
+	public static GameObject UI(Transform parent, string name, params Type[] components)
+	{
+		var go = new GameObject(name, typeof(RectTransform));
+		foreach (Type t in components) go.AddComponent(t);
+		if (parent != null) go.transform.SetParent(parent, false);
+		return go;
+	}
+
+	public static Text Label(Transform parent, string name, string text)
+	{
+		Text label = UI(parent, name).AddComponent<Text>();
+		label.text = text;
+		return label;
+	}
+
+	public static Button Button(Transform parent, string name, string label, UnityAction onClick)
+	{
+		GameObject go = UI(parent, name);
+		go.AddComponent<Image>();
+		var button = go.AddComponent<Button>();
+		Label(go.transform, "Txt_Label", label);
+		button.onClick.AddListener(onClick);
+		return button;
+	}
+}
