@@ -16,6 +16,7 @@ public class HostOptions
 	public bool permissionGranted = true;
 	public string country = "US";
 	public string dataPath = Path.Combine(Environment.CurrentDirectory, "savedata");
+	public string debugGame;
 
 	public static HostOptions Parse(string[] args)
 	{
@@ -30,6 +31,7 @@ public class HostOptions
 				case "--permission": o.permissionGranted = v == "grant"; break;
 				case "--country": o.country = v; break;
 				case "--data": o.dataPath = v; break;
+				case "--debug-game": o.debugGame = v; break;
 				default: throw new ArgumentException("unknown option " + args[i]);
 			}
 		}
@@ -49,7 +51,14 @@ public static class GameHost
 		AndroidStandIn.Country = options.country;
 		Application.persistentDataPath = options.dataPath;
 		Scenes.Register();
-		StandIn.LoadNow(Scenes.Boot);
+		if (options.debugGame != null)
+		{
+			// As the editor plays the "Game" scene alone: GameGlobals' debug round with that minigame.
+			Resources.Load<GameGlobals>("GameGlobals").debugGameId = options.debugGame;
+			StandIn.LoadNow("Game");
+		}
+		else
+			StandIn.LoadNow(Scenes.Boot);
 		StandIn.Run(0.5f);
 	}
 
@@ -98,7 +107,15 @@ public static class GameHost
 
 	public static string State()
 	{
-		return "scene: " + SceneManager.GetActiveScene().name;
+		string state = "scene: " + SceneManager.GetActiveScene().name;
+		GameStateManager gsm = GameStateManager.Instance;
+		if (gsm == null) return state;
+		state += ", state: " + gsm.GameState + ", lives: " + gsm.Lives + ", score: " + gsm.Score + ", tokens: "
+			+ Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens) + (gsm.paused ? ", paused" : "");
+		BELMEZA.Minigame.MinigameManager manager = BELMEZA.Minigame.MinigameManager.Instance;
+		if (manager != null && manager.currentMinigame != null)
+			state += ", minigame: " + manager.currentMinigame.def.id + " (" + manager.currentMinigame.state + ")";
+		return state;
 	}
 
 	// The active objects of the loaded scenes, with their texts and buttons.

@@ -11,8 +11,10 @@ public static class Scenes
 	public static void Register()
 	{
 		StandIn.RegisterScene(Boot, BuildBoot);
-		foreach (string name in new[] { "Intro", "Overworld", "Game", "Shop", "Loading", "Pledging" })
-			StandIn.RegisterScene(name, () => { });
+		GameScenes.Register();
+		Minigames.Register();
+		StandIn.RegisterScene("Overworld", Overworld.Build);
+		StandIn.RegisterScene("Shop", () => { });
 	}
 
 	static void BuildBoot()

@@ -209,7 +209,7 @@ public class AdManager
     /// <param name="_placementName">Named ID of the Incentivized Video to load. (NULL results DEFAULT)</param>
     /// <param name="_suceessAction">Action to take when the advertisement was successfully watched.</param>
     /// <param name="_failedAction">Action to take when the advertisement was not watched.</param>
-    public static void ShowIncentivized(string _placementName, Action _suceessAction, Action _failedAction) {
+    public static void ShowIncentivized(string _placementName, Action _suceessAction, Action _failedAction = null) {
       AudioController.MuteSound(true);
 
       if (string.IsNullOrEmpty(_placementName)) {
@@ -217,7 +217,8 @@ public class AdManager
       }
 
       if (!IronSource.Agent.isRewardedVideoAvailable()) {
-        _failedAction();
+        if (_failedAction != null)
+          _failedAction();
         return;
       }
 

@@ -254,6 +254,12 @@ public abstract class BaseObserver<Event> : IBaseObserver where Event : IEvent
 		Dispatch(ListenType.Signal, newEvent);
 	}
 
+	// For events that carry no data.
+	public virtual void Dispatch<T>() where T : Event, new()
+	{
+		Dispatch(new T());
+	}
+
 	private void Dispatch<T>(ListenType listenType, T newEvent) where T : Event
 	{
 		Dispatch(typeof(T), listenType, newEvent);

@@ -27,7 +27,7 @@ public class GameIntroScreen : GameStateObject {
 				found = true;
 			}
 
-			if (gameLogos[i].Language == SRLocalization.LanguagesEnum.English) {
+			if (gameLogos[i].Language == LocManager.Languages.English) {
 				defaultEnglishLogo = gameLogos[i];
 			}
 		}

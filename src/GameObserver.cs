@@ -13,6 +13,18 @@ public class GameObserver : BaseObserver<IGameEvent>
 		public RoundStartParams roundParams;
 	}
 
+	public struct GameInitialised : IGameEvent
+	{
+	}
+
+	public struct VisitMall : IGameEvent
+	{
+	}
+
+	public struct VisitVideos : IGameEvent
+	{
+	}
+
 	public struct MapCharacterInteraction : IGameEvent
 	{
 		public CharacterDef def;

@@ -1,7 +1,6 @@
 using DG.Tweening;
-using DW.ButtonClicks;
 using BELMEZA.Minigame;
-using Inventory;
+using static Inventory;
 using System;
 using System.Collections;
 using System.Collections.Generic;

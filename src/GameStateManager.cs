@@ -5,7 +5,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine.EventSystems;
 
 using BELMEZA.Minigame;
-using BELMEZA.Minigame.MinigameTracks;
 
 
 public class SeamlessTravelRequest
@@ -243,7 +242,7 @@ public class GameStateManager : MonoBehaviour
 	}
 
 	private void Start() {
-		SetGameState( GameState.Intro );
+		FigureOutStateDebug();
 		global::Observers.game.Dispatch<GameObserver.GameInitialised>();
 	}
 
@@ -627,9 +626,13 @@ public class GameStateManager : MonoBehaviour
 		});
 	}
 
-	public void RestartGame( bool _hasExtraLives = false ) {
+	public void RestartGame( bool _hasExtraLives = false, bool fromGameOverScreen = false ) {
 
+		// A replay paid for from the game-over screen keeps the score multiplier it raised.
+		float scoreMultiplier = ScoreMultiplier;
 		ResetStats();
+		if (fromGameOverScreen)
+			ScoreMultiplier = scoreMultiplier;
 		// Minigame wants to play again
 
 		// If player had extra life from a past result, add it now

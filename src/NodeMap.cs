@@ -63,8 +63,14 @@ public class NodeMap : MonoBehaviour
                 if (processedNodes.Contains(otherNode) == true)
                     continue;
 
-                toSearch.Add(otherNode);
-                search[otherNode] = new SearchData(search[curNode].GCost + curConnection.GetCost(), Vector3.Distance(otherNode.transform.position, _to.transform.position), curNode);
+                // keep the cheaper way to a node already reached
+                float gCost = search[curNode].GCost + curConnection.GetCost();
+                if (search.ContainsKey(otherNode) && search[otherNode].GCost <= gCost)
+                    continue;
+
+                if (!toSearch.Contains(otherNode))
+                    toSearch.Add(otherNode);
+                search[otherNode] = new SearchData(gCost, Vector3.Distance(otherNode.transform.position, _to.transform.position), curNode);
             }
             curNode = GetLowestFCostNode(ref toSearch, ref search);
         }

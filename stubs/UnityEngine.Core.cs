@@ -75,6 +75,8 @@ namespace UnityEngine
         public static Object[] FindObjectsOfType(Type type) => Engine.FindAll(type).ToArray();
     }
 
+    public class UnityException : Exception { public UnityException() { } public UnityException(string message) : base(message) { } }
+
     public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
     public enum Space { World, Self }
@@ -93,6 +95,7 @@ namespace UnityEngine
             isPrefab = Engine.buildingPrefab > 0;
             AddInternal(typeof(RectTransform).IsAssignableFrom(components.FirstOrDefault() ?? typeof(object)) ? typeof(RectTransform) : typeof(Transform));
             if (!isPrefab) MoveToScene(SceneManager.buildingScene ?? SceneManager.activeData);
+            if (!isPrefab) SceneManager.buildingScene?.built.Add(this);
             foreach (Type t in components) if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
         }
 
@@ -767,7 +770,7 @@ namespace UnityEngine
             Transform st = src.transform;
             if (st is RectTransform && !(dst.transform is RectTransform))
             {
-                dst.components.Clear(); Engine.all.Remove(dst.transform);
+                Engine.all.Remove(dst.transform); dst.components.Clear();
                 dst.components.Add(Engine_NewComponent(dst, typeof(RectTransform)));
             }
             Transform dt = dst.transform;
@@ -1244,7 +1247,7 @@ namespace UnityEngine.SceneManagement
 
     public struct Scene
     {
-        internal class Data { public string name; public int handle; public bool loaded; public readonly List<GameObject> roots = new List<GameObject>(); }
+        internal class Data { public string name; public int handle; public bool loaded; public readonly List<GameObject> roots = new List<GameObject>(), built = new List<GameObject>(); }
         internal readonly Data data;
         internal Scene(Data d) { data = d; }
         public string name => data?.name;
@@ -1345,7 +1348,8 @@ namespace UnityEngine.SceneManagement
             buildingScene = data;
             Engine_Build(builder);
             buildingScene = null;
-            foreach (GameObject root in data.roots.ToArray()) StandIn.ActivateTree(root);
+            foreach (GameObject root in data.built.Where(g => Object.Alive(g) && g.transform.parent == null).ToArray()) StandIn.ActivateTree(root);
+            data.built.Clear();
             var scene = new Scene(data);
             if (activeData == data && old.data != data) activeSceneChanged?.Invoke(old, scene);
             sceneLoaded?.Invoke(scene, mode);

@@ -1,8 +1,8 @@
 namespace BELMEZA.Minigame
 {
-    public enum MinigameTypes
+    public enum MinigameType
     {
-        Debug = -1,
+        None,
         Extreme,
         Medieval,
         Outdoors,
@@ -12,9 +12,7 @@ namespace BELMEZA.Minigame
         Train,
         Water,
         Winter,
-        DumbestOfTheDumb,
         WheelOfMisfortune,
-        QuickPlay,
         School,
     }
 }

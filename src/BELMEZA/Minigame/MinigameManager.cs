@@ -7,13 +7,13 @@ using System.Linq;
 
 namespace BELMEZA.Minigame
 {
-public class MiniGameManager : GameStateObject
+public class MinigameManager : GameStateObject
 {
-	public static MiniGameManager Instance = null;
+	public static MinigameManager Instance = null;
 
 	private DebugLogging logger = new DebugLogging( DebugLogging.DebugTypes.None);
 
-    private List<MinigameLoadData> minigamesQueue;
+    private List<MinigameDef> minigamesQueue;
     private int minigameIndex;
     private const int kNumQueuedGames = 5;
 
@@ -21,10 +21,13 @@ public class MiniGameManager : GameStateObject
 	private string nextMinigameDir = string.Empty;
 
 	//---------------------------
-	public MinigameTypes MinigameType { get; private set; }
+	public MinigameType minigameType { get; set; }
+	public RoundType roundType { get; private set; }
+	public RoundStartParams roundParams { get; private set; }
+	private MinigameSet minigameSet;
     public MinigameOrder MinigameOrder { get; private set; }
     public MiniGame currentMinigame { get; private set; }
-    public MinigameLoadData currentMinigameData
+    public MinigameDef currentMinigameData
     {
         get
         {
@@ -75,10 +78,10 @@ public class MiniGameManager : GameStateObject
 
 		Instance = this;
 
-        minigamesQueue = new List<MinigameLoadData>();
+		DontDestroyOnLoad(gameObject);
+        minigamesQueue = new List<MinigameDef>();
         minigameIndex = 0;
 		alwaysLoaded = new Dictionary<string, MiniGame>();
-		SetMinigameTypes(GameStateManager.Instance.GameGlobals.MinigameType);
 		SetupCallbacks();
     }
 
@@ -94,7 +97,7 @@ public class MiniGameManager : GameStateObject
 
 	private void Update()
 	{
-        if (GameStateManager.Instance.IsPaused)
+        if (GameStateManager.Instance.paused)
 			return;
 
 		if (currentMinigame) 
@@ -116,6 +119,96 @@ public class MiniGameManager : GameStateObject
         timePlaying = 0;
 		NumMinigamesPlayed = 0;
         NumRoundsPlayedThisSession++;
+	}
+
+	public delegate void OnMinigameLoadedF(MinigameDef def, MiniGame minigame);
+
+	/// <summary>
+	/// Begins a round: its minigames come from the round's world (or the mixed pool). The Safety and Debug rounds are
+	/// played where they start; the others start once the Game scene shows this manager.
+	/// </summary>
+	public void StartRound(RoundStartParams startParams)
+	{
+		roundParams = startParams;
+		roundType = startParams.roundType;
+		minigameType = startParams.minigameType;
+		minigameSet = null;
+		currentResults = null;
+		currentMinigameNameFull = null;
+		OnStartRound();
+		ClearMinigameQueue();
+		Observers.game.Dispatch(new GameObserver.MinigameRoundStarted() { startParams = startParams });
+		if (roundType == RoundType.Safety || roundType == RoundType.Debug)
+			Show();
+	}
+
+	public void RestartRound()
+	{
+		StartRound(roundParams);
+		Show();
+	}
+
+	public void Hide()
+	{
+		gameObject.SetActive(false);
+	}
+
+	public void Show()
+	{
+		ShowWithNextMinigame(null);
+	}
+
+	public void ShowWithNextMinigame(OnMinigameLoadedF onLoaded)
+	{
+		gameObject.SetActive(true);
+		onFinished = roundParams.onMinigameFinished == null ? null : new OnFinishedF(roundParams.onMinigameFinished);
+		onPauseExit = roundParams.onPauseExit == null ? null : new OnPauseExitF(roundParams.onPauseExit);
+		if (ShouldRefreshMinigameList())
+			RefreshMinigameList();
+		StartNextMiniGame(true, () => {
+			Observers.game.Dispatch(new GameObserver.MinigameStarted() { roundParams = roundParams, minigame = currentMinigame });
+			if (onLoaded != null)
+				onLoaded(currentMinigame.def, currentMinigame);
+		});
+	}
+
+	public void SetMinigameSet(MinigameSet set)
+	{
+		minigameSet = set;
+		ClearMinigameQueue();
+	}
+
+	public void ClearMinigameQueue()
+	{
+		minigamesQueue.Clear();
+		minigameIndex = 0;
+		nextMinigame = null;
+	}
+
+	public void TryLoadNextMinigameAsync()
+	{
+		if (ShouldRefreshMinigameList())
+			RefreshMinigameList();
+		LoadNextMinigame();
+	}
+
+	/// <summary>
+	/// Ends the current minigame without reporting its results.
+	/// </summary>
+	public void EndMinigame()
+	{
+		onFinished = null;
+		if (currentMinigame)
+			ForceEndCurrentMinigame();
+	}
+
+	public void OnEndRound(MinigameRoundResults results)
+	{
+		results.Save();
+		results.LogAnalytics();
+		Observers.game.Dispatch(new GameObserver.RoundComplete() { results = results });
+		if (currentMinigame)
+			EndMinigame();
 	}
 
 	// Pause callback
@@ -143,11 +236,13 @@ public class MiniGameManager : GameStateObject
 		if (currentMinigame == null)
 			return;
 
-		if (MinigameType == MinigameTypes.Train)
+		if (minigameType == MinigameType.Train)
 		{
 			PanelManager.Instance.DisableScreen(PanelID.Pause);
 			ForceEndCurrentMinigame();
 		}
+		else
+			EndMinigame(); // the round is left: the minigame goes without results
 
 		if (onPauseExit != null)
 			onPauseExit();
@@ -206,7 +301,7 @@ public class MiniGameManager : GameStateObject
 		}
 		case MinigameStates.InPlay:
 		{
-            if (GameStateManager.Instance.IsPaused)
+            if (GameStateManager.Instance.paused)
                 break;
 
 			TriggerCallbacks(MinigameStates.InPlay);
@@ -279,7 +374,7 @@ public class MiniGameManager : GameStateObject
 			
 		case MinigameStates.Success:
 		{ 
-			if (MinigameType == MinigameTypes.Train) // train
+			if (minigameType == MinigameType.Train) // train
 			{
 				GameStateManager.Instance.IncreaseSafetyBonus();
 			}
@@ -289,7 +384,7 @@ public class MiniGameManager : GameStateObject
 			
 		case MinigameStates.Fail:
 		{ 
-			if (MinigameType == MinigameTypes.Train)
+			if (minigameType == MinigameType.Train)
 			{
 				GameStateManager.Instance.ResetSafetyBonus();
 			}
@@ -334,6 +429,15 @@ public class MiniGameManager : GameStateObject
         if (!currentMinigame)
             throw new UnityException("Minigame Manager told that the minigame was finished but its not valid!");
 
+        // A loss costs a life and a win scores; the Wheel of Misfortune and the safety game on the map do neither.
+        if (currentMinigame.def.type != MinigameType.WheelOfMisfortune && roundType != RoundType.Safety)
+        {
+            if (_success)
+                GameStateManager.Instance.AddScore(Mathf.RoundToInt(currentMinigame.GetScore() * currentMinigame.GetScoreBoostMultiplier()));
+            else
+                GameStateManager.Instance.RemoveLife();
+        }
+
         if (_success)
         {
             SetMinigameState(MinigameStates.Success);
@@ -374,10 +478,10 @@ public class MiniGameManager : GameStateObject
 		Close();
 	}
 
-	public void SetMinigameTypes(MinigameTypes type, MinigameOrder order = MinigameOrder.Random)
+	public void SetMinigameTypes(MinigameType type, MinigameOrder order = MinigameOrder.Random)
 	{
         Restart();
-        MinigameType = type;
+        minigameType = type;
         MinigameOrder = order;
 
 		RefreshMinigameList();
@@ -410,7 +514,7 @@ public class MiniGameManager : GameStateObject
         logger.Log("Refreshing minigame list...");
         if (minigamesQueue == null)
         {
-            minigamesQueue = new List<MinigameLoadData>();
+            minigamesQueue = new List<MinigameDef>();
         }
         else
         {
@@ -418,27 +522,14 @@ public class MiniGameManager : GameStateObject
         }
         minigameIndex = 0;
 
-        switch (MinigameType)
-        {
-            case MinigameTypes.Debug:
-                minigamesQueue.Add(GameStateManager.Instance.GameGlobals.debugGame);
-                break;
-            case MinigameTypes.DumbestOfTheDumb:
-            case MinigameTypes.QuickPlay:
-                minigamesQueue.AddRange(GameStateManager.Instance.GameGlobals.ExtremeMinigames);
-                minigamesQueue.AddRange(GameStateManager.Instance.GameGlobals.MedievalMinigames);
-                minigamesQueue.AddRange(GameStateManager.Instance.GameGlobals.OutdoorsMinigames);
-                minigamesQueue.AddRange(GameStateManager.Instance.GameGlobals.RioMinigames);
-                minigamesQueue.AddRange(GameStateManager.Instance.GameGlobals.TrackMinigames);
-                minigamesQueue.AddRange(GameStateManager.Instance.GameGlobals.SpaceMinigames);
-                minigamesQueue.AddRange(GameStateManager.Instance.GameGlobals.WaterMinigames);
-                minigamesQueue.AddRange(GameStateManager.Instance.GameGlobals.WinterMinigames);
-                minigamesQueue.AddRange(GameStateManager.Instance.GameGlobals.SchoolMinigames);
-                break;
-            default:
-                minigamesQueue.AddRange(GameStateManager.Instance.GameGlobals.GetMinigames(MinigameType));
-                break;
-        }
+        if (minigameSet != null)
+            minigamesQueue.AddRange(minigameSet.minigames);
+        else if (roundType == RoundType.Debug)
+            minigamesQueue.Add(Defs.minigames.Get(GameStateManager.Instance.GameGlobals.debugGameId));
+        else if (roundType == RoundType.DumbestOfTheDumb || roundType == RoundType.QuickPlay)
+            minigamesQueue.AddRange(Defs.minigames.GetMinigames(MinigameType.None));
+        else
+            minigamesQueue.AddRange(Defs.minigames.GetMinigames(minigameType));
 
         if (MinigameOrder.Random == MinigameOrder)
         {
@@ -447,13 +538,13 @@ public class MiniGameManager : GameStateObject
             {
                 //! We remove the latest minigame we played so the player won't play the same than he just did.
                 if (minigamesQueue.Count > 1) {
-                    minigamesQueue = minigamesQueue.Where(val => val.Minigame != currentMinigameNameFull).ToList();
+                    minigamesQueue = minigamesQueue.Where(val => val.id != currentMinigameNameFull).ToList();
                 }
                 Helpers.WeightedShuffle(minigamesQueue, data => {
-                    float weight = data.Weight;
+                    float weight = data.weight;
 
                     float temporaryWeight = 0;
-                    switch (data.Version) {
+                    switch (data.version) {
                         case ReleaseVersion.Version_1_9_5:
                             temporaryWeight = 40;
                             break;
@@ -468,7 +559,7 @@ public class MiniGameManager : GameStateObject
                     }
                     weight += temporaryWeight;
                     
-                    switch (data.Version) {
+                    switch (data.version) {
                         case ReleaseVersion.Version_1_9_5:
                             weight += 40;
                             break;
@@ -480,20 +571,20 @@ public class MiniGameManager : GameStateObject
         }
     }
 
-    public static string GetMinigameName(MinigameTypes _type)
+    public static string GetMinigameName(MinigameType _type)
     {
         switch (_type)
         {
-            case MinigameTypes.Debug: return "DEBUG";
-            case MinigameTypes.Extreme: return "ADRENALAND";
-            case MinigameTypes.Medieval: return "THE DUMBGEON";
-            case MinigameTypes.Outdoors: return "CAMP CATASTROPHE";
-            case MinigameTypes.Rio: return "RIO STADIDUMB";
-            case MinigameTypes.Track: return "DUMB DOME";
-            case MinigameTypes.Space: return "AREA FIFTYDUMB";
-            case MinigameTypes.Train: return "SAFETY";
-            case MinigameTypes.Water: return "DROWN TOWN";
-            case MinigameTypes.Winter: return "FREEZERVILLE";
+            case MinigameType.None: return "DEBUG";
+            case MinigameType.Extreme: return "ADRENALAND";
+            case MinigameType.Medieval: return "THE DUMBGEON";
+            case MinigameType.Outdoors: return "CAMP CATASTROPHE";
+            case MinigameType.Rio: return "RIO STADIDUMB";
+            case MinigameType.Track: return "DUMB DOME";
+            case MinigameType.Space: return "AREA FIFTYDUMB";
+            case MinigameType.Train: return "SAFETY";
+            case MinigameType.Water: return "DROWN TOWN";
+            case MinigameType.Winter: return "FREEZERVILLE";
             default: throw new UnityException("Unhandled Minigame Type " + _type);
         }
     }
@@ -519,8 +610,8 @@ public class MiniGameManager : GameStateObject
             return;
         }
 
-        nextMinigame = Resources.LoadAsync<GameObject>("Minigames/" + currentMinigameData.Minigame);
-		nextMinigameDir = currentMinigameData.Minigame;
+        nextMinigame = Resources.LoadAsync<GameObject>("Minigames/" + currentMinigameData.id);
+		nextMinigameDir = currentMinigameData.id;
 	}
 		
 	public void StartNextMiniGame(bool _blockTillLoaded = false, Action _onStarted = null)
@@ -572,10 +663,11 @@ public class MiniGameManager : GameStateObject
 
 		next.SetActive(true);
 		currentMinigame = next.GetComponent<MiniGame>();
-		currentMinigame.Init(nextPrefab.name, MinigameType);
+		currentMinigame.def = currentMinigameData;
+		currentMinigame.Init(nextPrefab.name, currentMinigameData.type);
 
         currentMinigameName = nextPrefab.name;
-		currentMinigameNameFull = currentMinigameData.Minigame;
+		currentMinigameNameFull = currentMinigameData.id;
 
 		MinigameStartedLogic();
 
@@ -596,7 +688,7 @@ public class MiniGameManager : GameStateObject
 
 		//Ready the new game
 		GameObject prefab = null;
-		prefab = Resources.Load<GameObject>("Minigames/" + currentMinigameData.Minigame);
+		prefab = Resources.Load<GameObject>("Minigames/" + currentMinigameData.id);
 
 		if ( prefab == null )
         {
@@ -610,9 +702,11 @@ public class MiniGameManager : GameStateObject
 		{
 			next.SetActive(true);
 			currentMinigame = next.GetComponent<MiniGame>();
-			currentMinigame.Init(prefab.name, MinigameType);
+			currentMinigame.def = currentMinigameData;
+			currentMinigame.Init(prefab.name, currentMinigameData.type);
 
 			currentMinigameName = prefab.name;
+			currentMinigameNameFull = currentMinigameData.id;
 		}
 	
 		MinigameStartedLogic();
@@ -628,7 +722,7 @@ public class MiniGameManager : GameStateObject
 	{
         if (currentMinigameData != null)
         {
-            int frameRate = currentMinigameData.FrameRate;
+            int frameRate = currentMinigameData.frameRate;
             Application.targetFrameRate = (frameRate > 0 ? frameRate : 60);
         }
         else

@@ -1,0 +1,2 @@
+// A callback registered on an AnimEventRelay.
+public delegate void AnimRelayDelegate();

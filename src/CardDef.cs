@@ -1,0 +1,5 @@
+// A collectible card's definition, looked up by its id.
+public class CardDef
+{
+	public string id;
+}

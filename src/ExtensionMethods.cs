@@ -1,0 +1,39 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+// Small helpers the game calls on collections, cameras and the pointer.
+public static class ExtensionMethods
+{
+	// False for a null collection too.
+	public static bool IsValidIndex<T>(this IList<T> list, int index) => list != null && index >= 0 && index < list.Count;
+
+	// Shuffles in place (Fisher-Yates).
+	public static void Randomize<T>(this T[] array)
+	{
+		for (int i = array.Length - 1; i > 0; i--)
+		{
+			int j = Random.Range(0, i + 1);
+			T item = array[i];
+			array[i] = array[j];
+			array[j] = item;
+		}
+	}
+
+	// True while the touch (or the mouse, without touches) is over an active UI element.
+	public static bool IsOverUI()
+	{
+		EventSystem events = EventSystem.current;
+		if (events == null)
+			return false;
+		return Input.touchCount > 0 ? events.IsPointerOverGameObject(Input.GetTouch(0).fingerId) : events.IsPointerOverGameObject();
+	}
+
+	// Whether an orthographic camera's view, grown by buffer (shrunk when negative), holds the point.
+	public static bool CameraContainsPointOrthographic(this Camera camera, Vector2 buffer, Vector3 point)
+	{
+		Vector3 centre = camera.transform.position;
+		return Mathf.Abs(point.x - centre.x) <= camera.orthographicSize * camera.aspect + buffer.x
+			&& Mathf.Abs(point.y - centre.y) <= camera.orthographicSize + buffer.y;
+	}
+}

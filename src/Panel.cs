@@ -1,0 +1,7 @@
+using UnityEngine;
+
+// One UI screen that PanelManager switches on and off by its id.
+public class Panel : MonoBehaviour
+{
+	public PanelID id;
+}
