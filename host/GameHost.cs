@@ -128,6 +128,10 @@ public static class GameHost
 			sb.AppendLine("[" + s.name + "]");
 			foreach (GameObject root in s.GetRootGameObjects()) Describe(root.transform, 1, sb);
 		}
+		// What lives through scene loads (the minigame being played is under the minigame manager).
+		Transform[] kept = UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => t.parent == null && t.gameObject.scene.name == "DontDestroyOnLoad").ToArray();
+		if (kept.Length > 0) sb.AppendLine("[DontDestroyOnLoad]");
+		foreach (Transform root in kept) Describe(root, 1, sb);
 		return sb.ToString();
 	}
 
@@ -138,6 +142,8 @@ public static class GameHost
 		Text text = t.GetComponent<Text>();
 		if (text != null && text.enabled) sb.Append(": \"").Append(text.text).Append('"');
 		if (t.GetComponent<Button>() != null) sb.Append(" [button]");
+		Animator animator = t.GetComponent<Animator>();
+		if (animator != null && animator.enabled) sb.Append(" <").Append(animator.CurrentStateName).Append('>');
 		sb.AppendLine();
 		foreach (Transform child in t) Describe(child, depth + 1, sb);
 	}

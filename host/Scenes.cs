@@ -38,6 +38,7 @@ public static class Scenes
 		{
 			PopupWindow(root.transform, PopupWindowContainer.PopupIDs.Default, false),
 			PopupWindow(root.transform, PopupWindowContainer.PopupIDs.YesNo, true),
+			PopupWindow(root.transform, PopupWindowContainer.PopupIDs.ExtraLife, true),
 		};
 		return ui;
 	}

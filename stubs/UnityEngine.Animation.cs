@@ -129,6 +129,7 @@ namespace UnityEngine
         }
 
         public int GetLayerIndex(string layerName) => layers.IndexOf(layerName);
+        public string CurrentStateName { get { Sync(); return HeadAt(0).state; } } // host-facing: for the host's screen
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
