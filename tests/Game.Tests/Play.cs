@@ -8,8 +8,16 @@ using Xunit;
 // Drives the game through the host as a player does: start with options, type commands, read what it prints.
 public class Play : IDisposable
 {
-	readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+	readonly string dataPath;
+	readonly bool keepData;
 	readonly StringWriter output = new StringWriter();
+
+	// With a data folder given, the saves are kept when the play ends (for a restart).
+	public Play(string dataPath = null)
+	{
+		keepData = dataPath != null;
+		this.dataPath = dataPath ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+	}
 
 	public void Start(HostOptions options = null)
 	{
@@ -31,6 +39,6 @@ public class Play : IDisposable
 	public void Dispose()
 	{
 		StandIn.Reset();
-		if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
+		if (!keepData && Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
 	}
 }

@@ -129,6 +129,8 @@ public class MinigameManager : GameStateObject
 	/// </summary>
 	public void StartRound(RoundStartParams startParams)
 	{
+		if (currentMinigame)
+			EndMinigame();
 		roundParams = startParams;
 		roundType = startParams.roundType;
 		minigameType = startParams.minigameType;
@@ -145,7 +147,10 @@ public class MinigameManager : GameStateObject
 	public void RestartRound()
 	{
 		StartRound(roundParams);
-		Show();
+		if (currentMinigame) // the Safety and Debug rounds start at once
+			GameStateManager.Instance.SetGameState(GameState.InMinigame);
+		else
+			ShowWithNextMinigame((def, minigame) => GameStateManager.Instance.SetGameState(GameState.InMinigame));
 	}
 
 	public void Hide()

@@ -1,0 +1,280 @@
+using System;
+using System.Collections.Generic;
+using BELMEZA.Minigame;
+using UnityEngine;
+using Xunit;
+
+// The core game flow (issue 3), played through the host's commands.
+public class CoreFlowTests
+{
+	// Runs frames until the state line says `what`, at most `seconds`.
+	static string WaitFor(Play play, string what, float seconds = 40f)
+	{
+		string state = play.Type("state");
+		for (float t = 0; t < seconds && !state.Contains(what); t += 0.5f)
+			state = play.Type("wait 0.5") + play.Type("state");
+		Assert.Contains(what, state);
+		return state;
+	}
+
+	static string WaitForScreen(Play play, string what, float seconds = 10f)
+	{
+		string screen = play.Type("screen");
+		for (float t = 0; t < seconds && !screen.Contains(what); t += 0.5f)
+			screen = play.Type("wait 0.5") + play.Type("screen");
+		Assert.Contains(what, screen);
+		return screen;
+	}
+
+	static Play Debug(string game, string dataPath = null)
+	{
+		var play = new Play(dataPath);
+		play.Start(new HostOptions { debugGame = game });
+		return play;
+	}
+
+	// Loses the minigames until the game-over screen shows (declining the extra-life offer).
+	static void LoseRound(Play play)
+	{
+		WaitFor(play, "lives: 0", 120f);
+		for (int i = 0; i < 20 && !play.Type("state").Contains("state: GameOver"); i++)
+		{
+			if (play.Type("screen").Contains("Do you want to watch an ad"))
+				play.Type("click Btn_Cancel");
+			play.Type("wait 0.5");
+		}
+		Assert.Contains("state: GameOver", play.Type("state"));
+	}
+
+	[Fact]
+	public void TitleShowsTheLanguagesLogoPlayGoesToTheMapEscapeAsksToQuit()
+	{
+		using (var play = new Play())
+		{
+			play.Start();
+			string screen = play.Type("screen");
+			Assert.Contains("Logo_English", screen);
+			Assert.DoesNotContain("Logo_Japanese", screen);
+			play.Type("key Escape");
+			Assert.Contains("Are you sure that you want to quit?", play.Type("screen"));
+			play.Type("click Btn_Cancel");
+			play.Type("click Btn_Play");
+			WaitFor(play, "scene: Overworld, state: Overworld", 3f);
+		}
+	}
+
+	[Fact]
+	public void FirstPlayOfTheDayWaitsForThePledgeThenStartsTheRound()
+	{
+		using (var play = new Play())
+		{
+			play.Start();
+			play.Type("click Btn_Play");
+			play.Type("wait 2");
+			play.Type("click Btn_Confirm");
+			play.Type("wait 3");
+			play.Type("tap 207 1708"); // Extreme, where the train stands: its popup opens again
+			WaitForScreen(play, "Btn_Play", 3f);
+			play.Type("click Btn_Play");
+			play.Type("wait 3");
+			Assert.Contains("scene: Pledging", play.Type("state"));
+			play.Type("click Btn_Pledge");
+			WaitFor(play, "scene: Game, state: InMinigame", 2f);
+			WaitFor(play, "minigame: Extreme/", 2f);
+		}
+	}
+
+	[Fact]
+	public void ARoundWinsScoresLosesLivesAndGoesFasterEveryThirdMinigame()
+	{
+		using (Play play = Debug("Extreme/Extreme_Anvil"))
+		{
+			WaitFor(play, "(InPlay)", 3f);
+			for (int i = 0; i < 30; i++)
+				play.Type("tap");
+			string won = WaitFor(play, "lives: 3, score: 1", 2f);
+			WaitFor(play, "state: Interstitial", 10f);
+			Assert.Contains("Txt_LevelScore: \"1", play.Type("screen"));
+			WaitFor(play, "lives: 2", 20f);
+			float difficulty = GameStateManager.Instance.Difficulty;
+			WaitFor(play, "lives: 1", 20f);
+			WaitFor(play, "state: Faster", 10f);
+			Assert.Contains("FASTER!", play.Type("screen"));
+			Assert.Equal(difficulty + 1f, GameStateManager.Instance.Difficulty);
+			WaitFor(play, "state: InMinigame", 5f);
+		}
+	}
+
+	[Fact]
+	public void AWorldsNextMinigameIsNeverTheOneJustPlayed()
+	{
+		using (Play play = Debug("Extreme/Extreme_Anvil"))
+		{
+			var played = new List<string>();
+			Observers.game.ListenSignal<GameObserver.MinigameStarted>(this, ev => played.Add(ev.minigame.def.id));
+			MinigameManager.Instance.StartRound(new RoundStartParams {
+				roundType = RoundType.Normal, minigameType = MinigameType.Medieval, onMinigameFinished = GameStateManager.Instance.OnMinigameFinished });
+			MinigameManager.Instance.Show();
+			for (int i = 0; i < 200 && played.Count < 5; i++)
+			{
+				play.Type("wait 0.5");
+				if (GameStateManager.Instance.Lives < 2) GameStateManager.Instance.GainLife();
+			}
+			Assert.Equal(5, played.Count);
+			Assert.All(played, id => Assert.StartsWith("Medieval/", id));
+			for (int i = 1; i < played.Count; i++)
+				Assert.NotEqual(played[i - 1], played[i]);
+		}
+	}
+
+	[Fact]
+	public void GameOverShowsTheScorePlayAgainRestartsToMapReturns()
+	{
+		using (Play play = Debug("Winter/Winter_Pole"))
+		{
+			WaitFor(play, "score: 100", 15f); // the pole is won by not tapping
+			for (int i = 0; i < 3; i++)
+			{
+				WaitFor(play, "(InPlay)", 10f);
+				play.Type("tap");
+				play.Type("wait 1");
+			}
+			LoseRound(play);
+			string screen = play.Type("screen");
+			Assert.Contains("Txt_Score: \"100\"", screen);
+			Assert.Contains("Txt_BestScore: \"100\"", screen);
+			play.Type("click Btn_PlayAgain");
+			WaitFor(play, "state: InMinigame, lives: 3, score: 0", 5f);
+			LoseRoundByTapping(play);
+			play.Type("click Btn_ToMap");
+			WaitFor(play, "scene: Overworld, state: Overworld", 5f);
+		}
+	}
+
+	static void LoseRoundByTapping(Play play)
+	{
+		for (int i = 0; i < 60 && !play.Type("state").Contains("lives: 0"); i++)
+		{
+			play.Type("tap");
+			play.Type("wait 1");
+		}
+		LoseRound(play);
+	}
+
+	[Fact]
+	public void PauseStopsTimeResumeGoesOnQuitReturnsToTheMap()
+	{
+		using (Play play = Debug("Extreme/Extreme_Anvil"))
+		{
+			WaitFor(play, "(InPlay)", 3f);
+			play.Type("click Btn_Pause");
+			float ratio = MinigameManager.Instance.currentMinigame.GetTimeRemainingRatio();
+			play.Type("wait 2");
+			Assert.Contains("PAUSED", play.Type("screen"));
+			Assert.Equal(ratio, MinigameManager.Instance.currentMinigame.GetTimeRemainingRatio());
+			play.Type("click Btn_Resume");
+			play.Type("wait 0.5");
+			Assert.True(MinigameManager.Instance.currentMinigame.GetTimeRemainingRatio() < ratio);
+			play.Type("click Btn_Pause");
+			play.Type("click Btn_Quit");
+			WaitFor(play, "scene: Overworld, state: Overworld", 5f);
+			Assert.DoesNotContain("minigame:", play.Type("state"));
+		}
+	}
+
+	[Fact]
+	public void TheWheelOfMisfortuneForcedWinHandsItsPrizeToTheGame()
+	{
+		using (Play play = Debug("WheelOfMisfortune/WheelOfMisfortune"))
+		{
+			PlayerPrefs.SetInt("consecutiveLosses", 3); // three stored losses force a win
+			MinigameManager.Instance.RestartRound();
+			GameStateManager.Instance.RemoveLife();
+			WaitFor(play, "(InPlay)", 3f);
+			var prize = MinigameWheelOfMisfortune.WOMPrizes.None;
+			Observers.minigame.ListenSignal<MinigameObserver.SpinWheelOfMisfortune>(this, ev => prize = ev.prize);
+			play.Type("click Btn_Spin");
+			for (int i = 0; i < 20 && !play.Type("screen").Contains("Btn_OK"); i++)
+				play.Type("wait 0.5");
+			play.Type("click Btn_OK");
+			WOMPrize(play, prize);
+		}
+	}
+
+	static void WOMPrize(Play play, MinigameWheelOfMisfortune.WOMPrizes prize)
+	{
+		string state = play.Type("wait 1") + play.Type("state");
+		Assert.NotEqual(MinigameWheelOfMisfortune.WOMPrizes.None, prize);
+		if (prize == MinigameWheelOfMisfortune.WOMPrizes.Life) Assert.Contains("lives: 3", state);
+		if (prize == MinigameWheelOfMisfortune.WOMPrizes.Tokens) Assert.Contains("state: GameOver, lives: 2, score: 0, tokens: 4", state);
+		if (prize == MinigameWheelOfMisfortune.WOMPrizes.Character) Assert.Contains("NEW CHARACTER!", play.Type("screen"));
+	}
+
+	[Fact]
+	public void DumbestOfTheDumbReplayCostsAToken()
+	{
+		using (var play = new Play())
+		{
+			play.Start();
+			play.Type("click Btn_Play");
+			play.Type("wait 2");
+			MinigameManager.Instance.StartRound(new RoundStartParams {
+				roundType = RoundType.DumbestOfTheDumb, minigameType = MinigameType.None, onMinigameFinished = GameStateManager.Instance.OnMinigameFinished });
+			MinigameManager.Instance.Hide();
+			GameStateManager.Instance.SetGameState(GameState.InMinigame, true, false);
+			WaitFor(play, "scene: Game, state: InMinigame", 3f);
+			SaveState.Save("isKidsMode", true); // no wheel in kids mode, and no token cost: clear it again for the replay
+			LoseRound(play);
+			SaveState.Save("isKidsMode", false);
+			play.Type("click Btn_PlayAgain");
+			Assert.Contains("Playing again costs 1 token.", play.Type("screen"));
+			play.Type("click Btn_NoticeOK");
+			WaitFor(play, "state: InMinigame, lives: 3, score: 0, tokens: 2", 5f);
+		}
+	}
+
+	[Fact]
+	public void QuickPlayFromTheMapPlaysTheMixedPool()
+	{
+		using (var play = new Play())
+		{
+			play.Start();
+			play.Type("click Btn_Play");
+			play.Type("wait 2");
+			play.Type("click Btn_Confirm");
+			play.Type("click Btn_QuickPlay");
+			WaitFor(play, "scene: Game, state: InMinigame", 5f);
+			Assert.Equal(RoundType.QuickPlay, MinigameManager.Instance.roundType);
+		}
+	}
+
+	[Fact]
+	public void BestScoreAndTokensAreThereAfterARestart()
+	{
+		string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+		using (Play play = Debug("Winter/Winter_Pole", data))
+		{
+			WaitFor(play, "score: 100", 15f);
+			Inventory.Currencies.Add(Inventory.CurrencyTypes.Tokens, 2);
+			Inventory.Save();
+			LoseRoundByTapping(play);
+		}
+		using (Play play = Debug("Winter/Winter_Pole", data))
+		{
+			Assert.Contains("tokens: 5", play.Type("state"));
+			LoseRoundByTapping(play);
+			Assert.Contains("Txt_BestScore: \"100\"", play.Type("screen"));
+		}
+	}
+
+	[Fact]
+	public void TheDebugRoundPlaysTheChosenMinigameAlone()
+	{
+		using (Play play = Debug("Rio/Rio_Maracas"))
+		{
+			Assert.Contains("scene: Game", play.Type("state"));
+			WaitFor(play, "minigame: Rio/Rio_Maracas (InPlay)", 3f);
+			Assert.Equal(RoundType.Debug, MinigameManager.Instance.roundType);
+		}
+	}
+}
