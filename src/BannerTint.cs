@@ -7,7 +7,7 @@ public class BannerTint : MonoBehaviour
     [System.Serializable]
     public class TintInfo
     {
-        public MinigameTypes minigame;
+        public MinigameType minigame;
         public Color color = Color.white;
     }
 
@@ -22,11 +22,11 @@ public class BannerTint : MonoBehaviour
             bool shouldSet = false;
             if (MapController.Instance != null)
             {
-                shouldSet = info.minigame == MapController.Instance.minigamePopup.popupType;
+                shouldSet = info.minigame == MapController.Instance.minigamePopup.minigameType;
             }
             else
             {
-                shouldSet = info.minigame == GameStateManager.Instance.GameGlobals.MinigameType;
+                shouldSet = info.minigame == MinigameManager.Instance.minigameType;
             }
 
             if (shouldSet)

@@ -9,6 +9,6 @@ public class FaceCamera : MonoBehaviour {
 	private void Update () {
         // This also runs in edit mode, so the edited scene needs a camera tagged MainCamera.
         Vector3 v = (Camera.main.transform.position - transform.position).normalized;
-        transform.localEulerAngles = Quaternion.LookRotation(v) * Vector3.forward + eulerOffset;
+        transform.localEulerAngles = Quaternion.LookRotation(v).eulerAngles + eulerOffset;
     }
 }

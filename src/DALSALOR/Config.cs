@@ -23,7 +23,7 @@ namespace DALSALOR
 		public Config(bool debugLogging)
 		{
 			this.debugLogging = debugLogging;
-			this.logger = new DebugLogging((!debugLogging ? DebugLogging.DebugTypes.Errors : DebugLogging.DebugTypes.All), null);
+			this.logger = new DebugLogging((!debugLogging ? DebugLogging.DebugTypes.None : DebugLogging.DebugTypes.Console), null);
 			this.keyValues = new Dictionary<string, object>();
 			if (debugLogging)
 			{

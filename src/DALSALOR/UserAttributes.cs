@@ -21,7 +21,7 @@ namespace DALSALOR
 		public UserAttributes(bool debugLogging)
 		{
 			this.debugLogging = debugLogging;
-			this.logger = new DebugLogging((!debugLogging ? DebugLogging.DebugTypes.Errors : DebugLogging.DebugTypes.All), null);
+			this.logger = new DebugLogging((!debugLogging ? DebugLogging.DebugTypes.None : DebugLogging.DebugTypes.Console), null);
 			this.attribs = new Dictionary<string, object>();
 		}
 

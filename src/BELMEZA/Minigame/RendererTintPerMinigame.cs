@@ -7,7 +7,7 @@ public class RendererTintPerMinigame : MonoBehaviour
     [System.Serializable]
 	public class TintInfo
 	{
-		public MinigameTypes minigame;
+		public MinigameType minigame;
 		public Color color = Color.white;
 	}
 
@@ -20,9 +20,9 @@ public class RendererTintPerMinigame : MonoBehaviour
 			TintInfo info = tintColors [i];
 			bool shouldSet = false;
 			if (MapController.Instance != null) {
-				shouldSet = info.minigame == MapController.Instance.minigamePopup.popupType;
+				shouldSet = info.minigame == MapController.Instance.minigamePopup.minigameType;
 			} else {
-				shouldSet = info.minigame == GameStateManager.Instance.GameGlobals.MinigameType;
+				shouldSet = info.minigame == MinigameManager.Instance.minigameType;
 			}
 
 			if (shouldSet) {				
