@@ -17,6 +17,9 @@ public class HostOptions
 	public string country = "US";
 	public string dataPath = Path.Combine(Environment.CurrentDirectory, "savedata");
 	public string debugGame;
+	public string remoteSettings;
+	public bool adsFill = true;
+	public string tournaments;
 
 	public static HostOptions Parse(string[] args)
 	{
@@ -32,6 +35,9 @@ public class HostOptions
 				case "--country": o.country = v; break;
 				case "--data": o.dataPath = v; break;
 				case "--debug-game": o.debugGame = v; break;
+				case "--remote-settings": o.remoteSettings = v; break;
+				case "--ads": o.adsFill = v == "fill"; break;
+				case "--tournaments": o.tournaments = v; break;
 				default: throw new ArgumentException("unknown option " + args[i]);
 			}
 		}
@@ -50,6 +56,9 @@ public static class GameHost
 		AndroidStandIn.Permitted = false;
 		AndroidStandIn.Country = options.country;
 		Application.persistentDataPath = options.dataPath;
+		Issue7.Start(options);
+		if (Observers.instance == null) new GameObject("Observers").AddComponent<Observers>(); // a new program's event hubs
+		Issue9.Start(options.tournaments);
 		Scenes.Register();
 		if (options.debugGame != null)
 		{
@@ -70,7 +79,7 @@ public static class GameHost
 		Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
 		switch (w[0])
 		{
-			case "wait": StandIn.Run(w.Length > 1 ? Num(w[1]) : 1f); break;
+			case "wait": StandIn.Run(w.Length > 1 ? Num(w[1]) : 1f); Issue9.Settle(); break;
 			case "tap":
 				StandIn.Press(w.Length > 2 ? new Vector2(Num(w[1]), Num(w[2])) : centre);
 				StandIn.Frame();
@@ -90,10 +99,11 @@ public static class GameHost
 				break;
 			case "tilt": StandIn.Tilt(new Vector3(Num(w[1]), Num(w[2]), w.Length > 3 ? Num(w[3]) : -1f)); StandIn.Frame(); break;
 			case "click":
-				Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == w[1] && b.isActiveAndEnabled && b.interactable);
+				Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => (b.name == w[1] || b.GetComponentInChildren<Text>()?.text == line.Trim().Substring(5).Trim()) && b.isActiveAndEnabled && b.interactable);
 				if (button == null) output.WriteLine("no active button named " + w[1]);
 				else { button.onClick.Invoke(); StandIn.Frame(); }
 				break;
+			case "type": Issue9.Type(w, output); break;
 			case "key": StandIn.Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); StandIn.Frame(); break;
 			case "screen": output.Write(Screenshot()); break;
 			case "state": output.WriteLine(State()); break;
@@ -142,6 +152,7 @@ public static class GameHost
 		Text text = t.GetComponent<Text>();
 		if (text != null && text.enabled) sb.Append(": \"").Append(text.text).Append('"');
 		if (t.GetComponent<Button>() != null) sb.Append(" [button]");
+		if (t.GetComponent<SpriteRenderer>() != null) sb.Append(" (sprite ").Append(t.GetComponent<SpriteRenderer>().sprite?.name).Append(')');
 		Animator animator = t.GetComponent<Animator>();
 		if (animator != null && animator.enabled) sb.Append(" <").Append(animator.CurrentStateName).Append('>');
 		sb.AppendLine();

@@ -50,7 +50,7 @@ public static class Minigames
 		Add<MinigameWheelOfMisfortune>("WheelOfMisfortune/WheelOfMisfortune", "Wheel of Misfortune", Wheel, false);
 	}
 
-	static void Add<T>(string id, string title, Action<T> wire, bool outros = true) where T : MiniGame
+	internal static void Add<T>(string id, string title, Action<T> wire, bool outros = true) where T : MiniGame
 	{
 		StandIn.RegisterPrefab("Minigames/" + id, () =>
 		{
@@ -163,7 +163,7 @@ public static class Minigames
 	}
 
 	// A gameplay Animator whose outro triggers end the outro through its relay.
-	static Animator OutroAnimator(GameObject go, string success, string fail)
+	internal static Animator OutroAnimator(GameObject go, string success, string fail)
 	{
 		Animator anim = Anim(go, "Idle", 1f, true).AddEvent(success, 1.5f, "OnOutroFinished").AddEvent(fail, 1.5f, "OnOutroFinished");
 		go.AddComponent<AnimEventRelay>();
@@ -171,7 +171,7 @@ public static class Minigames
 	}
 
 	// A hidden labelled object whose clip sends the relay event when it ends.
-	static GameObject Relayed(Transform parent, string name, string text, float length, string relayEvent)
+	internal static GameObject Relayed(Transform parent, string name, string text, float length, string relayEvent)
 	{
 		GameObject go = Scenes.Label(parent, name, text).gameObject;
 		Anim(go, "Play", length).AddEvent("Play", length, relayEvent);
@@ -187,7 +187,7 @@ public static class Minigames
 		Set(go.AddComponent<AnimEventRelay>(), "CustomCallback", new[] { callback });
 	}
 
-	static GameObject Child(Transform parent, string name, float x = 0f, float z = 0f)
+	internal static GameObject Child(Transform parent, string name, float x = 0f, float z = 0f)
 	{
 		var go = new GameObject(name);
 		go.transform.SetParent(parent, false);
@@ -195,15 +195,15 @@ public static class Minigames
 		return go;
 	}
 
-	static Animator Anim(GameObject go, string state, float length, bool loop = false)
+	internal static Animator Anim(GameObject go, string state, float length, bool loop = false)
 	{
 		return go.AddComponent<Animator>().AddState(state, length, loop).DefaultState(state);
 	}
 
-	static Slider Bar(Transform parent, string name) => Scenes.UI(parent, name, typeof(Slider)).GetComponent<Slider>();
+	internal static Slider Bar(Transform parent, string name) => Scenes.UI(parent, name, typeof(Slider)).GetComponent<Slider>();
 
 	// The inspector's job: a serialized field, private or inherited, set by name.
-	static void Set(object target, string field, object value)
+	internal static void Set(object target, string field, object value)
 	{
 		for (Type t = target.GetType(); t != null; t = t.BaseType)
 		{

@@ -202,7 +202,7 @@ public static class Overworld
 
 		panels.panels = new[] {
 			PanelOf(hud, PanelID.MapHUD), PanelOf(inventory, PanelID.Inventory), popupsPanel,
-			PanelOf(Page(canvas, "Settings", true), PanelID.Settings), PanelOf(Page(canvas, "Shop", true), PanelID.Shop),
+			PanelOf(Page(canvas, "Settings", true), PanelID.Settings), PanelOf(Issue7.Shop(Page(canvas, "Shop", true), hud, currency), PanelID.Shop),
 			PanelOf(minigamePopup.gameObject, PanelID.MinigamePopup),
 		};
 		controller.popupController = popups;
@@ -210,6 +210,8 @@ public static class Overworld
 		controller.dotdPopup = dotdPopup;
 		controller.trainSafetyUI = safetyUI;
 		controller.uiCurrency = currency;
+		Issue9.Build(canvas, hud, panels);
+		Issue8.BuildMap(canvas, controller, panels);
 	}
 
 	static MinigamePopup BuildMinigamePopup(Transform canvas, PopupWindowUI popups, PanelManager panels)

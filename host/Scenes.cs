@@ -11,8 +11,10 @@ public static class Scenes
 	public static void Register()
 	{
 		StandIn.RegisterScene(Boot, BuildBoot);
+		Issue8.Register();
 		GameScenes.Register();
 		Minigames.Register();
+		Minigames6.Register();
 		StandIn.RegisterScene("Overworld", Overworld.Build);
 		StandIn.RegisterScene("Shop", () => { });
 	}

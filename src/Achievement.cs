@@ -1,23 +1,32 @@
-// A player's achievement: done and claimed flags saved per achievement id. The achievement runtime and its defs come
-// with a later issue (AchievementDef.cs is out of the build): until then `def` holds the def fields read so far.
+// A player's achievement: its def, and whether it is done and claimed (saved per achievement id in SaveState).
 public class Achievement
 {
-	public class Def
+	public readonly AchievementDef def;
+
+	public Achievement(AchievementDef def)
 	{
-		public string id;
-		public bool daily;
-		public StationType location;
+		this.def = def;
 	}
 
-	public Def def;
+	string Key(string name)
+	{
+		return "achievement_" + def.id + "_" + name;
+	}
 
 	public bool IsComplete()
 	{
-		return SaveState.GetBool("achievement_" + def.id + "_complete");
+		return SaveState.GetBool(Key("complete"));
 	}
 
 	public bool IsClaimed()
 	{
-		return SaveState.GetBool("achievement_" + def.id + "_claimed");
+		return SaveState.GetBool(Key("claimed"));
+	}
+
+	internal void Save(bool complete, bool claimed)
+	{
+		SaveState.Save(Key("complete"), complete);
+		SaveState.Save(Key("claimed"), claimed);
+		SaveState.Flush();
 	}
 }

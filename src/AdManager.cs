@@ -50,6 +50,7 @@ public class AdManager
 
 
         CheckForCredits();
+        LoadInterstitial();
     }
 
     /// <summary>
@@ -146,6 +147,7 @@ public class AdManager
 
       ResetInterstitialCooldown();
       AudioController.MuteSound(false);
+      LoadInterstitial();
     }
 
     /// <summary>

@@ -10,6 +10,8 @@ public static class Defs
 	public static readonly CharacterDefs characters;
 	public static readonly MinigameDefs minigames;
 	public static readonly MiscDefs misc;
+	public static readonly CardDefs cards;
+	public static readonly AchievementDefs achievements;
 
 	static Defs()
 	{
@@ -19,6 +21,11 @@ public static class Defs
 		minigames.Init();
 		misc = new MiscDefs();
 		misc.Init();
+		cards = new CardDefs();
+		cards.Init();
+		// Assigned before Init: the achievements' validation reads their groups through Defs.achievements.
+		achievements = new AchievementDefs();
+		achievements.Init();
 	}
 
 	internal static float ParseFloat(string s)
@@ -106,5 +113,24 @@ public class CharacterDefs : BaseDefs
 	public CharacterDef Get(string id)
 	{
 		return all.Find(d => d.type == id);
+	}
+}
+
+// Defs/Cards: id.
+public class CardDefs : BaseDefs
+{
+	public readonly List<CardDef> all = new List<CardDef>();
+
+	public void Init()
+	{
+		Init("cards");
+		Parse("Defs/Cards", delegate(CSVParser.CSVFile file, CSVParser.CSVRow row) {
+			all.Add(new CardDef { id = row.id });
+		});
+	}
+
+	public CardDef Get(string id)
+	{
+		return all.Find(d => d.id == id);
 	}
 }

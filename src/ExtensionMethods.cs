@@ -36,4 +36,28 @@ public static class ExtensionMethods
 		return Mathf.Abs(point.x - centre.x) <= camera.orthographicSize * camera.aspect + buffer.x
 			&& Mathf.Abs(point.y - centre.y) <= camera.orthographicSize + buffer.y;
 	}
+
+	// Clamps x and y into an orthographic camera's view (the main camera's by default) shrunk by margin.
+	public static Vector3 ClampVectorToScreen2D(this Vector3 point, Vector2 margin, Camera camera = null)
+	{
+		if (camera == null)
+			camera = Camera.main;
+		Vector3 centre = camera.transform.position;
+		float halfWidth = camera.orthographicSize * camera.aspect - margin.x, halfHeight = camera.orthographicSize - margin.y;
+		point.x = Mathf.Clamp(point.x, centre.x - halfWidth, centre.x + halfWidth);
+		point.y = Mathf.Clamp(point.y, centre.y - halfHeight, centre.y + halfHeight);
+		return point;
+	}
+
+	// Removes a random element and returns it.
+	public static T RemoveRandomInList<T>(this List<T> list)
+	{
+		int index = Random.Range(0, list.Count);
+		T item = list[index];
+		list.RemoveAt(index);
+		return item;
+	}
+
+	// The signed z angle from b to a in degrees, in (-180, 180].
+	public static float DeltaZRotation(this Quaternion a, Quaternion b) => Mathf.DeltaAngle(b.eulerAngles.z, a.eulerAngles.z);
 }

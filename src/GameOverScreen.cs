@@ -638,8 +638,8 @@ public class GameOverScreen : MonoBehaviour
 		{
 			// Play again button.
 			Close();
+			GameStateManager.Instance.RestartGame();
 			GameStateManager.Instance.GiveReward("score_multiplier");
-			GameStateManager.Instance.RestartGame(fromGameOverScreen: true);
 		}, () =>
 		{
 			pendingButtonPress = false;

@@ -224,6 +224,7 @@ public class GameStateManager : MonoBehaviour
 		ResetAudioMutedToDefault();
 
 		bool hasUnlockables = Unlockables.Instance != null;
+		Unlockables.achievements.Init();
 
 		Observers.game.Listen<GameObserver.MinigameRoundStarted>(this, (ev) => {
 			BELMEZA.Minigame.RoundStartParams startParams = ev.startParams;
@@ -235,6 +236,7 @@ public class GameStateManager : MonoBehaviour
 			properties.Add( "score_multiplier", ScoreMultiplier );
 			properties.Add( "difficulty", Difficulty );
 			properties.Add( "safety_bonus", SafetyBonus );
+			AnalyticsManager.SendGameAnalyticEvent( "Round:" + startParams.roundType + ":" + startParams.minigameType + ":Start", ScoreMultiplier );
 		});
 
 		AdManager.Init();

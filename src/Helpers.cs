@@ -57,5 +57,22 @@ public static class Helpers
 
 	public static long UnixSecondsNow() => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 
-	public static T ParseEnum<T>(string value) where T : struct => (T)Enum.Parse(typeof(T), value.Trim(), true);
+	// A table cell as an enum value; an empty cell gives the enum's None (its default when it has none).
+	public static T ParseEnum<T>(string value) where T : struct
+	{
+		T none;
+		if (string.IsNullOrWhiteSpace(value))
+			return Enum.TryParse("None", out none) ? none : default(T);
+		return (T)Enum.Parse(typeof(T), value.Trim(), true);
+	}
+
+	// "true", "1" or "yes" (any case) is true; anything else, an empty cell included, is false.
+	public static bool ParseBool(string value)
+	{
+		value = (value ?? "").Trim().ToLowerInvariant();
+		return value == "true" || value == "1" || value == "yes";
+	}
+
+	// An empty cell is 0.
+	public static int ParseInt(string value) => string.IsNullOrWhiteSpace(value) ? 0 : int.Parse(value.Trim(), System.Globalization.CultureInfo.InvariantCulture);
 }

@@ -6,6 +6,9 @@ using UnityEngine.SocialPlatforms;
 public class Leaderboards : MonoBehaviour
 {
 	public static Leaderboards instance;
+	// Boards are fetched anew each time one is shown, so there are no kept scores to refresh or drop.
+	public readonly Cache cache = new Cache();
+	public class Cache { public void RefreshPersistentHighscores() { } public void Clear() { } }
 
 	private void Awake()
 	{

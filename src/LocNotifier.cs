@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-// Tells every localised text, image and link to refresh when the language changes.
+// Tells every localised text, image and link to refresh when the language changes, and dispatches RefreshLocales.
 public class LocNotifier : MonoBehaviour
 {
 	public static LocNotifier instance;
@@ -17,5 +17,6 @@ public class LocNotifier : MonoBehaviour
 	{
 		if (OnRefreshTextEvent != null)
 			OnRefreshTextEvent();
+		Observers.system.Dispatch(new SystemObserver.RefreshLocales());
 	}
 }

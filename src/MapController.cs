@@ -2,7 +2,7 @@ using BELMEZA.Minigame;
 using UnityEngine;
 
 // The map scene's UI: its popups (pre-game, Dumbest-of-the-Dumb, safety bonus, messages), the token counter and the
-// HUD's Quick Play.
+// HUD's Quick Play, and the tournament round.
 public class MapController : MonoBehaviour
 {
 	public static MapController Instance;
@@ -12,6 +12,7 @@ public class MapController : MonoBehaviour
 	public DOTDPopup dotdPopup;
 	public TrainSafetyUI trainSafetyUI;
 	public UICurrency uiCurrency;
+	public PledgeAllegiancePopup pledgeAllegiancePopup;
 
 	private void Awake()
 	{
@@ -26,6 +27,12 @@ public class MapController : MonoBehaviour
 	public void OnPressQuickPlay()
 	{
 		OverworldLogic.StartMinigame(RoundType.QuickPlay, MinigameType.None);
+	}
+
+	// A tournament entry's round: minigames from every world; its score goes to ValreVoManager when the round ends.
+	public void PlayTournament()
+	{
+		OverworldLogic.StartMinigame(RoundType.Tournament, MinigameType.None);
 	}
 
 	// Kids mode hides the score-multiplier ad, the shop's "+" and the station shields.

@@ -21,7 +21,6 @@ public class PledgeLeaderboardsPopup : MonoBehaviour
 
 	private Column[] columns;
 
-	System.Random random;
 	LeaderboardInfo leaderboardInfo;
 
 	private void OnEnable()
@@ -45,27 +44,7 @@ public class PledgeLeaderboardsPopup : MonoBehaviour
 			}
 		}
 
-		leaderboardInfo = new LeaderboardInfo() { startTime = 1510726327, duration = 7 * 24 * 60 * 60 /* 1 week */ };
-
-		// every time the popup is shown, we want a different shuffled order, but that order is preserved in-between shows
-		random = new System.Random((int)leaderboardInfo.numResetsSinceStart);
-		
-		var scores = new Score[kNumColumns];
-		for(int c = 0; c < kNumColumns; ++c)
-		{
-			int value = random.Next(0, 100);
-			int numPledges = random.Next(1100000, 3000000);
-			scores[c] = new Score()
-			{
-				value = value,
-				numPledges = numPledges,
-				character = (PledgeCharacterType)c
-			};
-		}
-
-		System.Array.Sort(scores, (a, b) => a.value.CompareTo(b.value));
-		
-		leaderboardInfo.scores = scores;
+		leaderboardInfo = GetThisWeek();
 
 		ApplyLeaderboard(leaderboardInfo);
 
@@ -94,6 +73,33 @@ public class PledgeLeaderboardsPopup : MonoBehaviour
             column.Destroy();
         }
     }
+
+	// This week's leaderboard (also what the daily pledge shows its ranks from).
+	public static LeaderboardInfo GetThisWeek()
+	{
+		var leaderboardInfo = new LeaderboardInfo() { startTime = 1510726327, duration = 7 * 24 * 60 * 60 /* 1 week */ };
+
+		// every time the popup is shown, we want a different shuffled order, but that order is preserved in-between shows
+		var random = new System.Random((int)leaderboardInfo.numResetsSinceStart);
+		
+		var scores = new Score[kNumColumns];
+		for(int c = 0; c < kNumColumns; ++c)
+		{
+			int value = random.Next(0, 100);
+			int numPledges = random.Next(1100000, 3000000);
+			scores[c] = new Score()
+			{
+				value = value,
+				numPledges = numPledges,
+				character = (PledgeCharacterType)c
+			};
+		}
+
+		System.Array.Sort(scores, (a, b) => a.value.CompareTo(b.value));
+		
+		leaderboardInfo.scores = scores;
+		return leaderboardInfo;
+	}
 
 	bool TrySetActive(Transform child, bool active)
 	{

@@ -1,6 +1,7 @@
 // The map's stations (OverworldStation.TotalStations = 11): one a world, and the mixed-round stations.
 public enum StationType
 {
+	None = -1, // no station (an achievement without a location)
 	Extreme,
 	Medieval,
 	Outdoors,

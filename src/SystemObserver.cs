@@ -30,6 +30,9 @@ public class SystemObserver : BaseObserver<ISystemEvent> {
 	public struct ReceivedReward : ISystemEvent {
 		public Reward reward;
 	}
+	public struct RefreshLocales : ISystemEvent {
+	}
+
 	public struct WatchedInterstitialAd : ISystemEvent {
 		public string scope;
 	}

@@ -1580,11 +1580,12 @@ public partial class ValreVoManager : MonoBehaviour
 
 
 
-	private const string gamePublicKey = "YOUR_GAME_PUBLIC_KEY";
-	private const string gamePublicApiKey = "YOUR_GAME_API_KEY";
+	// The tournament service's address and keys: a setting (the start's) may point them at another server.
+	public static string gamePublicKey = "YOUR_GAME_PUBLIC_KEY";
+	public static string gamePublicApiKey = "YOUR_GAME_API_KEY";
 	private const bool gameUses4096BitEncryption = true;
 
-	private const string baseUrl = "https://api.amazonpinata.com/v1";
+	public static string baseUrl = "https://api.amazonpinata.com/v1";
 
 
 	private const int remoteSettingsVersionSupported = 1;

@@ -1,7 +1,8 @@
 // Stand-in for the IronSource ads SDK (IronSource.Agent, IronSourceEvents, IronSourceConfig, IronSourceError,
 // IronSourcePlacement). Ads show a blank ad and report it finished: after init the rewarded video and the offerwall
 // are available, an interstitial once loaded. A show answers on the next frame (closed; a rewarded video sends
-// "rewarded" first). The offerwall opens and closes and never credits anything.
+// "rewarded" first). The offerwall opens and closes and never credits anything. The host calls Restart at each start, saying
+// whether the network has ads (no fill: no video is available and no interstitial loads).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -30,13 +31,17 @@ public class IronSourcePlacement
 public class IronSource
 {
     public static readonly IronSource Agent = new IronSource();
+    static bool fill = true;
     bool initialized, interstitialLoaded;
+
+    // Host-facing: a start of the program (no listeners, nothing loaded). The SDK's init is kept, as is the game's own flag.
+    public static void Restart(bool adsFill) { fill = adsFill; Agent.interstitialLoaded = false; IronSourceEvents.Clear(); }
 
     public void init(string appKey) { initialized = true; Debug.Log("[IronSource] init " + appKey); }
     public void validateIntegration() { Debug.Log("[IronSource] integration valid (stand-in)"); }
 
     public bool isInterstitialReady() { return interstitialLoaded; }
-    public void loadInterstitial() { interstitialLoaded = initialized; }
+    public void loadInterstitial() { interstitialLoaded = initialized && fill; }
     public void showInterstitial()
     {
         if (!interstitialLoaded) { IronSourceEvents.Later(() => IronSourceEvents.InterstitialFailed(NoAd())); return; }
@@ -45,10 +50,10 @@ public class IronSource
         IronSourceEvents.Later(IronSourceEvents.InterstitialClosed);
     }
 
-    public bool isRewardedVideoAvailable() { return initialized; }
+    public bool isRewardedVideoAvailable() { return initialized && fill; }
     public void showRewardedVideo(string placementName)
     {
-        if (!initialized) { IronSourceEvents.Later(() => IronSourceEvents.RewardedFailed(NoAd())); return; }
+        if (!isRewardedVideoAvailable()) { IronSourceEvents.Later(() => IronSourceEvents.RewardedFailed(NoAd())); return; }
         Debug.Log("[IronSource] blank rewarded video shown: " + placementName);
         IronSourceEvents.Later(() => IronSourceEvents.RewardedWatched(new IronSourcePlacement(placementName)));
     }
@@ -94,6 +99,14 @@ public class IronSourceEvents : MonoBehaviour
             DontDestroyOnLoad(runner.gameObject);
         }
         pending.Enqueue(a);
+    }
+
+    internal static void Clear()
+    {
+        onInterstitialAdClosedEvent = null; onInterstitialAdShowFailedEvent = null; onRewardedVideoAdClosedEvent = null;
+        onRewardedVideoAdRewardedEvent = null; onRewardedVideoAdShowFailedEvent = null; onOfferwallAdCreditedEvent = null;
+        onGetOfferwallCreditsFailedEvent = null; onOfferwallClosedEvent = null; onOfferwallShowFailedEvent = null;
+        pending.Clear();
     }
 
     void Update()

@@ -142,7 +142,7 @@ namespace BELMEZA.Minigame
 				newPopupInstance = null;
 			}
 
-			if (Unlockables.character.HasMapInteraction(character))
+			if (!Unlockables.character.HasMapInteraction(character))
 			{
 				Unlockables.character.SetMapInteractionWith(character);
 			}

@@ -212,6 +212,8 @@ public class MinigameManager : GameStateObject
 		results.Save();
 		results.LogAnalytics();
 		Observers.game.Dispatch(new GameObserver.RoundComplete() { results = results });
+		if (results.roundType == RoundType.Tournament)
+			ValreVoManager.GameHasFinished(results.baseScore + results.safetyBonus);
 		if (currentMinigame)
 			EndMinigame();
 	}
@@ -457,6 +459,7 @@ public class MinigameManager : GameStateObject
         currentResults = new MinigameResults(_success, GameStateManager.Instance, this);
         currentResults.Save();
         currentResults.LogAnalytics();
+        Observers.game.Dispatch(new GameObserver.MinigameComplete() { results = currentResults });
     }
 
 

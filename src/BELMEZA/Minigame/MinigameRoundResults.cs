@@ -58,6 +58,13 @@ namespace BELMEZA.Minigame
 			}
 			SaveState.Flush();
 
+			// A score past a locked character's unlock score unlocks it (shown on the game-over screen).
+			foreach (CharacterDef def in Unlockables.character.UnlockByScore(score))
+			{
+				unlockedCharacter = def;
+				didUnlockCharacter = true;
+			}
+
 			Observers.game.Dispatch(new GameObserver.NewRoundMinigameScore() {
 				score = score, numStars = numStars, numStarsPrev = numStarsPrev,
 				roundType = roundType, minigameType = minigameType, station = station

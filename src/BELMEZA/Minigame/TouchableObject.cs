@@ -22,6 +22,12 @@ namespace BELMEZA.Minigame
 		{
 		}
 
+		// The interaction, at once and without the tap's conditions.
+		public void ForceInteract()
+		{
+			OnInteract();
+		}
+
 		private void OnMouseUpAsButton()
 		{
 			Camera cam = Camera.main;

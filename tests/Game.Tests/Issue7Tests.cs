@@ -1,0 +1,289 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using BELMEZA.Minigame;
+using UnityEngine;
+using Xunit;
+
+// Issue 7: ads, shop and purchases, analytics, remote settings, cross promotion, played through the host's commands.
+// The store answers every purchase unpaid; paid flags are set only here, in test code.
+public class Issue7Tests
+{
+	static GameStateManager Gsm => GameStateManager.Instance;
+
+	static Play Start(HostOptions options = null, string settingsJson = null)
+	{
+		options = options ?? new HostOptions();
+		if (settingsJson != null)
+			File.WriteAllText(options.remoteSettings = Path.GetTempFileName(), settingsJson);
+		var play = new Play();
+		play.Start(options);
+		if (settingsJson != null) File.Delete(options.remoteSettings);
+		return play;
+	}
+
+	static void Type(Play play, params string[] commands)
+	{
+		foreach (string c in commands) play.Type(c);
+	}
+
+	static void Until(Play play, Func<bool> done)
+	{
+		for (int i = 0; i < 240 && !done(); i++) play.Type("wait 0.25");
+		Assert.True(done(), play.Type("state"));
+	}
+
+	static int Count(Play play, string text) => Regex.Matches(play.Log, Regex.Escape(text)).Count;
+	static bool ExtraLifeOffered(Play play) => play.Type("screen").Contains("Popup_ExtraLife");
+	static bool In(GameState state) => Gsm.GameState == state;
+	static bool GameOverShown => GameAccessors.Instance != null && GameAccessors.Instance.GameOver.gameObject.activeInHierarchy;
+
+	// To the map, and the Extreme station's popup.
+	static Play ToStation(HostOptions options = null, string settingsJson = null)
+	{
+		Play play = Start(options, settingsJson);
+		Type(play, "wait 2", "click Btn_Play", "wait 3", "click Btn_Confirm", "wait 3", "tap 207 1708", "wait 4");
+		return play;
+	}
+
+	// Plays the station's round (after the day's pledge) until its lives are gone.
+	static void PlayRound(Play play, string playButton = "click Btn_Play")
+	{
+		Type(play, playButton, "wait 3", "click Btn_Pledge");
+		Until(play, () => Gsm.Lives == 0 && (GameOverShown || ExtraLifeOffered(play)));
+	}
+
+	static void ToGameOver(Play play)
+	{
+		Until(play, () => GameOverShown || ExtraLifeOffered(play));
+		if (ExtraLifeOffered(play)) play.Type("click Btn_Cancel");
+		Until(play, () => GameOverShown);
+	}
+
+	[Fact]
+	public void PlayAgainAndToMapShowAnInterstitialFirst()
+	{
+		using (Play play = ToStation())
+		{
+			PlayRound(play);
+			ToGameOver(play);
+			Assert.DoesNotContain("CrossPromoIcon", play.Type("screen")); // cross promo is off without remote settings
+			play.Type("click Btn_PlayAgain");
+			Assert.Equal(1, Count(play, "[IronSource] blank interstitial shown"));
+			Until(play, () => !GameOverShown && Gsm.Lives == 3);
+			ToGameOver(play);
+			play.Type("click Btn_ToMap");
+			Assert.Equal(2, Count(play, "[IronSource] blank interstitial shown"));
+			Until(play, () => In(GameState.Overworld));
+		}
+	}
+
+	[Fact]
+	public void NoInterstitialInAdFreeOrKidsMode()
+	{
+		using (Play play = ToStation())
+		{
+			SaveState.Save("hasAdFreeMode", true);
+			PlayRound(play);
+			Assert.False(ExtraLifeOffered(play));
+			ToGameOver(play);
+			play.Type("click Btn_PlayAgain");
+			Until(play, () => !GameOverShown && Gsm.Lives == 3);
+			SaveState.Save("hasAdFreeMode", false);
+			SaveState.Save("isKidsMode", true);
+			ToGameOver(play);
+			play.Type("click Btn_ToMap");
+			Until(play, () => In(GameState.Overworld));
+			Assert.Equal(0, Count(play, "interstitial shown"));
+		}
+	}
+
+	[Fact]
+	public void ExtraLifeIsOfferedOnceARoundAndGivesThreeLives()
+	{
+		using (Play play = ToStation())
+		{
+			PlayRound(play);
+			Assert.True(ExtraLifeOffered(play));
+			play.Type("click Btn_Confirm");
+			Assert.Contains("[IronSource] blank rewarded video shown: ExtraLifePopup", play.Log);
+			Until(play, () => Gsm.Lives == 3 && In(GameState.InMinigame));
+			Until(play, () => Gsm.Lives == 0 && GameOverShown);
+			Assert.False(ExtraLifeOffered(play));
+			play.Type("click Btn_PlayAgain");
+			Until(play, () => Gsm.Lives == 0 && (GameOverShown || ExtraLifeOffered(play)));
+			Assert.True(ExtraLifeOffered(play)); // a new round offers it again
+		}
+	}
+
+	[Fact]
+	public void QuickPlayOffersNoExtraLifeButItsContinueWatchesAVideo()
+	{
+		using (Play play = ToStation())
+		{
+			Type(play, "click Btn_Back");
+			Type(play, "click Btn_QuickPlay", "wait 3");
+			Until(play, () => Gsm.Lives == 0 && (GameOverShown || ExtraLifeOffered(play)));
+			Assert.False(ExtraLifeOffered(play));
+			Until(play, () => play.Type("screen").Contains("Btn_QuickPlayContinue"));
+			play.Type("click Btn_QuickPlayContinue");
+			Assert.Contains("rewarded video shown: QuickPlayContinuePressed", play.Log);
+			Until(play, () => Gsm.Lives == 3 && In(GameState.InMinigame));
+		}
+	}
+
+	[Fact]
+	public void ScoreMultiplierPlaysWatchAVideoAndRaiseTheMultiplierOnce()
+	{
+		using (Play play = ToStation())
+		{
+			Type(play, "click Btn_PlayMulti", "click Btn_Confirm");
+			Assert.Contains("rewarded video shown: ScoreMultiPlayPressed", play.Log);
+			PlayRound(play, "wait 0.1");
+			Assert.Contains("design Round:Normal:Extreme:Start 1.5", play.Log);
+			ToGameOver(play);
+			play.Type("click Btn_PlayAgainMulti");
+			Assert.Contains("rewarded video shown: PlayAgainMulti", play.Log);
+			Until(play, () => !GameOverShown && Gsm.Lives == 3);
+			Assert.Equal(1.5f, Gsm.ScoreMultiplier); // raised from a fresh round's 1, not stacked on the last round's
+		}
+	}
+
+	[Fact]
+	public void WithNoVideoReadyNothingIsGiven()
+	{
+		using (Play play = ToStation(new HostOptions { adsFill = false }))
+		{
+			string popup = play.Type("screen");
+			Assert.Contains("Txt_MultLocked", popup);
+			Assert.DoesNotContain("Btn_PlayMulti", popup);
+			PlayRound(play);
+			Assert.False(ExtraLifeOffered(play));
+			ToGameOver(play);
+			Type(play, "click Btn_PlayAgainMulti", "wait 1");
+			Assert.True(GameOverShown);
+			Assert.Equal(1f, Gsm.ScoreMultiplier);
+			Assert.Equal(0, Gsm.Lives);
+			Assert.Equal(0, Count(play, "rewarded video shown"));
+		}
+	}
+
+	[Fact]
+	public void ShopShowsTheStoreItemsAndEveryPurchaseIsAnsweredUnpaid()
+	{
+		using (Play play = ToStation())
+		{
+			play.Type("click Btn_Back");
+			SaveState.Save("hasAdFreeMode", true);
+			string shop = play.Type("click Btn_Shop") + play.Type("screen");
+			foreach (string item in new[] { "Btn_PileOTokens", "Btn_MountainOTokens", "Btn_KidsMode" })
+				Assert.Contains(item + " [button]", shop);
+			Assert.DoesNotContain("Btn_RemoveAds", shop);
+			Assert.Contains("PurchasedText: \"PURCHASED\"", shop);
+			Assert.DoesNotContain("Btn_RestorePurchases", shop);
+			SaveState.Save("hasAdFreeMode", false);
+			int tokens = Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens);
+			foreach (string item in new[] { "Btn_PileOTokens", "Btn_MountainOTokens", "Btn_KidsMode" })
+			{
+				Type(play, "click " + item, "wait 0.1");
+				Assert.Contains("Sorry, the purchase failed! Your payment was declined", play.Type("screen"));
+				play.Type("click Btn_Confirm");
+			}
+			Assert.Equal(tokens, Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens));
+			Assert.False(SaveState.GetBool("isKidsMode") || SaveState.GetBool("hasPurchased"));
+			Assert.Equal(0, Count(play, "[GameAnalytics] business"));
+
+			// A new start: the store restores nothing.
+			play.Start();
+			play.Type("wait 1");
+			Assert.True(IAPManager.Instance.IsInitialized());
+			Assert.False(SaveState.GetBool("isKidsMode") || SaveState.GetBool("hasAdFreeMode"));
+		}
+	}
+
+	[Fact]
+	public void CollectingTheShieldBonusGivesThreeTokensAndResetsTheShields()
+	{
+		using (Play play = ToStation())
+		{
+			Type(play, "click Btn_Back", "click Btn_Shop");
+			Assert.DoesNotContain("Btn_CollectTokens", play.Type("screen"));
+			Type(play, "click Btn_ShopBack");
+			for (int i = 0; i < OverworldStation.StationShieldsToEarnToken; i++) // shields won (2: their pulse was shown)
+				SaveState.Save(SaveState.ToStationKey((StationType)i, "shieldActive"), 2);
+			int tokens = Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens);
+			Type(play, "click Btn_Plus", "click Btn_CollectTokens");
+			Assert.Equal(tokens + 3, Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens));
+			Assert.Equal(0, StationUnlockables.GetTotalShieldCount());
+			Assert.DoesNotContain("Btn_CollectTokens", play.Type("screen"));
+		}
+	}
+
+	[Fact]
+	public void RoundStartAndMinigameResultsReachAnalytics()
+	{
+		using (Play play = Start())
+		{
+			Type(play, "wait 2", "click Btn_Play", "wait 3", "click Btn_Confirm", "wait 3", "tap 873 1209"); // Rio, past a safety node
+			Until(play, () => play.Type("screen").Contains("Btn_SafetyOK"));
+			Assert.Contains("[GameAnalytics] progression Start TrainSaftyMinigame 0", play.Log);
+			Assert.Contains("[GameAnalytics] design Round:Safety:Train:Start 1", play.Log);
+			Assert.Contains("[GameAnalytics] design Minigame:Train/Train_SeatTemptation:Won 0", play.Log);
+			Assert.Matches(@"\[GameAnalytics\] progression Complete TrainSaftyMinigame [1-9]", play.Log);
+			Type(play, "click Btn_SafetyOK", "wait 4");
+			PlayRound(play);
+			Assert.Contains("[GameAnalytics] design Round:Normal:Rio:Start 1", play.Log);
+			Assert.Equal(3, Count(play, "[GameAnalytics] design Minigame:Rio/Rio_Maracas:Lost 0"));
+			ToGameOver(play);
+			Assert.Matches(@"\[GameAnalytics\] design Round:Normal:Rio:Score [1-9]", play.Log); // with the safety bonus
+		}
+	}
+
+	[Fact]
+	public void RemoteSettingsAreReadAtStartWithDefaultsOtherwise()
+	{
+		using (Play play = Start(null, "{\"ValreVo_EventsEnabled\": true, \"ValreVo_FirstPrizeTokens\": 20}"))
+		{
+			Assert.True(RemoteSettingsHandler.GetBool(RemoteSettingsHandler.Keys_Bools.ValreVo_EventsEnabled, false));
+			Assert.Equal(20, RemoteSettingsHandler.GetInt(RemoteSettingsHandler.Keys_Ints.ValreVo_FirstPrizeTokens, 10));
+			Assert.Equal(5, RemoteSettingsHandler.GetInt(RemoteSettingsHandler.Keys_Ints.ValreVo_SecondPrizeTokens, 5));
+			play.Start();
+			Assert.False(RemoteSettingsHandler.GetBool(RemoteSettingsHandler.Keys_Bools.ValreVo_EventsEnabled, false));
+			Assert.Equal(10, RemoteSettingsHandler.GetInt(RemoteSettingsHandler.Keys_Ints.ValreVo_FirstPrizeTokens, 10));
+		}
+	}
+
+	[Fact]
+	public void AnEventsVersionAboveTheGamesAsksForAnUpdate()
+	{
+		string tournaments = Path.GetTempFileName();
+		File.WriteAllText(tournaments, "{tournaments:[]}");
+		using (Play play = Start(new HostOptions { tournaments = tournaments }, "{\"ValreVo_EventsEnabled\": true, \"ValreVo_EventsVersion\": 2}"))
+		{
+			Type(play, "wait 2", "click Btn_Play", "wait 3", "click Btn_Confirm", "wait 3", "click Btn_Events", "wait 1");
+			Assert.Contains("Please update to the latest version", play.Type("screen"));
+		}
+		File.Delete(tournaments);
+	}
+
+	[Fact]
+	public void CrossPromoShowsAQualifyingGameAndOpensItsLink()
+	{
+		using (Play play = ToStation(null, "{\"CrossPromoEnabled\": true}"))
+		{
+			PlayRound(play);
+			ToGameOver(play);
+			Type(play, "click Btn_CrossPromoIcon", "click Btn_CrossPromoGet");
+			Assert.Contains("[Application] OpenURL https://play.example.com/store/apps/details?id=com.standin.trainquiz", play.Log);
+			Assert.Contains("[GameAnalytics] design CrossPromo:PanelClicked", play.Log);
+			Assert.DoesNotContain("CrossPromoPanel", play.Type("screen"));
+
+			foreach (CrossPromoData entry in Resources.Load<CrossPromoDataCollection>("CrossPromoData").Data)
+				entry.isAndroid = false; // none qualifies on this (Android) device
+			play.Type("click Btn_PlayAgain");
+			Until(play, () => !GameOverShown && Gsm.Lives == 3);
+			ToGameOver(play);
+			Assert.DoesNotContain("CrossPromoIcon", play.Type("screen"));
+		}
+	}
+}

@@ -1,0 +1,269 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using BELMEZA.Minigame;
+using UnityEngine;
+using Xunit;
+
+// Issue 6: the Track, Water and Winter minigames, Falling Stars and Yeti Waxing, each played alone in the debug round
+// (a win, then a loss) through the host's commands, reading the screen as a player would.
+public class MinigamesIIITests
+{
+	static MiniGame Current => MinigameManager.Instance.currentMinigame;
+
+	// Runs frames until a minigame other than `after` is in play.
+	static MiniGame InPlay(Play play, MiniGame after = null)
+	{
+		for (int i = 0; i < 800 && !(Current && Current != after && Current.state == MinigameStates.InPlay); i++)
+			play.Type("wait 0.05");
+		Assert.Equal(MinigameStates.InPlay, Current.state);
+		return Current;
+	}
+
+	static bool Playing(MiniGame game) => game && game.state == MinigameStates.InPlay;
+
+	static Transform Find(MiniGame game, string path) => game.transform.Find(path);
+
+	static string At(string command, Vector3 world)
+	{
+		Vector3 p = Camera.main.WorldToScreenPoint(world);
+		return string.Format(CultureInfo.InvariantCulture, "{0} {1:0} {2:0}", command, p.x, p.y);
+	}
+
+	static void Drag(Play play, Vector3 from, Vector3 to)
+	{
+		play.Type(At("press", from));
+		play.Type(At("move", to));
+		play.Type("release");
+	}
+
+	// Plays the minigame to a win, then (the debug round plays it again) to a loss: the win's score reaches the
+	// interstitial and the round's score; the loss adds nothing and takes a life.
+	static void WinThenLose(string id, Action<Play, MiniGame> win, Action<Play, MiniGame> lose = null)
+	{
+		using (var play = new Play())
+		{
+			play.Start(new HostOptions { debugGame = id });
+			MiniGame game = InPlay(play);
+			win(play, game);
+			for (int i = 0; i < 200 && !play.Type("state").Contains("state: Interstitial"); i++)
+				play.Type("wait 0.1");
+			int score = GameStateManager.Instance.Score;
+			Assert.True(score > 0, id + " was not won");
+			Assert.Contains("Minigame:" + id + ":Won " + score, play.Log);
+			Assert.Contains("Txt_LevelScore: \"" + score, play.Type("screen"));
+			game = InPlay(play, game);
+			lose?.Invoke(play, game);
+			for (int i = 0; i < 400 && !play.Log.Contains(id + ":Lost"); i++)
+				play.Type("wait 0.1");
+			Assert.Contains("Minigame:" + id + ":Lost", play.Log);
+			Assert.Equal(score, GameStateManager.Instance.Score);
+			Assert.Equal(2, GameStateManager.Instance.Lives);
+		}
+	}
+
+	static void Tilt(Play play, float x) => play.Type(string.Format(CultureInfo.InvariantCulture, "tilt {0} 0 -1", x));
+
+	// The side the object leans to a moment after play starts.
+	static float Lean(Play play, Transform leaning)
+	{
+		play.Type("wait 0.2");
+		return Mathf.Sign(leaning.rotation.DeltaZRotation(Quaternion.identity));
+	}
+
+	// Tilts against the lean long enough to stop it (the tilt adds up each frame), then levels.
+	static void StopTheLean(Play play, Transform leaning)
+	{
+		Tilt(play, 0.3f * Lean(play, leaning));
+		play.Type("wait 1");
+		Tilt(play, 0f);
+	}
+
+	// Taps whenever the hazard is coming near (the jump clip keeps the rider airborne over it).
+	static void JumpEach(Play play, MiniGame game, string hazard)
+	{
+		Transform t = Find(game, hazard);
+		while (Playing(game))
+		{
+			float x = t.localPosition.x;
+			play.Type(x > 0f && x < 2.5f ? "tap" : "wait 0.05");
+		}
+	}
+
+	[Fact]
+	public void TrackDynamite() => WinThenLose("Track/Track_Dynamite", (play, g) =>
+		Drag(play, Find(g, "PlayerArm").position, Find(g, "OtherArm").position));
+
+	[Fact]
+	public void TrackJerk() => WinThenLose("Track/Track_Jerk", (play, g) => StopTheLean(play, Find(g, "Gameplay/Body")));
+
+	[Fact]
+	public void FallingStars() => WinThenLose("Outdoors/Outdoors_FallingStars", (play, g) => StopTheLean(play, Find(g, "Tree")));
+
+	[Fact]
+	public void WaterRodeo() => WinThenLose("Water/Water_Rodeo", (play, g) =>
+	{
+		Tilt(play, 0.375f * Lean(play, Find(g, "Rider")));
+		while (Playing(g))
+			play.Type("wait 0.1");
+		Tilt(play, 0f);
+	});
+
+	[Fact]
+	public void WaterMagnet() => WinThenLose("Water/Water_Magnet", (play, g) =>
+	{
+		Transform diver = Find(g, "Diver");
+		play.Type("press 540 300");
+		while (Playing(g))
+		{
+			Transform next = Find(g, "Mines").Cast<Transform>().Where(m => m.position.y > diver.position.y - 1f).OrderBy(m => m.position.y).FirstOrDefault();
+			if (next != null)
+				play.Type(At("move", new Vector3(next.position.x < 0f ? 2f : -2f, 0f)));
+			play.Type("wait 0.1");
+		}
+		play.Type("release");
+	}, (play, g) =>
+	{
+		Transform first = Find(g, "Mines").Cast<Transform>().OrderBy(m => m.position.y).First();
+		play.Type(At("press", first.position));
+	});
+
+	[Fact]
+	public void WaterSaving() => WinThenLose("Water/Water_Saving", (play, g) =>
+	{
+		while (Playing(g))
+		{
+			foreach (Transform swimmer in g.transform.Cast<Transform>().Where(t => t.name.StartsWith("Swimmer") && Mathf.Abs(t.position.x) > 0.5f))
+				Drag(play, swimmer.position, new Vector3(0f, swimmer.position.y));
+			play.Type("wait 0.2");
+		}
+	});
+
+	[Fact]
+	public void WaterShark() => WinThenLose("Water/Water_Shark", (play, g) => JumpEach(play, g, "Shark"));
+
+	[Fact]
+	public void WinterSkating() => WinThenLose("Winter/Winter_Skating", (play, g) => JumpEach(play, g, "Crack"));
+
+	[Fact]
+	public void WinterAvalanche() => WinThenLose("Winter/Winter_Avalanche", (play, g) =>
+	{
+		foreach (Animator shutter in g.GetComponentsInChildren<Animator>().Where(a => a.CurrentStateName == "Open"))
+			play.Type(At("tap", shutter.transform.position));
+	});
+
+	[Fact]
+	public void WinterCurling() => WinThenLose("Winter/Winter_Curling", (play, g) =>
+	{
+		play.Type("press 540 500");
+		for (int i = 0; i < 3; i++)
+		{
+			play.Type("move 540 1400");
+			play.Type("move 540 500");
+		}
+		play.Type("release");
+	});
+
+	[Fact]
+	public void WinterPenguin() => WinThenLose("Winter/Winter_Penguin", (play, g) =>
+	{
+		for (int i = 0; i < 15; i++)
+			play.Type("tap");
+	});
+
+	// Each tree in turn, until it has passed: the skier waits on the side it does not reach (the view keeps him
+	// within 0.81 of the middle; a tree fills one of the 0.5-wide columns from -2.5).
+	[Fact]
+	public void WinterSlalem() => WinThenLose("Winter/Winter_Slalem", (play, g) =>
+	{
+		Transform skier = Find(g, "Skier");
+		while (Playing(g))
+		{
+			Transform next = Find(g, "Obstacles").Cast<Transform>().Where(t => t.position.y < skier.position.y + 0.5f).OrderByDescending(t => t.position.y).FirstOrDefault();
+			bool leftBlocked = next != null && Mathf.Approximately(next.position.x, -1f);
+			Tilt(play, leftBlocked ? 0.5f : -0.5f);
+			play.Type("wait 0.05");
+		}
+		Tilt(play, 0f);
+	});
+
+	[Fact]
+	public void YetiWaxing() => WinThenLose("Winter/Winter_YetiWaxing", (play, g) =>
+	{
+		foreach (YetiWaxStrip strip in g.GetComponentsInChildren<YetiWaxStrip>())
+			Drag(play, strip.transform.position, strip.transform.position + Vector3.up * 2f);
+	});
+
+	// A shut shutter stays shut: tapping it again does not count, so one shutter of the two to close does not win.
+	[Fact]
+	public void AShutterCountsOnce()
+	{
+		using (var play = new Play())
+		{
+			play.Start(new HostOptions { debugGame = "Winter/Winter_Avalanche" });
+			MiniGame game = InPlay(play);
+			Animator open = game.GetComponentsInChildren<Animator>().First(a => a.CurrentStateName == "Open");
+			play.Type(At("tap", open.transform.position));
+			Assert.Equal("Closed", open.CurrentStateName);
+			play.Type(At("tap", open.transform.position));
+			play.Type("wait 0.5");
+			Assert.Equal(MinigameStates.InPlay, game.state);
+		}
+	}
+
+	// A short pull lets the strip stick back; a long one rips it off.
+	[Fact]
+	public void AWaxStripSticksBackUnlessPulledFarEnough()
+	{
+		using (var play = new Play())
+		{
+			play.Start(new HostOptions { debugGame = "Winter/Winter_YetiWaxing" });
+			YetiWaxStrip strip = InPlay(play).GetComponentsInChildren<YetiWaxStrip>().First();
+			Vector3 home = strip.transform.position;
+			Drag(play, home, home + Vector3.up);
+			Assert.Equal(home, strip.transform.position);
+			Assert.False(strip.IsComplete());
+			Drag(play, home, home + Vector3.left * 1.6f);
+			Assert.True(strip.IsComplete());
+			Assert.False(strip.gameObject.activeSelf);
+		}
+	}
+
+	// A swimmer dragged out past a flag is in trouble at once, and its own defeat outro shows.
+	[Fact]
+	public void ASwimmerDraggedPastAFlagFailsWithItsOutro()
+	{
+		using (var play = new Play())
+		{
+			play.Start(new HostOptions { debugGame = "Water/Water_Saving" });
+			MiniGame game = InPlay(play);
+			Transform shark = Find(game, "Swimmer_2");
+			float y = shark.position.y;
+			Drag(play, shark.position, new Vector3(2f, y));
+			Assert.Equal(y, shark.position.y);
+			for (int i = 0; i < 60 && !play.Type("screen").Contains("Outro_Shark"); i++)
+				play.Type("wait 0.1");
+			Assert.Contains("Outro_Shark: \"Shark!\"", play.Type("screen"));
+		}
+	}
+
+	// The diver follows the finger's x, kept within the lanes.
+	[Fact]
+	public void TheDiverStaysWithinTheLanes()
+	{
+		using (var play = new Play())
+		{
+			play.Start(new HostOptions { debugGame = "Water/Water_Magnet" });
+			MiniGame game = InPlay(play);
+			play.Type("press 10 300");
+			Assert.Equal(-2f, Find(game, "Diver").position.x);
+		}
+	}
+
+	[Fact]
+	public void DeltaZRotationIsSignedAndWrapped()
+	{
+		Assert.Equal(-20f, Quaternion.Euler(0, 0, 350).DeltaZRotation(Quaternion.Euler(0, 0, 10)), 3);
+		Assert.Equal(30f, Quaternion.Euler(0, 0, 40).DeltaZRotation(Quaternion.Euler(0, 0, 10)), 3);
+	}
+}
