@@ -97,6 +97,7 @@ public static class GameHost
 				StandIn.Release();
 				StandIn.Frame();
 				break;
+			case "twist": Minigames5.Twist(Num(w[1])); break;
 			case "tilt": StandIn.Tilt(new Vector3(Num(w[1]), Num(w[2]), w.Length > 3 ? Num(w[3]) : -1f)); StandIn.Frame(); break;
 			case "click":
 				Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => (b.name == w[1] || b.GetComponentInChildren<Text>()?.text == line.Trim().Substring(5).Trim()) && b.isActiveAndEnabled && b.interactable);
@@ -155,6 +156,7 @@ public static class GameHost
 		if (t.GetComponent<SpriteRenderer>() != null) sb.Append(" (sprite ").Append(t.GetComponent<SpriteRenderer>().sprite?.name).Append(')');
 		Animator animator = t.GetComponent<Animator>();
 		if (animator != null && animator.enabled) sb.Append(" <").Append(animator.CurrentStateName).Append('>');
+		sb.Append(Minigames4.TapPoint(t));
 		sb.AppendLine();
 		foreach (Transform child in t) Describe(child, depth + 1, sb);
 	}

@@ -58,13 +58,6 @@ public static class Issue9
 		else field.text = string.Join(" ", w.Skip(2));
 	}
 
-	// Stands in for MapHUD.Init (not in the build yet): back on the map after a tournament round, the events open to submit its score.
-	class EventsOnReturn : MonoBehaviour
-	{
-		public Button events;
-		void Update() { if (ValreVoManager.startState == ValreVoManager.StartStates.SubmitScore) events.onClick.Invoke(); }
-	}
-
 	// Returns the HUD's EVENTS button (MapHUD's eventsButton).
 	public static Button Build(Transform canvas, GameObject hud, PanelManager panels)
 	{
@@ -75,9 +68,11 @@ public static class Issue9
 		Panel panel = root.AddComponent<Panel>();
 		panel.id = PanelID.ValreVo;
 		panels.panels = panels.panels.Append(panel).ToArray();
-		Button events = Scenes.Button(hud.transform, "Btn_Events", "EVENTS", () => panels.SwitchToScreen(PanelID.MapHUD, PanelID.ValreVo));
-		events.gameObject.SetActive(Server != null);
-		hud.AddComponent<EventsOnReturn>().events = events;
+		// MapHUD shows the button when the remote settings enable events; without a server (no --tournaments) its holder
+		// stays off, so no run reaches the address the code names.
+		GameObject holder = Scenes.UI(hud.transform, "Events");
+		holder.SetActive(Server != null);
+		Button events = Scenes.Button(holder.transform, "Btn_Events", "EVENTS", () => panels.SwitchToScreen(PanelID.MapHUD, PanelID.ValreVo));
 
 		var mgr = root.AddComponent<ValreVoManager>();
 		Transform t = root.transform;

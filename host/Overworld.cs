@@ -3,7 +3,7 @@
 // The map lies on the ground (y = 0) under a camera looking straight down from 20 units; fully zoomed out (the view
 // whenever no trip is running) a ground point (x, z) is at screen (540 + 83.14 x, 960 + 83.14 z), so the stations
 // are tapped at: Extreme 207 1708, Medieval 873 1708, Outdoors 207 1209, Rio 873 1209, Track 207 711,
-// Water 873 711, Winter 207 212, DumbestOfTheDumb 873 212.
+// Water 873 711, Winter 207 212, DumbestOfTheDumb 873 212, and Space (beyond the grid's top) 540 1875.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -16,10 +16,13 @@ public static class Overworld
 {
 	static readonly StationType[] Stations = { StationType.Extreme, StationType.Medieval, StationType.Outdoors, StationType.Rio,
 		StationType.Track, StationType.Water, StationType.Winter, StationType.DumbestOfTheDumb };
+	// The stations with a minigame popup: the worlds, Space included (its node comes after the junctions).
+	static readonly StationType[] Worlds = { StationType.Extreme, StationType.Medieval, StationType.Outdoors, StationType.Rio,
+		StationType.Track, StationType.Water, StationType.Winter, StationType.Space };
 
 	public static void Build()
 	{
-		foreach (StationType s in Stations)
+		foreach (StationType s in Worlds)
 			StandIn.RegisterPrefab("PreGame/Popup_" + s, () => Scenes.Label(null, "Popup_" + s, "Welcome to " + s + " station!").gameObject);
 		new GameObject("Leaderboards", typeof(Leaderboards));
 
@@ -44,6 +47,9 @@ public static class Overworld
 			Node a = nodes[links[i, 0]], b = nodes[links[i, 1]];
 			a.SetupConnection(b, ConnectionType.TwoWay, Track(tracks, a, b, bends[i]));
 		}
+		nodes.Add(Station(mapRoot.transform, StationType.Space, new Vector3(0f, 0f, 11f)));
+		for (int i = 0; i < 2; i++)
+			nodes[11].SetupConnection(nodes[i], ConnectionType.TwoWay, Track(tracks, nodes[11], nodes[i], 0.3f));
 		tracks.gameObject.SetActive(false); // the splines are read as data; the rails' art is not built
 		var nodeMap = GameScenes.Go(mapRoot.transform, "NodeMap").AddComponent<NodeMap>();
 		nodeMap.AllNodes = nodes.ToArray();
@@ -212,6 +218,7 @@ public static class Overworld
 		controller.uiCurrency = currency;
 		Issue9.Build(canvas, hud, panels);
 		Issue8.BuildMap(canvas, controller, panels);
+		MapHudHost.Build(hud.transform);
 	}
 
 	static MinigamePopup BuildMinigamePopup(Transform canvas, PopupWindowUI popups, PanelManager panels)
@@ -223,15 +230,15 @@ public static class Overworld
 
 		// One title (the world's name) and one spawned popup a station.
 		Type dataType = typeof(MinigamePopup).GetNestedType("PopupData", BindingFlags.NonPublic);
-		Array data = Array.CreateInstance(dataType, Stations.Length - 1);
+		Array data = Array.CreateInstance(dataType, Worlds.Length);
 		var titles = new GameObject[data.Length];
 		Transform titleParent = Scenes.UI(t, "Titles").transform;
 		for (int i = 0; i < data.Length; i++)
 		{
 			object entry = Activator.CreateInstance(dataType, true);
-			titles[i] = Scenes.Label(titleParent, "Title_" + Stations[i], Stations[i].ToString().ToUpperInvariant()).gameObject;
-			dataType.GetField("StationType").SetValue(entry, Stations[i]);
-			dataType.GetField("PopupResource").SetValue(entry, "Popup_" + Stations[i]);
+			titles[i] = Scenes.Label(titleParent, "Title_" + Worlds[i], Worlds[i].ToString().ToUpperInvariant()).gameObject;
+			dataType.GetField("StationType").SetValue(entry, Worlds[i]);
+			dataType.GetField("PopupResource").SetValue(entry, "Popup_" + Worlds[i]);
 			dataType.GetField("titleImage").SetValue(entry, titles[i]);
 			data.SetValue(entry, i);
 		}

@@ -14,6 +14,7 @@ public static class Scenes
 		Issue8.Register();
 		GameScenes.Register();
 		Minigames.Register();
+		Minigames4.Register();
 		Minigames6.Register();
 		StandIn.RegisterScene("Overworld", Overworld.Build);
 		StandIn.RegisterScene("Shop", () => { });

@@ -60,4 +60,26 @@ public static class ExtensionMethods
 
 	// The signed z angle from b to a in degrees, in (-180, 180].
 	public static float DeltaZRotation(this Quaternion a, Quaternion b) => Mathf.DeltaAngle(b.eulerAngles.z, a.eulerAngles.z);
+
+	public static bool RandomBool() => Random.Range(0, 2) == 1;
+
+	// Unclamped: t outside 0..1 goes past a or b.
+	public static float ExtendedLerp(float a, float b, float t) => a + (b - a) * t;
+
+	// A random item; default (null) for an empty list.
+	public static T GetRandomInList<T>(this List<T> list) => list.Count > 0 ? list[Random.Range(0, list.Count)] : default(T);
+
+	public static T GetRandomInArray<T>(this T[] array) => array[Random.Range(0, array.Length)];
+
+	// Shuffles in place (Fisher-Yates).
+	public static void RandomizeList<T>(this List<T> list)
+	{
+		for (int i = list.Count - 1; i > 0; i--)
+		{
+			int j = Random.Range(0, i + 1);
+			T item = list[i];
+			list[i] = list[j];
+			list[j] = item;
+		}
+	}
 }

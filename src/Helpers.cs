@@ -75,4 +75,12 @@ public static class Helpers
 
 	// An empty cell is 0.
 	public static int ParseInt(string value) => string.IsNullOrWhiteSpace(value) ? 0 : int.Parse(value.Trim(), System.Globalization.CultureInfo.InvariantCulture);
+
+	public static void ParentAndResetTransform(Transform child, Transform parent)
+	{
+		child.SetParent(parent, false);
+		child.localPosition = Vector3.zero;
+		child.localRotation = Quaternion.identity;
+		child.localScale = Vector3.one;
+	}
 }

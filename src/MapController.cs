@@ -13,6 +13,7 @@ public class MapController : MonoBehaviour
 	public TrainSafetyUI trainSafetyUI;
 	public UICurrency uiCurrency;
 	public PledgeAllegiancePopup pledgeAllegiancePopup;
+	public GameObject mallButton;
 
 	private void Awake()
 	{

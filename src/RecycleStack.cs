@@ -15,7 +15,7 @@ public class RecycleStack
 		pool.Push(gameObj);
 	}
 
-	public GameObject RetrieveOrCreate(GameObject prefab, bool setActive = true)
+	public GameObject RetrieveOrCreate(GameObject prefab, bool autoEnable = true)
 	{
 		// The prefab is used only when the pool is empty, so one pool should hold one kind of
 		// object.
@@ -25,7 +25,7 @@ public class RecycleStack
 		if (newGameObj == null )
 			newGameObj = GameObject.Instantiate(prefab);
 
-		if (setActive)
+		if (autoEnable)
 			newGameObj.SetActive(true);
 
 		return newGameObj;

@@ -11,6 +11,44 @@ public class Unlockables
 	public static readonly CharacterUnlockables character = new CharacterUnlockables();
 	public static readonly StationUnlockables station = new StationUnlockables();
 	public static readonly AchievementUnlockables achievements = new AchievementUnlockables();
+	public static readonly CardUnlockables cards = new CardUnlockables();
+}
+
+// Cards: one save a card of Defs.cards, whether it is unlocked and whether the player has seen it since
+// (saved under "card_<id>_unlocked" and "card_<id>_seen").
+public class CardUnlockables
+{
+	Dictionary<string, RootSave.CardSave> all;
+
+	public Dictionary<string, RootSave.CardSave> saves
+	{
+		get { return all ?? (all = Defs.cards.all.ToDictionary(def => def.id, def => new RootSave.CardSave(def.id))); }
+	}
+
+	public class RootSave
+	{
+		// A bool kept in SaveState under its key.
+		public class SavedBool
+		{
+			readonly string key;
+			public SavedBool(string key) { this.key = key; }
+			public bool value
+			{
+				get { return SaveState.GetBool(key); }
+				set { SaveState.Save(key, value); SaveState.Flush(); }
+			}
+		}
+
+		public class CardSave
+		{
+			public readonly SavedBool unlocked, hasSeen;
+			public CardSave(string id)
+			{
+				unlocked = new SavedBool("card_" + id + "_unlocked");
+				hasSeen = new SavedBool("card_" + id + "_seen");
+			}
+		}
+	}
 }
 
 // Characters: the start ones are always unlocked, a score-locked one once unlocked (saved under "character_<type>_unlocked").

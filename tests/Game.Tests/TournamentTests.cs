@@ -23,7 +23,10 @@ public class TournamentTests
 	static Play Events(string data, string saves = null)
 	{
 		var play = new Play(saves);
-		play.Start(new HostOptions { tournaments = data });
+		string settings = Path.GetTempFileName(); // the map's EVENTS button shows only with events enabled
+		File.WriteAllText(settings, "{ValreVo_EventsEnabled:true}");
+		play.Start(new HostOptions { tournaments = data, remoteSettings = settings });
+		File.Delete(settings);
 		play.Type("wait 2");
 		play.Type("click Btn_Play");
 		play.Type("wait 3");
@@ -46,8 +49,9 @@ public class TournamentTests
 	{
 		play.Type("click Weekly Challenge");
 		play.Type("click Btn_Enter");
-		for (int i = 0; i < 150 && !play.Type("state").Contains("state: GameOver"); i++)
+		for (int i = 0; i < 400 && !play.Type("state").Contains("state: GameOver"); i++)
 		{
+			if (GameStateManager.Instance.Lives > 1) GameStateManager.Instance.SetStats(1, GameStateManager.Instance.Score); // the first loss ends the round
 			string screen = play.Type("screen");
 			if (screen.Contains("Btn_Pledge")) play.Type("click Btn_Pledge");
 			if (screen.Contains("Do you want to watch an ad")) play.Type("click Btn_Cancel");
@@ -90,12 +94,12 @@ public class TournamentTests
 	public void LiveTournamentsAreListedFeaturedFirstAndWithNoneTheMessageShows()
 	{
 		using (Play play = Events(Data(Weekly + "}", "{id:'later',title:'Later Cup',startsIn:600,endsIn:3600}",
-			"{id:'fr',title:'France Cup',endsIn:3600,regions:['FR']}", "{id:'special',title:'Real Prize Special',endsIn:60}")))
+			"{id:'fr',title:'France Cup',endsIn:3600,regions:['FR']}", "{id:'special',title:'Real Prize Special',endsIn:3000}")))
 		{
 			string screen = Registered(play);
 			Assert.DoesNotContain("Txt_NoEvents", screen);
 			Assert.True(screen.IndexOf("\"Real Prize Special\"") < screen.IndexOf("\"Weekly Challenge\""));
-			Assert.Contains("Txt_TimeLeft: \"0d / 00:5", screen);
+			Assert.Contains("Txt_TimeLeft: \"0d / 00:4", screen);
 			Assert.DoesNotContain("Later Cup", screen);
 			Assert.DoesNotContain("France Cup", screen);
 		}

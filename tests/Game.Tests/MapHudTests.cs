@@ -1,0 +1,50 @@
+using System.IO;
+using Xunit;
+
+// MapHUD on the map: the shop and no-ads buttons follow the purchases, the EVENTS button the remote settings.
+public class MapHudTests
+{
+	static string Map(Play play, HostOptions options)
+	{
+		play.Start(options);
+		foreach (string c in new[] { "wait 2", "click Btn_Play", "wait 3", "click Btn_Confirm", "wait 3" }) play.Type(c);
+		return play.Type("screen");
+	}
+
+	static string Settings(string json)
+	{
+		string file = Path.GetTempFileName();
+		File.WriteAllText(file, json);
+		return file;
+	}
+
+	[Fact]
+	public void KidsModeWithAdFreeHidesTheShopAndNoAdsButtons()
+	{
+		using (var play = new Play())
+		{
+			string screen = Map(play, new HostOptions());
+			Assert.Contains("Btn_Shop", screen);
+			Assert.Contains("Btn_NoAds", screen);
+			SaveState.Save("isKidsMode", true);
+			SaveState.Save("hasAdFreeMode", true);
+			play.Type("wait 1");
+			screen = play.Type("screen");
+			Assert.DoesNotContain("Btn_Shop", screen);
+			Assert.DoesNotContain("Btn_NoAds", screen);
+		}
+	}
+
+	[Fact]
+	public void TheEventsButtonShowsOnlyWithEventsEnabledAndATournamentServer()
+	{
+		string tournaments = Settings("{tournaments:[]}"), on = Settings("{ValreVo_EventsEnabled:true}"), off = Settings("{ValreVo_EventsEnabled:false}");
+		using (var play = new Play())
+		{
+			Assert.Contains("Btn_Events", Map(play, new HostOptions { tournaments = tournaments, remoteSettings = on }));
+			Assert.DoesNotContain("Btn_Events", Map(play, new HostOptions { tournaments = tournaments, remoteSettings = off }));
+			Assert.DoesNotContain("Btn_Events", Map(play, new HostOptions { remoteSettings = on })); // no server: the client stays home
+		}
+		foreach (string f in new[] { tournaments, on, off }) File.Delete(f);
+	}
+}

@@ -1,0 +1,275 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using BELMEZA.Minigame;
+using UnityEngine;
+using Xunit;
+
+// Issue 5's minigames, each played alone (the debug round) to a win and to a loss through the MinigameManager, as a
+// player types it; then the rules of their helper classes.
+public class Minigames5Tests
+{
+	static MiniGame Game => MinigameManager.Instance.currentMinigame;
+
+	static Play Start(string id)
+	{
+		var play = new Play();
+		play.Start(new HostOptions { debugGame = id });
+		Until(play, () => Playing);
+		return play;
+	}
+
+	static void Until(Play play, Func<bool> done, float seconds = 20f)
+	{
+		for (int i = 0; !done(); i++)
+		{
+			Assert.True(i < seconds * 60f, "timed out");
+			play.Type("wait 0.01");
+		}
+	}
+
+	static bool Playing => Game != null && Game.state == MinigameStates.InPlay;
+
+	static T[] Active<T>() where T : Component => Game.GetComponentsInChildren<T>();
+
+	// Where the game's camera shows an object.
+	static string At(Component c, float dx = 0f, float dy = 0f)
+	{
+		Vector3 s = Game.GetComponentInChildren<TouchCamera>().GetComponent<Camera>().WorldToScreenPoint(c.transform.position);
+		return (s.x + dx) + " " + (s.y + dy);
+	}
+
+	static void Drag(Play play, Component c, string to)
+	{
+		play.Type("press " + At(c));
+		play.Type("move " + to);
+		play.Type("release");
+	}
+
+	// The game ends with that result, its score reaches the interstitial, and the round goes on to the next minigame.
+	static void Ends(Play play, bool won)
+	{
+		string id = Game.def.id;
+		Until(play, () => play.Type("state").Contains("state: Interstitial"));
+		play.Type("wait 0.1");
+		Assert.Contains("Minigame:" + id + (won ? ":Won " : ":Lost 0"), play.Log);
+		Assert.Equal(won ? 3 : 2, GameStateManager.Instance.Lives);
+		int score = int.Parse(Regex.Match(play.Type("screen"), "Txt_LevelScore: \"(\\d+)\"").Groups[1].Value);
+		Assert.True(won ? score > 0 : score == 0);
+		Until(play, () => Playing && Game.def.id == id);
+	}
+
+	static void Check(string id, bool won, Action<Play> player)
+	{
+		using (Play play = Start(id))
+		{
+			Until(play, () => { if (Playing && player != null) player(play); return !Playing; });
+			Ends(play, won);
+		}
+	}
+
+	// Taps every indicator once it can be tapped (early: as soon as it shows).
+	static void TapIndicators(Play play, bool early = false)
+	{
+		foreach (KumbayaIndicator k in Active<KumbayaIndicator>())
+			if (early || k.IsClickable)
+				play.Type("tap " + At(k));
+	}
+
+	static void TapAll<T>(Play play) where T : Component
+	{
+		foreach (T t in Active<T>())
+			play.Type("tap " + At(t));
+	}
+
+	// What wins each game, as the player reads the screen.
+	static readonly Dictionary<string, Action<Play>> Winners = new Dictionary<string, Action<Play>>
+	{
+		["Outdoors/Outdoors_Kumbaya"] = p => TapIndicators(p),
+		["Outdoors/Outdoors_CarolConfusion"] = p => TapIndicators(p),
+		["Rio/Rio_Capoeria"] = p => TapIndicators(p),
+		["Outdoors/Outdoors_Climbing"] = TapAll<ClimbingIndicator>,
+		["Outdoors/Outdoors_Salmon"] = TapAll<Salmon>,
+		["Outdoors/Outdoors_Fire"] = p => p.Type("twist 360"),
+		// The bar's '=' are the safe zone: tilt to put the pointer at its centre.
+		["Outdoors/Outdoors_Marshmallow"] = p =>
+		{
+			string bar = Regex.Match(p.Type("screen"), "Bar: \"([-=|]+)\"").Groups[1].Value;
+			p.Type("tilt " + (Enumerable.Range(0, bar.Length).Where(i => bar[i] != '-').Average() / 20.0 - 0.5) + " 0 -1");
+		},
+		// Hop when the next row's obstacle is under the crosser (its middle: away from a crocodile's head).
+		["Outdoors/Outdoors_River"] = p =>
+		{
+			var game = (MinigameOutdoorsRiver)Game;
+			Transform crosser = Active<RiverPlayer>()[0].transform;
+			RiverObstacle next = game.GetObstacleInRow(Mathf.RoundToInt((crosser.localPosition.y + 3f) / game.HeightPerColumn) + 1);
+			if (next == null || Mathf.Abs(next.transform.position.x - crosser.position.x) < 0.2f)
+				p.Type("tap 540 1500");
+		},
+		["Rio/Rio_Samba"] = p => Array.ForEach(Active<SambaFeather>(), f => Drag(p, f, At(f, 250f))),
+		["Space/Space_CowAbduction"] = p => Array.ForEach(Active<SpaceAbductionCow>(), cow =>
+		{
+			if (cow.State == SpaceAbductionCow.Status.Abducted)
+				Drag(p, cow, "540 500");
+		}),
+		["Space/Space_Extraction"] = p => Array.ForEach(Active<PluckableObject>(), polyp =>
+		{
+			if (!polyp.IsComplete())
+				Drag(p, polyp, At(polyp, 0f, 250f));
+		}),
+		// Each dish (the first is hidden at the lowest difficulty) dragged to point at the next receiver.
+		["Space/Space_Satellite"] = p =>
+		{
+			SatelliteReciever[] chain = Active<SatelliteReciever>();
+			for (int i = 0; i + 1 < chain.Length; i++)
+				if (chain[i].OwningSatellite.gameObject.activeInHierarchy)
+					Drag(p, chain[i].OwningSatellite, At(chain[i + 1]));
+		},
+		["Space/Space_Tea"] = p => p.Type("press " + At(Active<SpaceTeaCharacter>()[0])),
+	};
+
+	// Kumbaya can't be lost: early taps only sound wrong. Carol is lost by them, the river by hopping into the water at
+	// once; the others by doing nothing.
+	[Theory]
+	[InlineData("Outdoors/Outdoors_Kumbaya")]
+	[InlineData("Outdoors/Outdoors_CarolConfusion")]
+	[InlineData("Rio/Rio_Capoeria")]
+	[InlineData("Outdoors/Outdoors_Climbing")]
+	[InlineData("Outdoors/Outdoors_Fire")]
+	[InlineData("Outdoors/Outdoors_Marshmallow")]
+	[InlineData("Outdoors/Outdoors_River")]
+	[InlineData("Outdoors/Outdoors_Salmon")]
+	[InlineData("Rio/Rio_Samba")]
+	[InlineData("Space/Space_CowAbduction")]
+	[InlineData("Space/Space_Extraction")]
+	[InlineData("Space/Space_Satellite")]
+	[InlineData("Space/Space_Tea")]
+	public void WonByItsInputAndLostWithout(string id)
+	{
+		Check(id, true, Winners[id]);
+		Action<Play> wrong = null;
+		if (id.EndsWith("Kumbaya") || id.EndsWith("CarolConfusion"))
+			wrong = p => TapIndicators(p, true);
+		if (id.EndsWith("River"))
+			wrong = p => p.Type("tap 540 1500");
+		Check(id, id.EndsWith("Kumbaya"), wrong);
+	}
+
+	// A round from the world's station on the map: its minigames follow one another (Outdoors and Rio are reached
+	// through a junction, where the safety game plays first).
+	[Theory]
+	[InlineData("Space", "540 1875")]
+	[InlineData("Outdoors", "207 1209")]
+	[InlineData("Rio", "873 1209")]
+	public void AStationsRoundPlaysItsWorldsMinigames(string world, string station)
+	{
+		using (var play = new Play())
+		{
+			play.Start();
+			foreach (string command in new[] { "wait 2", "click Btn_Play", "wait 3", "click Btn_Confirm", "wait 3", "tap " + station })
+				play.Type(command);
+			Until(play, () => play.Type("click Btn_SafetyOK") != "" && play.Type("screen").Contains("Title_" + world + ": "), 40f);
+			play.Type("click Btn_Play");
+			play.Type("wait 3");
+			play.Type("click Btn_Pledge");
+			for (int i = 0; i < 2; i++)
+			{
+				Until(play, () => Playing);
+				string id = Game.def.id;
+				Assert.StartsWith(world + "/", id);
+				Winners.TryGetValue(id, out Action<Play> player);
+				Until(play, () => { if (Playing && player != null) player(play); return play.Type("state").Contains("state: Interstitial"); });
+				Assert.Contains("Minigame:" + id + (player != null ? ":Won" : ":"), play.Log);
+			}
+		}
+	}
+
+	// An empty scene with the minigames' camera.
+	static TouchCamera Stage()
+	{
+		StandIn.RegisterScene("Stage", () => { });
+		StandIn.LoadNow("Stage");
+		var cam = new GameObject("Camera", typeof(Camera));
+		cam.GetComponent<Camera>().orthographic = true;
+		cam.transform.position = new Vector3(0f, 0f, -10f);
+		return cam.AddComponent<TouchCamera>();
+	}
+
+	[Fact]
+	public void AnIndicatorIsTappedOnlyInTheWindowAfterItsRingCloses()
+	{
+		using (var play = new Play())
+		{
+			var k = new GameObject("Ring", typeof(CircleCollider2D)).AddComponent<KumbayaIndicator>();
+			k.touchCamera = Stage();
+			string result = null;
+			k.OnSuccessDelegate += _ => result = "success";
+			k.OnFailDelegate += _ => result = "fail";
+			k.OnTimedOutDelegate += _ => result = "timed out";
+			foreach (var (tapAt, expected) in new[] { (0.5f, "fail"), (1.2f, "success"), (2f, "timed out") })
+			{
+				k.Show(1f, 0.3f, 0.1f);
+				play.Type("wait " + tapAt);
+				play.Type("tap 540 960");
+				Assert.Equal(expected, result);
+				Assert.False(k.gameObject.activeSelf);
+			}
+		}
+	}
+
+	// A drag on a dish reaches its receiver through the dish's DragEventListener and turns the dish to the finger;
+	// power passes on only along a dish aimed at the next receiver.
+	[Fact]
+	public void ADraggedDishPowersTheNextReceiverOnceAimedAtIt()
+	{
+		using (var play = new Play())
+		{
+			Stage();
+			var b = new GameObject("B", typeof(SatelliteReciever)).GetComponent<SatelliteReciever>();
+			var a = new GameObject("A");
+			a.SetActive(false);
+			var dish = new GameObject("Dish", typeof(CircleCollider2D), typeof(DragEventListener));
+			dish.transform.SetParent(a.transform);
+			dish.transform.rotation = Quaternion.Euler(0f, 0f, 90f);
+			a.transform.position = new Vector3(-1f, 0f, 0f);
+			b.transform.position = new Vector3(1f, 0f, 0f);
+			b.Set("poweredLight", new GameObject("LightB"));
+			var receiver = a.AddComponent<SatelliteReciever>().Set("owningSatellite", dish.transform).Set("next", b).Set("poweredLight", new GameObject("LightA"));
+			a.SetActive(true);
+			receiver.Powered = true;
+			play.Type("wait 0.1");
+			Assert.False(b.Powered);
+			play.Type("press 540 1500");
+			play.Type("move 900 960");
+			play.Type("release");
+			Assert.False(b.Powered);
+			play.Type("press 348 960");
+			play.Type("move 732 960");
+			play.Type("release");
+			Assert.True(b.Powered && receiver.IsComplete() && b.IsComplete());
+		}
+	}
+
+	// The crocodile faces the way it swims: its body carries, its head bites.
+	[Fact]
+	public void TheCrocodileCarriesOnItsBodyAndBitesWithItsHead()
+	{
+		using (new Play())
+		{
+			Stage();
+			var croc = new GameObject("Croc", typeof(BoxCollider2D));
+			croc.GetComponent<BoxCollider2D>().size = new Vector2(2.4f, 0.8f);
+			var head = new GameObject("Head", typeof(BoxCollider2D));
+			head.transform.SetParent(croc.transform);
+			head.transform.localPosition = new Vector3(0.9f, 0f, 0f);
+			head.GetComponent<BoxCollider2D>().size = new Vector2(0.6f, 0.8f);
+			var obstacle = croc.AddComponent<RiverObstacle>().Set("head", head.GetComponent<Collider2D>());
+			obstacle.SetTargetAtTime(new GameObject("River").AddComponent<MinigameOutdoorsRiver>(), 0, 0f, 0f, -1f);
+			Vector3 back = new Vector3(0.9f, 0f, 0f), front = new Vector3(-0.9f, 0f, 0f);
+			Assert.True(obstacle.Carries(back) && !obstacle.Bites(back));
+			Assert.True(obstacle.Bites(front));
+			Assert.False(obstacle.Carries(new Vector3(1.5f, 0f, 0f)));
+		}
+	}
+}
