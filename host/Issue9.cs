@@ -43,8 +43,10 @@ public static class Issue9
 	// Web requests are answered in real time: runs frames until every request sent (and any it leads to) is answered.
 	public static void Settle()
 	{
-		while (UnityWebRequest.InFlight > 0)
+		// An answer may lead to the next request a few frames later: settled once half a second passes with none.
+		for (int idle = 0; Server != null && idle < 30; idle++)
 		{
+			if (UnityWebRequest.InFlight > 0) idle = 0;
 			while (UnityWebRequest.InFlight > 0) Thread.Sleep(1);
 			StandIn.Frame();
 		}

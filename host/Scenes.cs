@@ -15,6 +15,7 @@ public static class Scenes
 		GameScenes.Register();
 		Minigames.Register();
 		Minigames4.Register();
+		Minigames5.Register();
 		Minigames6.Register();
 		StandIn.RegisterScene("Overworld", Overworld.Build);
 		StandIn.RegisterScene("Shop", () => { });
