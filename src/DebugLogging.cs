@@ -26,25 +26,15 @@ public class DebugLogging
 
 	public void Log(string _message)
 	{
-		if (debugType == DebugTypes.None)
-			return;
-
-		if(prefix != null)
-			_message = prefix + _message;
-
-		switch (debugType)
-		{
-			case DebugTypes.OnScreen:
-				DebugConsole.Log(_message);
-				break;
-
-			case DebugTypes.Console:
-				Debug.Log(_message);
-				break;
-		}
+		Write(_message, DebugConsole.Log, Debug.Log);
 	}
 
 	public void LogWarning(string _message)
+	{
+		Write(_message, DebugConsole.LogWarning, Debug.LogWarning);
+	}
+
+	private void Write(string _message, System.Action<string> onScreen, System.Action<object> console)
 	{
 		if (debugType == DebugTypes.None)
 			return;
@@ -52,16 +42,10 @@ public class DebugLogging
 		if(prefix != null)
 			_message = prefix + _message;
 
-		switch (debugType)
-		{
-			case DebugTypes.OnScreen:
-				DebugConsole.LogWarning(_message);
-				break;
-
-			case DebugTypes.Console:
-				Debug.LogWarning(_message);
-				break;
-		}
+		if (debugType == DebugTypes.OnScreen)
+			onScreen(_message);
+		else if (debugType == DebugTypes.Console)
+			console(_message);
 	}
 
 	public void LogError(string _message)
