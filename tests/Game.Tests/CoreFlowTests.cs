@@ -268,6 +268,23 @@ public class CoreFlowTests
 	}
 
 	[Fact]
+	public void ARoundsStarsAreSavedForItsStationAndThreeWinItsShield()
+	{
+		using (Play play = Debug("Winter/Winter_Pole"))
+		{
+			MinigameManager.Instance.StartRound(new RoundStartParams { roundType = RoundType.Normal, minigameType = MinigameType.Extreme });
+			GameStateManager.Instance.AddScore(350);
+			new MinigameRoundResults(GameStateManager.Instance, MinigameManager.Instance).Save();
+			Assert.Equal(2, Unlockables.station.GetStarsHighscore(StationType.Extreme));
+			Assert.Equal(0, StationUnlockables.GetTotalShieldCount());
+			GameStateManager.Instance.AddScore(300);
+			new MinigameRoundResults(GameStateManager.Instance, MinigameManager.Instance).Save();
+			Assert.Equal(3, Unlockables.station.GetStarsHighscore(StationType.Extreme));
+			Assert.Equal(1, StationUnlockables.GetTotalShieldCount());
+		}
+	}
+
+	[Fact]
 	public void TheDebugRoundPlaysTheChosenMinigameAlone()
 	{
 		using (Play play = Debug("Rio/Rio_Maracas"))

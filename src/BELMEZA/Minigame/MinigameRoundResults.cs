@@ -56,6 +56,10 @@ namespace BELMEZA.Minigame
 				SaveState.Save(SaveState.ToStationKey(station, "stars"), numStars);
 				Observers.game.Dispatch(new GameObserver.StationStarHighscore() { station = station, numStars = numStars, numStarsPrev = numStarsPrev });
 			}
+			// A round with all three stars wins the station's shield (1: newly won; the map shows it, then keeps it as 2).
+			string shieldKey = SaveState.ToStationKey(station, "shieldActive");
+			if (numStars == starScores.Length && station != StationType.Hatches && SaveState.GetInt(shieldKey) == 0)
+				SaveState.Save(shieldKey, 1);
 			SaveState.Flush();
 
 			// A score past a locked character's unlock score unlocks it (shown on the game-over screen).
