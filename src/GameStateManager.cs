@@ -628,13 +628,9 @@ public class GameStateManager : MonoBehaviour
 		});
 	}
 
-	public void RestartGame( bool _hasExtraLives = false, bool fromGameOverScreen = false ) {
+	public void RestartGame( bool _hasExtraLives = false ) {
 
-		// A replay paid for from the game-over screen keeps the score multiplier it raised.
-		float scoreMultiplier = ScoreMultiplier;
 		ResetStats();
-		if (fromGameOverScreen)
-			ScoreMultiplier = scoreMultiplier;
 		// Minigame wants to play again
 
 		// If player had extra life from a past result, add it now
