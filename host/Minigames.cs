@@ -203,16 +203,5 @@ public static class Minigames
 	internal static Slider Bar(Transform parent, string name) => Scenes.UI(parent, name, typeof(Slider)).GetComponent<Slider>();
 
 	// The inspector's job: a serialized field, private or inherited, set by name.
-	internal static void Set(object target, string field, object value)
-	{
-		for (Type t = target.GetType(); t != null; t = t.BaseType)
-		{
-			FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-			if (f == null)
-				continue;
-			f.SetValue(target, value);
-			return;
-		}
-		throw new MissingFieldException(target.GetType().Name, field);
-	}
+	internal static void Set(object target, string field, object value) => GameScenes.SetField(target, field, value);
 }

@@ -313,6 +313,8 @@ namespace UnityEngine
         public Transform GetChild(int index) => children[index];
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
         public void DetachChildren() { foreach (Transform c in children.ToArray()) c.SetParent(null); }
+        // Leaves the parent without moving scenes or sending activation messages (the object is being destroyed).
+        internal void Detach() { parentValue?.children.Remove(this); parentValue = null; }
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
@@ -631,7 +633,7 @@ namespace UnityEngine
             {
                 foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
                 foreach (Component c in go.components.ToArray().Reverse()) DestroyComponent(c, true);
-                go.transform.SetParentRaw(null);
+                go.transform.Detach();
                 go.MoveToScene(null);
                 go.destroyed = true;
             }
@@ -706,15 +708,6 @@ namespace UnityEngine
             Input.Reset();
             SceneManager.Reset();
             Resources.cache.Clear();
-        }
-    }
-
-    static class TransformRaw
-    {
-        internal static void SetParentRaw(this Transform t, Transform p)
-        {
-            t.parent?.children.Remove(t);
-            typeof(Transform).GetField("parentValue", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(t, p);
         }
     }
 

@@ -129,8 +129,7 @@ public class MinigameManager : GameStateObject
 	/// </summary>
 	public void StartRound(RoundStartParams startParams)
 	{
-		if (currentMinigame)
-			EndMinigame();
+		EndMinigame();
 		roundParams = startParams;
 		roundType = startParams.roundType;
 		minigameType = startParams.minigameType;
@@ -192,6 +191,8 @@ public class MinigameManager : GameStateObject
 
 	public void TryLoadNextMinigameAsync()
 	{
+		if (nextMinigame != null) // already loading since the last minigame started
+			return;
 		if (ShouldRefreshMinigameList())
 			RefreshMinigameList();
 		LoadNextMinigame();
@@ -214,8 +215,7 @@ public class MinigameManager : GameStateObject
 		Observers.game.Dispatch(new GameObserver.RoundComplete() { results = results });
 		if (results.roundType == RoundType.Tournament)
 			ValreVoManager.GameHasFinished(results.baseScore + results.safetyBonus);
-		if (currentMinigame)
-			EndMinigame();
+		EndMinigame();
 	}
 
 	// Pause callback
