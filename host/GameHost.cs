@@ -56,9 +56,9 @@ public static class GameHost
 		AndroidStandIn.Permitted = false;
 		AndroidStandIn.Country = options.country;
 		Application.persistentDataPath = options.dataPath;
-		Issue7.Start(options);
+		OutsideServices.Start(options);
 		if (Observers.instance == null) new GameObject("Observers").AddComponent<Observers>(); // a new program's event hubs
-		Issue9.Start(options.tournaments);
+		Tournaments.Start(options.tournaments);
 		Scenes.Register();
 		if (options.debugGame != null)
 		{
@@ -79,7 +79,7 @@ public static class GameHost
 		Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f);
 		switch (w[0])
 		{
-			case "wait": StandIn.Run(w.Length > 1 ? Num(w[1]) : 1f); Issue9.Settle(); break;
+			case "wait": StandIn.Run(w.Length > 1 ? Num(w[1]) : 1f); Tournaments.Settle(); break;
 			case "tap":
 				StandIn.Press(w.Length > 2 ? new Vector2(Num(w[1]), Num(w[2])) : centre);
 				StandIn.Frame();
@@ -97,14 +97,14 @@ public static class GameHost
 				StandIn.Release();
 				StandIn.Frame();
 				break;
-			case "twist": Minigames5.Twist(Num(w[1])); break;
+			case "twist": Twist(Num(w[1])); break;
 			case "tilt": StandIn.Tilt(new Vector3(Num(w[1]), Num(w[2]), w.Length > 3 ? Num(w[3]) : -1f)); StandIn.Frame(); break;
 			case "click":
 				Button button = UnityEngine.Object.FindObjectsOfType<Button>().FirstOrDefault(b => (b.name == w[1] || b.GetComponentInChildren<Text>()?.text == line.Trim().Substring(5).Trim()) && b.isActiveAndEnabled && b.interactable);
 				if (button == null) output.WriteLine("no active button named " + w[1]);
 				else { button.onClick.Invoke(); StandIn.Frame(); }
 				break;
-			case "type": Issue9.Type(w, output); break;
+			case "type": Type(w, output); break;
 			case "key": StandIn.Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true)); StandIn.Frame(); break;
 			case "screen": output.Write(Screenshot()); break;
 			case "state": output.WriteLine(State()); break;
@@ -115,6 +115,52 @@ public static class GameHost
 	}
 
 	static float Num(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+	// `type NAME TEXT`: the player types TEXT into the text field NAME.
+	static void Type(string[] w, TextWriter output)
+	{
+		Text field = UnityEngine.Object.FindObjectsOfType<Text>().FirstOrDefault(t => t.name == w[1] && t.isActiveAndEnabled);
+		if (field == null) output.WriteLine("no active text named " + w[1]);
+		else field.text = string.Join(" ", w.Skip(2));
+	}
+
+	// The `twist DEGREES` command: two fingers 400 px apart about the screen's centre turn by DEGREES (counter-clockwise
+	// when positive), 10 degrees a frame, then lift.
+	static void Twist(float degrees)
+	{
+		Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f), a0 = Vector2.zero, a1 = Vector2.zero;
+		int steps = Mathf.Max(1, Mathf.CeilToInt(Mathf.Abs(degrees) / 10f));
+		for (int i = 0; i <= steps; i++)
+		{
+			float a = degrees * i / steps * Mathf.Deg2Rad;
+			Vector2 d = new Vector2(Mathf.Cos(a), Mathf.Sin(a)) * 200f;
+			Vector2 p0 = centre - d, p1 = centre + d;
+			TouchPhase phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved;
+			StandIn.Touches(new[] {
+				new Touch { fingerId = 0, position = p0, deltaPosition = i == 0 ? Vector2.zero : p0 - a0, phase = phase },
+				new Touch { fingerId = 1, position = p1, deltaPosition = i == 0 ? Vector2.zero : p1 - a1, phase = phase } });
+			StandIn.Frame();
+			a0 = p0;
+			a1 = p1;
+		}
+		StandIn.Touches(new Touch[0]);
+		StandIn.Frame();
+	}
+
+	// For the screen command: where to touch an object with a 2D collider (" @x y"), through the first camera, a
+	// minigame's TouchCamera (it may move), then the main one, whose view holds it; "" otherwise.
+	static string TapPoint(Transform t)
+	{
+		if (t.GetComponent<Collider2D>() == null) return "";
+		Camera main = Camera.main;
+		foreach (Camera cam in new[] { UnityEngine.Object.FindObjectOfType<TouchCamera>()?.GetComponent<Camera>(), main }.Concat(UnityEngine.Object.FindObjectsOfType<Camera>()))
+		{
+			Vector3 v = cam ? cam.WorldToViewportPoint(t.position) : Vector3.zero;
+			if (cam && cam.isActiveAndEnabled && cam.orthographic && v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f)
+				return " @" + Mathf.RoundToInt(v.x * Screen.width) + " " + Mathf.RoundToInt(v.y * Screen.height);
+		}
+		return "";
+	}
 
 	public static string State()
 	{
@@ -156,7 +202,7 @@ public static class GameHost
 		if (t.GetComponent<SpriteRenderer>() != null) sb.Append(" (sprite ").Append(t.GetComponent<SpriteRenderer>().sprite?.name).Append(')');
 		Animator animator = t.GetComponent<Animator>();
 		if (animator != null && animator.enabled) sb.Append(" <").Append(animator.CurrentStateName).Append('>');
-		sb.Append(Minigames4.TapPoint(t));
+		sb.Append(TapPoint(t));
 		sb.AppendLine();
 		foreach (Transform child in t) Describe(child, depth + 1, sb);
 	}

@@ -1,4 +1,4 @@
-// The map HUD's MapHUD component joined to the map: issue 7's shop and no-ads buttons, issue 9's EVENTS button, the
+// The map HUD's MapHUD component joined to the map: the shop and no-ads buttons, the EVENTS button, the
 // free-tokens (offerwall) button with its Show/Hide animator and the NEW tags of the achievements and cards; MapHUD.Init
 // runs as the scene loads, before the HUD first shows.
 using UnityEngine;

@@ -208,7 +208,7 @@ public static class Overworld
 
 		panels.panels = new[] {
 			PanelOf(hud, PanelID.MapHUD), PanelOf(inventory, PanelID.Inventory), popupsPanel,
-			PanelOf(Page(canvas, "Settings", true), PanelID.Settings), PanelOf(Issue7.Shop(Page(canvas, "Shop", true), hud, currency), PanelID.Shop),
+			PanelOf(Page(canvas, "Settings", true), PanelID.Settings), PanelOf(OutsideServices.Shop(Page(canvas, "Shop", true), hud, currency), PanelID.Shop),
 			PanelOf(minigamePopup.gameObject, PanelID.MinigamePopup),
 		};
 		controller.popupController = popups;
@@ -216,8 +216,8 @@ public static class Overworld
 		controller.dotdPopup = dotdPopup;
 		controller.trainSafetyUI = safetyUI;
 		controller.uiCurrency = currency;
-		Issue9.Build(canvas, hud, panels);
-		Issue8.BuildMap(canvas, controller, panels);
+		Tournaments.Build(canvas, hud, panels);
+		MapPanels.BuildMap(canvas, controller, panels);
 		MapHudHost.Build(hud.transform);
 	}
 

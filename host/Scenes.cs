@@ -11,12 +11,12 @@ public static class Scenes
 	public static void Register()
 	{
 		StandIn.RegisterScene(Boot, BuildBoot);
-		Issue8.Register();
+		MapPanels.Register();
 		GameScenes.Register();
 		Minigames.Register();
-		Minigames4.Register();
-		Minigames5.Register();
-		Minigames6.Register();
+		ExtremeMedievalTrainMinigames.Register();
+		OutdoorsRioSpaceMinigames.Register();
+		TrackWaterWinterMinigames.Register();
 		StandIn.RegisterScene("Overworld", Overworld.Build);
 		StandIn.RegisterScene("Shop", () => { });
 	}

@@ -9,7 +9,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 10: each small component placed as a scene or prefab would place it (fields set, then the object
+// Each small component placed as a scene or prefab would place it (fields set, then the object
 // activated), frames run, the effect checked.
 public class ComponentTests : IDisposable
 {

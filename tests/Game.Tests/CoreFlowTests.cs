@@ -4,7 +4,7 @@ using BELMEZA.Minigame;
 using UnityEngine;
 using Xunit;
 
-// The core game flow (issue 3), played through the host's commands.
+// The core game flow, played through the host's commands.
 public class CoreFlowTests
 {
 	// Runs frames until the state line says `what`, at most `seconds`.

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The map (issue 3 jobs 2 and 8), played through the host's commands; stations are tapped where Overworld.cs says.
+// The map, played through the host's commands; stations are tapped where Overworld.cs says.
 public class OverworldTests
 {
 	static Play ToMap()

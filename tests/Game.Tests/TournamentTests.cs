@@ -7,7 +7,7 @@ using Newtonsoft.Json.Linq;
 using Xunit;
 using Crypto = ValreVoEncryption.Crypto;
 
-// The tournaments (issue 9) against the stand-in tournament server: each test has a server of its own (its own data file).
+// The tournaments against the stand-in tournament server: each test has a server of its own (its own data file).
 public class TournamentTests
 {
 	const string Weekly = "{id:'weekly',title:'Weekly Challenge',subtitle:'Every world',endsIn:3600,attempts:3,prizes:[{title:'First place',rankFrom:1,rankTo:1},{title:'Second place',rankFrom:2,rankTo:2}]";
@@ -154,7 +154,7 @@ public class TournamentTests
 		{
 			Registered(play);
 			PlayedRound(play);
-			Issue9.Server.End("weekly");
+			Tournaments.Server.End("weekly");
 			string tokens = play.Type("state").Split(", tokens: ")[1].Split(',')[0];
 			play.Type("click Btn_LeaderboardClose");
 			play.Type("wait 1");

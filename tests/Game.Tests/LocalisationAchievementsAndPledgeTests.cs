@@ -5,8 +5,8 @@ using BELMEZA.Minigame;
 using UnityEngine;
 using Xunit;
 
-// Localisation, achievements, characters and the pledge popups (issue 8), played through the host's commands.
-public class Issue8Tests
+// Localisation, achievements, characters and the pledge popups, played through the host's commands.
+public class LocalisationAchievementsAndPledgeTests
 {
 	static string NewData() => Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 

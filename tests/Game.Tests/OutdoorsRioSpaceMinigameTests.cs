@@ -6,9 +6,9 @@ using BELMEZA.Minigame;
 using UnityEngine;
 using Xunit;
 
-// Issue 5's minigames, each played alone (the debug round) to a win and to a loss through the MinigameManager, as a
+// The Outdoors, Rio and Space minigames, each played alone (the debug round) to a win and to a loss through the MinigameManager, as a
 // player types it; then the rules of their helper classes.
-public class Minigames5Tests
+public class OutdoorsRioSpaceMinigameTests
 {
 	static MiniGame Game => MinigameManager.Instance.currentMinigame;
 

@@ -8,7 +8,7 @@ using BELMEZA.Utility;
 using UnityEngine;
 using static Minigames;
 
-public static class Minigames6
+public static class TrackWaterWinterMinigames
 {
 	public static void Register()
 	{

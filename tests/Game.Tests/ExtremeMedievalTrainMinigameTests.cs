@@ -6,9 +6,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Issue 4's minigames, each played alone (the debug round) to a win and to a loss through the host's commands, looking
+// The Extreme, Medieval, Train-safety and wheel minigames, each played alone (the debug round) to a win and to a loss through the host's commands, looking
 // at the screen as a player does; then the rules the helper classes keep.
-public class Minigames4Tests
+public class ExtremeMedievalTrainMinigameTests
 {
 	static MinigameManager Manager => MinigameManager.Instance;
 	static MiniGame Game => Manager.currentMinigame;

@@ -1,7 +1,7 @@
-// The prefabs of issue 5's minigames (Outdoors, Rio, Space and the tap-indicator games), built as Minigames.cs builds
+// The prefabs of the Outdoors, Rio and Space minigames (the tap-indicator games among them), built as Minigames.cs builds
 // the others. Each game's camera (its TouchCamera: orthographic, size 5, at the root's origin; Climbing's starts 3.5
 // up and climbs) maps world (x, y) to screen (540 + 192 x, 960 + 192 y); `screen` shows a tappable object's point after '@'
-// (Minigames4.TapPoint, through that camera).
+// (GameHost.TapPoint, through that camera).
 // Fixed spots: Kumbaya/Carol indicators at 180 720, 540 720, 900 720; the Capoeira ring at 540 720; the satellite
 // receivers at 194 288, 886 672, 194 1056, 886 1440 (each dish on its receiver); the river's near bank at 540 134.
 using System;
@@ -13,7 +13,7 @@ using SVGImporter;
 using UnityEngine;
 using static Minigames;
 
-public static class Minigames5
+public static class OutdoorsRioSpaceMinigames
 {
 	public static void Register()
 	{
@@ -296,28 +296,5 @@ public static class Minigames5
 		Set(g, "spawnLocs", locs);
 		Set(g, "TotalGameTime", new ScaledFloat(6f, 5f));
 		Set(g, "touchCamera", Cam(g));
-	}
-
-	// The `twist DEGREES` command: two fingers 400 px apart about the screen's centre turn by DEGREES (counter-clockwise
-	// when positive), 10 degrees a frame, then lift.
-	public static void Twist(float degrees)
-	{
-		Vector2 centre = new Vector2(Screen.width / 2f, Screen.height / 2f), a0 = Vector2.zero, a1 = Vector2.zero;
-		int steps = Mathf.Max(1, Mathf.CeilToInt(Mathf.Abs(degrees) / 10f));
-		for (int i = 0; i <= steps; i++)
-		{
-			float a = degrees * i / steps * Mathf.Deg2Rad;
-			Vector2 d = new Vector2(Mathf.Cos(a), Mathf.Sin(a)) * 200f;
-			Vector2 p0 = centre - d, p1 = centre + d;
-			TouchPhase phase = i == 0 ? TouchPhase.Began : TouchPhase.Moved;
-			StandIn.Touches(new[] {
-				new Touch { fingerId = 0, position = p0, deltaPosition = i == 0 ? Vector2.zero : p0 - a0, phase = phase },
-				new Touch { fingerId = 1, position = p1, deltaPosition = i == 0 ? Vector2.zero : p1 - a1, phase = phase } });
-			StandIn.Frame();
-			a0 = p0;
-			a1 = p1;
-		}
-		StandIn.Touches(new Touch[0]);
-		StandIn.Frame();
 	}
 }

@@ -1,4 +1,4 @@
-// The prefabs of issue 4's minigames (Resources "Minigames/<id>"), built with host/Minigames.cs's helpers as the first twelve:
+// The prefabs of the Extreme, Medieval, Train-safety and wheel minigames (Resources "Minigames/<id>"), built with host/Minigames.cs's helpers as the first twelve:
 // the root holds the minigame, a hidden title ends the intro through its relay, outro objects end the outro through
 // theirs. Wheels, limbs, beans and bugs are 2D colliders the pointer picks (world units: the screen is 10 high).
 // The Train games carry a camera of their own, since on the map they are played under the map's camera.
@@ -11,7 +11,7 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using static Minigames;
 
-public static class Minigames4
+public static class ExtremeMedievalTrainMinigames
 {
 	public static void Register()
 	{
@@ -29,21 +29,6 @@ public static class Minigames4
 		Add<MiniGameTrainForcing>("Train/Train_Forcing", "Pull your limbs in!", Forcing);
 		Add<MinigameTrainSafetyStayingBehind>("Train/Train_StayingBehind", "Stay behind the line!", StayingBehind);
 		Add<MinigameInsectoidMash>("Space/Space_InsectoidMash", "Pull the bugs off!", InsectoidMash);
-	}
-
-	// For the screen command: where to touch an object with a 2D collider (" @x y"), through the first camera, a
-	// minigame's TouchCamera (it may move), then the main one, whose view holds it; "" otherwise.
-	public static string TapPoint(Transform t)
-	{
-		if (t.GetComponent<Collider2D>() == null) return "";
-		Camera main = Camera.main;
-		foreach (Camera cam in new[] { UnityEngine.Object.FindObjectOfType<TouchCamera>()?.GetComponent<Camera>(), main }.Concat(UnityEngine.Object.FindObjectsOfType<Camera>()))
-		{
-			Vector3 v = cam ? cam.WorldToViewportPoint(t.position) : Vector3.zero;
-			if (cam && cam.isActiveAndEnabled && cam.orthographic && v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f)
-				return " @" + Mathf.RoundToInt(v.x * Screen.width) + " " + Mathf.RoundToInt(v.y * Screen.height);
-		}
-		return "";
 	}
 
 	static void Parachute(MiniGameExtremeParachute game)

@@ -1,4 +1,4 @@
-// Issue 8's builders: the labels' localisation, the map's settings (languages, region, videos, website), logo,
+// The map's panels: the labels' localisation, the map's settings (languages, region, videos, website), logo,
 // achievements list, characters and pledge popups, and the Pledging scene's allegiance popup. Map characters are
 // tapped (fully zoomed out) at: Hapless 74 1459, Clumsy 1006 1459, Reckless 74 960, Careless 1006 960,
 // Oblivious 74 461, Daredevil 1006 461.
@@ -10,7 +10,7 @@ using SVGImporter;
 using UnityEngine;
 using UnityEngine.UI;
 
-public static class Issue8
+public static class MapPanels
 {
 	static readonly string[] LanguageNames = { "English", "日本語", "한국어", "Español", "Português" };
 

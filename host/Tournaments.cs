@@ -11,7 +11,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 
-public static class Issue9
+public static class Tournaments
 {
 	public static TournamentServer Server { get; private set; }
 	static string serverFile;
@@ -50,14 +50,6 @@ public static class Issue9
 			while (UnityWebRequest.InFlight > 0) Thread.Sleep(1);
 			StandIn.Frame();
 		}
-	}
-
-	// `type NAME TEXT`: the player types TEXT into the text field NAME.
-	public static void Type(string[] w, TextWriter output)
-	{
-		Text field = UnityEngine.Object.FindObjectsOfType<Text>().FirstOrDefault(t => t.name == w[1] && t.isActiveAndEnabled);
-		if (field == null) output.WriteLine("no active text named " + w[1]);
-		else field.text = string.Join(" ", w.Skip(2));
 	}
 
 	// Returns the HUD's EVENTS button (MapHUD's eventsButton).

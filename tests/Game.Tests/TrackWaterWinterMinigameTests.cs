@@ -5,9 +5,9 @@ using BELMEZA.Minigame;
 using UnityEngine;
 using Xunit;
 
-// Issue 6: the Track, Water and Winter minigames, Falling Stars and Yeti Waxing, each played alone in the debug round
+// The Track, Water and Winter minigames, Falling Stars and Yeti Waxing, each played alone in the debug round
 // (a win, then a loss) through the host's commands, reading the screen as a player would.
-public class MinigamesIIITests
+public class TrackWaterWinterMinigameTests
 {
 	static MiniGame Current => MinigameManager.Instance.currentMinigame;
 

@@ -6,7 +6,7 @@ using UnityEngine.Events;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
 
-public static class Issue7
+public static class OutsideServices
 {
 	// At the program's start: the remote settings file (none: no settings) and whether the ad network has ads.
 	public static void Start(HostOptions options)

@@ -5,9 +5,9 @@ using BELMEZA.Minigame;
 using UnityEngine;
 using Xunit;
 
-// Issue 7: ads, shop and purchases, analytics, remote settings, cross promotion, played through the host's commands.
+// Ads, shop and purchases, analytics, remote settings, cross promotion, played through the host's commands.
 // The store answers every purchase unpaid; paid flags are set only here, in test code.
-public class Issue7Tests
+public class AdsShopAndPromoTests
 {
 	static GameStateManager Gsm => GameStateManager.Instance;
 
