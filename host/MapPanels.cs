@@ -1,10 +1,9 @@
-// The map's panels: the labels' localisation, the map's settings (languages, region, videos, website), logo,
+// The map's panels: the settings (languages, videos, website), logo,
 // achievements list, characters and pledge popups, and the Pledging scene's allegiance popup. Map characters are
 // tapped (fully zoomed out) at: Hapless 74 1459, Clumsy 1006 1459, Reckless 74 960, Careless 1006 960,
 // Oblivious 74 461, Daredevil 1006 461.
 using System;
 using System.Linq;
-using System.Reflection;
 using BELMEZA.Minigame;
 using SVGImporter;
 using UnityEngine;
@@ -14,65 +13,25 @@ public static class MapPanels
 {
 	static readonly string[] LanguageNames = { "English", "日本語", "한국어", "Español", "Português" };
 
-	// From Scenes.Register, as the program starts: fresh event hubs (the old ones went with the last run's objects) and
-	// an unresolved region; the prefabs the map and its popups load.
+	// From Scenes.Register: the prefabs the map and its popups load.
 	public static void Register()
 	{
-		if (!Observers.instance)
-			new GameObject("Observers").AddComponent<Observers>();
-		typeof(RegionDetect).GetField("currentRegion", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, RegionDetect.Regions.Unknown);
 		foreach (PledgeCharacterType c in Enum.GetValues(typeof(PledgeCharacterType)))
 		{
 			StandIn.RegisterPrefab("PledgeCharacters/" + c, () => new GameObject(c.ToString(), typeof(SVGRenderer)));
 			StandIn.RegisterPrefab("PledgeCharacters/portrait_" + c, () => new GameObject("Portrait_" + c, typeof(SVGRenderer)));
 		}
-		StandIn.RegisterPrefab("Map/NewTag", () => Loc(Scenes.Label(null, "NewTag", "NEW")).gameObject);
+		StandIn.RegisterPrefab("Map/NewTag", () => Scenes.Loc(Scenes.Label(null, "NewTag", "NEW")).gameObject);
 		StandIn.RegisterPrefab("UI/AchievementListItem", () =>
 		{
 			GameObject item = Scenes.UI(null, "AchievementListItem");
 			var ui = item.AddComponent<AchievementsItemUI>();
-			ui.Set("title", Loc(Scenes.Label(item.transform, "Txt_Title", ""))).Set("progressText", Scenes.Label(item.transform, "Txt_Progress", ""))
-				.Set("completeMark", Loc(Scenes.Label(item.transform, "Txt_Done", "DONE")).gameObject)
+			ui.Set("title", Scenes.Loc(Scenes.Label(item.transform, "Txt_Title", ""))).Set("progressText", Scenes.Label(item.transform, "Txt_Progress", ""))
+				.Set("completeMark", Scenes.Loc(Scenes.Label(item.transform, "Txt_Done", "DONE")).gameObject)
 				.Set("claimButton", Scenes.Button(item.transform, "Btn_Claim", "CLAIM", ui.ClaimPressed))
-				.Set("claimedMark", Loc(Scenes.Label(item.transform, "Txt_Claimed", "CLAIMED")).gameObject);
+				.Set("claimedMark", Scenes.Loc(Scenes.Label(item.transform, "Txt_Claimed", "CLAIMED")).gameObject);
 			return item;
 		});
-	}
-
-	// A label that follows the language: its text is its locale id (the tables match UI rows by their English text).
-	static Text Loc(Text label, string id = null)
-	{
-		(label.GetComponent<LocaleTextUI>() ?? label.gameObject.AddComponent<LocaleTextUI>()).Set("localeId", id ?? label.text);
-		return label;
-	}
-
-	// Localises every label under root whose text the tables hold (popup windows excepted: their code sets their texts).
-	public static void Localise(Transform root)
-	{
-		if (LocManager.Instance == null) return;
-		foreach (Text label in root.GetComponentsInChildren<Text>(true))
-		{
-			string s;
-			if (label.GetComponentInParent<PopupWindowContainer>() == null && label.GetComponent<LocaleTextUI>() == null && LocManager.Instance.Get(label.text, out s))
-				Loc(label);
-		}
-	}
-
-	static GameObject Page(Transform canvas, string name)
-	{
-		GameObject go = Scenes.UI(canvas, name, typeof(Image), typeof(DisableMapControls));
-		var rt = (RectTransform)go.transform;
-		rt.position = new Vector3(540f, 960f, 0f);
-		rt.sizeDelta = new Vector2(1080f, 1920f);
-		go.SetActive(false);
-		return go;
-	}
-
-	static Panel PanelOf(GameObject go, PanelID id)
-	{
-		Panel panel = go.AddComponent<Panel>();
-		panel.id = id;
-		return panel;
 	}
 
 	// From the end of Overworld.BuildUI.
@@ -98,7 +57,6 @@ public static class MapPanels
 			int lang = i;
 			Scenes.Button(settings, "Btn_Lang_" + (LocManager.Languages)i, LanguageNames[i], () => language.SetLanguage(lang));
 		}
-		language.Set("regionText", Loc(Scenes.Label(settings, "Txt_Region", ""), "settings_region").GetComponent<LocaleTextUI>());
 		Scenes.Button(settings, "Btn_Videos", "VIDEOS", settings.gameObject.AddComponent<MapSettings>().SettingsVideosPressed);
 		var site = settings.gameObject.AddComponent<LocalisedURLOpener>();
 		site.Category = LocManager.Categories.Resources;
@@ -108,7 +66,7 @@ public static class MapPanels
 		Scenes.Button(settings, "Btn_CloseSettings", "CLOSE", () => panels.DisableScreen(PanelID.Settings));
 
 		// The achievements list.
-		GameObject achievements = Page(canvas, "Achievements");
+		GameObject achievements = Scenes.Page(canvas, "Achievements", true, typeof(DisableMapControls));
 		Scenes.Label(achievements.transform, "Txt_Title", "ACHIEVEMENTS");
 		achievements.AddComponent<AchievementsListUI>().Set("content", Scenes.UI(achievements.transform, "Content").transform)
 			.Set("itemPrefab", Resources.Load<GameObject>("UI/AchievementListItem"));
@@ -116,7 +74,7 @@ public static class MapPanels
 		Scenes.Button(hud, "Btn_Achievements", "ACHIEVEMENTS", () => achievements.SetActive(true));
 
 		// The weekly pledge leaderboard: ten columns, the current pledge's name and portrait.
-		GameObject board = Page(canvas, "PledgeLeaderboard");
+		GameObject board = Scenes.Page(canvas, "PledgeLeaderboard", true, typeof(DisableMapControls));
 		var leaderboard = board.AddComponent<PledgeLeaderboardsPopup>();
 		Scenes.Label(board.transform, "Txt_Title", "Weekly pledge leaderboard");
 		Transform columns = Scenes.UI(board.transform, "Columns").transform;
@@ -136,17 +94,16 @@ public static class MapPanels
 		controller.pledgeAllegiancePopup = Allegiance(canvas, true, out pledge, out pledged);
 		pledge.onClick.AddListener(controller.pledgeAllegiancePopup.PledgePressed);
 		Scenes.Button(controller.pledgeAllegiancePopup.transform, "Btn_BackAllegiance", "BACK", controller.pledgeAllegiancePopup.BackPressed);
-		panels.panels = panels.panels.Concat(new[] { PanelOf(board, PanelID.PledgeLeaderboard), controller.pledgeAllegiancePopup.GetComponent<Panel>() }).ToArray();
+		panels.panels = panels.panels.Concat(new[] { Scenes.PanelOf(board, PanelID.PledgeLeaderboard), controller.pledgeAllegiancePopup.GetComponent<Panel>() }).ToArray();
 
 		Characters(GameObject.Find("MapRoot").transform);
-		Localise(canvas);
 	}
 
 	// The allegiance popup: a carousel page ("Menu_<Name>") a pledge character with its rank sticker, rank and pledges.
 	static PledgeAllegiancePopup Allegiance(Transform canvas, bool page, out Button pledge, out Button pledged)
 	{
-		GameObject go = page ? Page(canvas, "Allegiance") : Scenes.UI(canvas, "Allegiance");
-		PanelOf(go, PanelID.Allegiance);
+		GameObject go = page ? Scenes.Page(canvas, "Allegiance", true, typeof(DisableMapControls)) : Scenes.UI(canvas, "Allegiance");
+		Scenes.PanelOf(go, PanelID.Allegiance);
 		var popup = go.AddComponent<PledgeAllegiancePopup>();
 		Scenes.Label(go.transform, "Txt_Title", "Pledge allegiance to your favourite!");
 		var carousel = Scenes.UI(go.transform, "Carousel").AddComponent<Carousel>();
@@ -195,6 +152,6 @@ public static class MapPanels
 		pledged.onClick.AddListener(screen.PledgePressed);
 		GameScenes.Go(null, "PanelManager").AddComponent<PanelManager>().panels = new[] { popup.GetComponent<Panel>() };
 		screen.Set("allegiance", popup);
-		Localise(canvas);
+		Scenes.Localise(canvas);
 	}
 }

@@ -147,38 +147,16 @@ public static class Overworld
 		return spline;
 	}
 
-	// A full-screen UI panel (its Image keeps taps off the map while it shows).
-	static GameObject Page(Transform canvas, string name, bool blocking)
-	{
-		GameObject go = Scenes.UI(canvas, name);
-		if (blocking)
-		{
-			var rt = (RectTransform)go.transform;
-			rt.position = new Vector3(540f, 960f, 0f);
-			rt.sizeDelta = new Vector2(1080f, 1920f);
-			go.AddComponent<Image>();
-		}
-		go.SetActive(false);
-		return go;
-	}
-
-	static Panel PanelOf(GameObject go, PanelID id)
-	{
-		Panel panel = go.GetComponent<Panel>() ?? go.AddComponent<Panel>();
-		panel.id = id;
-		return panel;
-	}
-
 	static void BuildUI()
 	{
 		Transform canvas = Scenes.UI(null, "Canvas", typeof(Canvas)).transform;
 		var controller = new GameObject("MapController").AddComponent<MapController>();
 		var panels = new GameObject("PanelManager").AddComponent<PanelManager>();
 
-		GameObject hud = Page(canvas, "MapHUD", false);
+		GameObject hud = Scenes.Page(canvas, "MapHUD", false);
 		Scenes.Button(hud.transform, "Btn_QuickPlay", "QUICK PLAY", () => MapController.Instance.OnPressQuickPlay());
 
-		GameObject inventory = Page(canvas, "Inventory", false);
+		GameObject inventory = Scenes.Page(canvas, "Inventory", false);
 		var currency = inventory.AddComponent<UICurrency>();
 		currency.PlusButton = Scenes.Button(inventory.transform, "Btn_Plus", "+", () => { }).gameObject;
 		currency.Set("amountText", Scenes.Label(inventory.transform, "Txt_Tokens", "0"));
@@ -187,11 +165,11 @@ public static class Overworld
 		foreach (PopupWindowContainer window in popups.popups)
 			window.gameObject.AddComponent<DisableMapControls>();
 		// The Popups screen counts as shown while a Yes/No popup is up (no second quit prompt under it).
-		Panel popupsPanel = PanelOf(Array.Find(popups.popups, w => w.popupID == PopupWindowContainer.PopupIDs.YesNo).gameObject, PanelID.Popups);
+		Panel popupsPanel = Scenes.PanelOf(Array.Find(popups.popups, w => w.popupID == PopupWindowContainer.PopupIDs.YesNo).gameObject, PanelID.Popups);
 
-		MinigamePopup minigamePopup = BuildMinigamePopup(canvas, popups, panels);
+		MinigamePopup minigamePopup = BuildMinigamePopup(canvas, popups);
 
-		GameObject dotd = Page(canvas, "DOTDPopup", true);
+		GameObject dotd = Scenes.Page(canvas, "DOTDPopup", true);
 		dotd.AddComponent<DisableMapControls>();
 		var dotdPopup = dotd.AddComponent<DOTDPopup>();
 		Scenes.Label(dotd.transform, "Txt_Title", "DUMBEST OF THE DUMB");
@@ -200,16 +178,16 @@ public static class Overworld
 		Scenes.Button(dotd.transform, "Btn_Play", "PLAY", dotdPopup.PlayPressed);
 		Scenes.Button(dotd.transform, "Btn_Back", "BACK", dotdPopup.BackPressed);
 
-		GameObject safety = Page(canvas, "TrainSafetyUI", true);
+		GameObject safety = Scenes.Page(canvas, "TrainSafetyUI", true);
 		var safetyUI = safety.AddComponent<TrainSafetyUI>();
 		Scenes.Label(safety.transform, "Txt_Title", "SAFETY BONUS");
 		safetyUI.Set("bonusText", Scenes.Label(safety.transform, "Txt_SafetyBonus", "0"));
 		Scenes.Button(safety.transform, "Btn_SafetyOK", "OK", safetyUI.OKPressed);
 
 		panels.panels = new[] {
-			PanelOf(hud, PanelID.MapHUD), PanelOf(inventory, PanelID.Inventory), popupsPanel,
-			PanelOf(Page(canvas, "Settings", true), PanelID.Settings), PanelOf(OutsideServices.Shop(Page(canvas, "Shop", true), hud, currency), PanelID.Shop),
-			PanelOf(minigamePopup.gameObject, PanelID.MinigamePopup),
+			Scenes.PanelOf(hud, PanelID.MapHUD), Scenes.PanelOf(inventory, PanelID.Inventory), popupsPanel,
+			Scenes.PanelOf(Scenes.Page(canvas, "Settings", true), PanelID.Settings), Scenes.PanelOf(OutsideServices.Shop(Scenes.Page(canvas, "Shop", true), hud, currency), PanelID.Shop),
+			Scenes.PanelOf(minigamePopup.gameObject, PanelID.MinigamePopup),
 		};
 		controller.popupController = popups;
 		controller.minigamePopup = minigamePopup;
@@ -219,11 +197,12 @@ public static class Overworld
 		Tournaments.Build(canvas, hud, panels);
 		MapPanels.BuildMap(canvas, controller, panels);
 		MapHudHost.Build(hud.transform);
+		Scenes.Localise(canvas);
 	}
 
-	static MinigamePopup BuildMinigamePopup(Transform canvas, PopupWindowUI popups, PanelManager panels)
+	static MinigamePopup BuildMinigamePopup(Transform canvas, PopupWindowUI popups)
 	{
-		GameObject go = Page(canvas, "MinigamePopup", true);
+		GameObject go = Scenes.Page(canvas, "MinigamePopup", true);
 		go.AddComponent<DisableMapControls>();
 		var popup = go.AddComponent<MinigamePopup>();
 		Transform t = go.transform;
@@ -272,14 +251,7 @@ public static class Overworld
 			.Set("flags", new[] { GameScenes.Go(t, "Flag_Left", typeof(MeshRenderer)), GameScenes.Go(t, "Flag_Right", typeof(MeshRenderer)) })
 			.Set("starsContainer", stars);
 		Scenes.Button(t, "Btn_Play", "PLAY", popup.PlayPressed);
-		Scenes.Button(t, "Btn_Back", "BACK", () =>
-		{
-			popup.BackPressed();
-			panels.DisableScreen(PanelID.MinigamePopup);
-			panels.EnableScreen(PanelID.MapHUD);
-			if (!SaveState.GetBool("isKidsMode"))
-				panels.EnableScreen(PanelID.Inventory);
-		});
+		Scenes.Button(t, "Btn_Back", "BACK", popup.BackPressed);
 		return popup;
 	}
 }

@@ -33,7 +33,7 @@ public static class Scenes
 		startup.loadingUIContainer.SetActive(false);
 	}
 
-	// The popup window UI: one window a popup kind (Default, YesNo), hidden until a popup shows.
+	// The popup window UI: one window a popup kind, hidden until a popup shows.
 	public static PopupWindowUI Popups(Transform parent)
 	{
 		GameObject root = UI(parent, "Popups");
@@ -43,23 +43,56 @@ public static class Scenes
 			PopupWindow(root.transform, PopupWindowContainer.PopupIDs.Default, false),
 			PopupWindow(root.transform, PopupWindowContainer.PopupIDs.YesNo, true),
 			PopupWindow(root.transform, PopupWindowContainer.PopupIDs.ExtraLife, true),
+			PopupWindow(root.transform, PopupWindowContainer.PopupIDs.AllShieldsReward, false, "ALL SHIELDS WON!", "You won 3 tokens!"),
 		};
 		return ui;
 	}
 
-	static PopupWindowContainer PopupWindow(Transform parent, PopupWindowContainer.PopupIDs id, bool withCancel)
+	// A window shows the popup's title and message, or (given here) localised texts of its own.
+	static PopupWindowContainer PopupWindow(Transform parent, PopupWindowContainer.PopupIDs id, bool withCancel, string title = null, string message = null)
 	{
 		GameObject go = UI(parent, "Popup_" + id);
 		var window = go.AddComponent<PopupWindowContainer>();
 		window.popupID = id;
-		window.titleText = Label(go.transform, "Txt_Title", "");
-		window.messageText = Label(go.transform, "Txt_Message", "");
+		Text titleLabel = Label(go.transform, "Txt_Title", title ?? ""), messageLabel = Label(go.transform, "Txt_Message", message ?? "");
+		if (title == null)
+		{
+			window.titleText = titleLabel;
+			window.messageText = messageLabel;
+		}
+		else
+		{
+			Loc(titleLabel);
+			Loc(messageLabel);
+		}
 		window.imageParent = UI(go.transform, "Image").transform;
 		window.buttonText = Button(go.transform, "Btn_Confirm", "OK", window.ConfirmPressed).GetComponentInChildren<Text>();
 		if (withCancel)
 			window.cancelButton = Button(go.transform, "Btn_Cancel", "Cancel", window.CancelPressed).gameObject;
 		go.SetActive(false);
 		return window;
+	}
+
+	// A screen's UI panel, hidden at first; a blocking one is full-screen (its Image keeps taps off the map while it shows).
+	public static GameObject Page(Transform canvas, string name, bool blocking, params Type[] components)
+	{
+		GameObject go = UI(canvas, name, components);
+		if (blocking)
+		{
+			var rt = (RectTransform)go.transform;
+			rt.position = new Vector3(540f, 960f, 0f);
+			rt.sizeDelta = new Vector2(1080f, 1920f);
+			go.AddComponent<Image>();
+		}
+		go.SetActive(false);
+		return go;
+	}
+
+	public static Panel PanelOf(GameObject go, PanelID id)
+	{
+		Panel panel = go.GetComponent<Panel>() ?? go.AddComponent<Panel>();
+		panel.id = id;
+		return panel;
 	}
 
 	public static GameObject UI(Transform parent, string name, params Type[] components)
@@ -75,6 +108,25 @@ public static class Scenes
 		Text label = UI(parent, name).AddComponent<Text>();
 		label.text = text;
 		return label;
+	}
+
+	// A label that follows the language: its text is its locale id (the tables match UI rows by their English text).
+	public static Text Loc(Text label, string id = null)
+	{
+		(label.GetComponent<LocaleTextUI>() ?? label.gameObject.AddComponent<LocaleTextUI>()).Set("localeId", id ?? label.text);
+		return label;
+	}
+
+	// Localises every label under root whose text the tables hold (popup windows excepted: their code sets their texts).
+	public static void Localise(Transform root)
+	{
+		if (LocManager.Instance == null) return;
+		foreach (Text label in root.GetComponentsInChildren<Text>(true))
+		{
+			string s;
+			if (label.GetComponentInParent<PopupWindowContainer>() == null && label.GetComponent<LocaleTextUI>() == null && LocManager.Instance.Get(label.text, out s))
+				Loc(label);
+		}
 	}
 
 	public static Button Button(Transform parent, string name, string label, UnityAction onClick)

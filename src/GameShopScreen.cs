@@ -90,7 +90,7 @@ public class GameShopScreen : GameStateObject
 		pigeonMasters = Mathf.Min(pigeonMasters, 6);  // Cap at 6, though we probably won't ever have this many.
 
 		victoriesParent.gameObject.SetActive(true);
-		collectTokensButton.gameObject.SetActive(pigeonMasters >= OverworldStation.StationShieldsToEarnToken);
+		collectTokensButton.gameObject.SetActive(false);
 		for (int i = 0; i < victoriesParent.childCount; i++)
 		{
 			Transform child = victoriesParent.GetChild(i);
@@ -129,7 +129,6 @@ public class GameShopScreen : GameStateObject
 	public void CollectBonusTokenPressed()
 	{
 		Inventory.Currencies.Add(Inventory.CurrencyTypes.Tokens, 3);
-		Inventory.Save();
 		
 		// Reset all evidence shields.
 		OverworldStation.ResetAllShields();

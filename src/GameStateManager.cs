@@ -527,6 +527,7 @@ public class GameStateManager : MonoBehaviour
 			
 			case MinigameWheelOfMisfortune.WOMPrizes.Tokens:
 				Inventory.Currencies.Add( Inventory.CurrencyTypes.Tokens, 1 );
+				Inventory.Save();
 				GameOver(); // just show default results
 
 				break;

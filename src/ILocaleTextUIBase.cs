@@ -99,6 +99,11 @@ public abstract class LocaleTextUIBase<LanguageInfo> : MonoBehaviour, ILocaleTex
         // Set before OnEnable is called below. OnEnable calls Init while the flag is false, so
         // setting it later would recurse.
         initialised = true;
+        // Subscribes only in play mode; the edit-mode instance is not relied on.
+        if(!inEditor)
+    	{
+        	LocNotifier.instance.OnRefreshTextEvent += this.OnLocalesRefreshed;
+    	}
 
         // try to run onenable if this is run early (before awake)
         this.OnEnable();
@@ -122,7 +127,7 @@ public abstract class LocaleTextUIBase<LanguageInfo> : MonoBehaviour, ILocaleTex
         // Enabling always switches back to locale-id mode, even if raw text had been set.
         usingLocaleText = true;
 
-        // Subscribed on every enable (OnDisable unsubscribes), once: this body runs twice on the first enable.
+        // OnDisable unsubscribes, so every enable subscribes again (once: -= first).
         if(!inEditor)
         {
             LocNotifier.instance.OnRefreshTextEvent -= this.OnLocalesRefreshed;

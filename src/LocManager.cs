@@ -97,8 +97,6 @@ public class LocManager : MonoBehaviour
         // A saved choice wins; otherwise the device language is used. The key is written only by
         // SaveLanguageSelection.
         SetLanguage((Languages)PlayerPrefs.GetInt(PlayerPrefsKey, (int)GetInstalledLanguage()));
-        // The device's region, kept in PlayerPrefs "Region".
-        RegionDetect.GetRegion();
     }
 
     DebugLogging logger = new DebugLogging(DebugLogging.DebugTypes.Console);

@@ -174,11 +174,7 @@ public class OverworldLogic : MonoBehaviour
 		}
 		else 
 		{
-			if(!SaveState.GetBool ("isKidsMode"))
-			{
-				PanelManager.Instance.EnableScreen(PanelID.Inventory);
-			}
-			PanelManager.Instance.EnableScreen(PanelID.MapHUD);
+			ShowMapHUD();
 		}
 
 		TryShowReleaseNotes();
@@ -204,6 +200,12 @@ public class OverworldLogic : MonoBehaviour
 	void TravelFinished(SeamlessTravelRequest _request)
 	{
 		TryUnblockInput();
+		ShowMapHUD();
+	}
+
+	// The map's HUD, with the token counter unless in kids mode.
+	public void ShowMapHUD()
+	{
 		if(!SaveState.GetBool ("isKidsMode"))
 		{
 			PanelManager.Instance.EnableScreen(PanelID.Inventory);

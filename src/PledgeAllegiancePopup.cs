@@ -112,7 +112,6 @@ public class PledgeAllegiancePopup : MonoBehaviour
 	{
 		currentPledgedCharacter = IndexToCharacter(carousel.currentIndex);
 		SaveState.Save("pledgedCharacter", (int)currentPledgedCharacter);
-		SaveState.Flush();
 
 		AnalyticsManager.SendGameAnalyticEvent("Pledge:" + currentPledgedCharacter);
 	}

@@ -40,8 +40,9 @@ public class PopupMessageBase : MonoBehaviour
 	{
 		info = popupInfo;
 		onClosed = onClosedF;
-		titleText.text = popupInfo.title;
-		messageText.text = popupInfo.message;
+		// A window with texts of its own has no titleText and messageText.
+		if (titleText != null) titleText.text = popupInfo.title;
+		if (messageText != null) messageText.text = popupInfo.message;
 		buttonText.text = string.IsNullOrEmpty(popupInfo.buttonText) ? "OK" : popupInfo.buttonText;
 		if (imageParent != null && popupInfo.imagePrefab != null)
 			Instantiate(popupInfo.imagePrefab, imageParent);

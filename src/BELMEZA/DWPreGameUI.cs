@@ -49,7 +49,7 @@ public class MinigamePopup : MonoBehaviour
 
 	#endregion
 
-	public StationType stationType { get; private set; } = (StationType)(-1); // no station yet, so the first SetStationType always applies
+	public StationType stationType { get; private set; } = StationType.None; // no station yet, so the first SetStationType always applies
 	public RoundType roundType { get; private set; }
 	public MinigameType minigameType { get; private set; }
     
@@ -241,6 +241,8 @@ public class MinigamePopup : MonoBehaviour
 
     public void BackPressed()
 	{
+		PanelManager.Instance.DisableScreen(PanelID.MinigamePopup);
+		OverworldLogic.Instance.ShowMapHUD();
 	}
 
 	private void Update()

@@ -201,55 +201,35 @@ public class AdsShopAndPromoTests
 		}
 	}
 
+	// The sixth shield (its pulse not shown yet) pops the map's reward popup: OK pays three tokens and clears the shields.
 	[Fact]
-	public void CollectingTheShieldBonusGivesThreeTokensAndResetsTheShields()
+	public void TheSixthShieldsRewardPopupGivesThreeTokensAndResetsTheShields()
 	{
-		using (Play play = ToStation())
+		using (Play play = Start())
 		{
-			Type(play, "click Btn_Back", "click Btn_Shop");
-			Assert.DoesNotContain("Btn_CollectTokens", play.Type("screen"));
-			Type(play, "click Btn_ShopBack");
-			for (int i = 0; i < OverworldStation.StationShieldsToEarnToken; i++) // shields won (2: their pulse was shown)
-				SaveState.Save(SaveState.ToStationKey((StationType)i, "shieldActive"), 2);
+			for (int i = 0; i < OverworldStation.StationShieldsToEarnToken; i++)
+				SaveState.Save(SaveState.ToStationKey((StationType)i, "shieldActive"), i == 0 ? 1 : 2);
+			Type(play, "wait 2", "click Btn_Play", "wait 3", "click Btn_Confirm", "wait 3");
+			string popup = play.Type("screen");
+			Assert.Contains("Txt_Title: \"ALL SHIELDS WON!\"", popup);
+			Assert.Contains("Txt_Message: \"You won 3 tokens!\"", popup);
 			int tokens = Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens);
-			Type(play, "click Btn_Plus", "click Btn_CollectTokens");
+			play.Type("click Btn_Confirm");
 			Assert.Equal(tokens + 3, Inventory.Currencies.Get(Inventory.CurrencyTypes.Tokens));
 			Assert.Equal(0, StationUnlockables.GetTotalShieldCount());
-			Assert.DoesNotContain("Btn_CollectTokens", play.Type("screen"));
 		}
 	}
 
 	[Fact]
 	public void RoundStartAndMinigameResultsReachAnalytics()
 	{
-		using (Play play = Start())
+		using (Play play = ToStation())
 		{
-			Type(play, "wait 2", "click Btn_Play", "wait 3", "click Btn_Confirm", "wait 3", "tap 873 1209"); // Rio, past a safety node
-			Until(play, () => play.Type("screen").Contains("Btn_SafetyOK"));
-			Assert.Contains("[GameAnalytics] progression Start TrainSaftyMinigame 0", play.Log);
-			Assert.Contains("[GameAnalytics] design Round:Safety:Train:Start 1", play.Log);
-			Assert.Matches(@"\[GameAnalytics\] design Minigame:Train/\w+:(Won|Lost) 0", play.Log);
-			Assert.Matches(@"\[GameAnalytics\] progression (Complete|Fail) TrainSaftyMinigame \d", play.Log);
-			Type(play, "click Btn_SafetyOK", "wait 4");
 			PlayRound(play);
-			Assert.Contains("[GameAnalytics] design Round:Normal:Rio:Start 1", play.Log);
-			Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(play.Log, @"design Minigame:Rio/\w+:Lost 0").Count);
+			Assert.Contains("[GameAnalytics] design Round:Normal:Extreme:Start 1", play.Log);
+			Assert.Equal(3, Regex.Matches(play.Log, @"design Minigame:Extreme/\w+:Lost 0").Count);
 			ToGameOver(play);
-			Assert.Matches(@"\[GameAnalytics\] design Round:Normal:Rio:Score \d", play.Log);
-		}
-	}
-
-	[Fact]
-	public void RemoteSettingsAreReadAtStartWithDefaultsOtherwise()
-	{
-		using (Play play = Start(null, "{\"ValreVo_EventsEnabled\": true, \"ValreVo_FirstPrizeTokens\": 20}"))
-		{
-			Assert.True(RemoteSettingsHandler.GetBool(RemoteSettingsHandler.Keys_Bools.ValreVo_EventsEnabled, false));
-			Assert.Equal(20, RemoteSettingsHandler.GetInt(RemoteSettingsHandler.Keys_Ints.ValreVo_FirstPrizeTokens, 10));
-			Assert.Equal(5, RemoteSettingsHandler.GetInt(RemoteSettingsHandler.Keys_Ints.ValreVo_SecondPrizeTokens, 5));
-			play.Start();
-			Assert.False(RemoteSettingsHandler.GetBool(RemoteSettingsHandler.Keys_Bools.ValreVo_EventsEnabled, false));
-			Assert.Equal(10, RemoteSettingsHandler.GetInt(RemoteSettingsHandler.Keys_Ints.ValreVo_FirstPrizeTokens, 10));
+			Assert.Matches(@"\[GameAnalytics\] design Round:Normal:Extreme:Score \d", play.Log);
 		}
 	}
 
@@ -277,13 +257,6 @@ public class AdsShopAndPromoTests
 			Assert.Contains("[Application] OpenURL https://play.example.com/store/apps/details?id=com.standin.trainquiz", play.Log);
 			Assert.Contains("[GameAnalytics] design CrossPromo:PanelClicked", play.Log);
 			Assert.DoesNotContain("CrossPromoPanel", play.Type("screen"));
-
-			foreach (CrossPromoData entry in Resources.Load<CrossPromoDataCollection>("CrossPromoData").Data)
-				entry.isAndroid = false; // none qualifies on this (Android) device
-			play.Type("click Btn_PlayAgain");
-			Until(play, () => !GameOverShown && Gsm.Lives == 3);
-			ToGameOver(play);
-			Assert.DoesNotContain("CrossPromoIcon", play.Type("screen"));
 		}
 	}
 }

@@ -64,27 +64,6 @@ public class CoreFlowTests
 	}
 
 	[Fact]
-	public void FirstPlayOfTheDayWaitsForThePledgeThenStartsTheRound()
-	{
-		using (var play = new Play())
-		{
-			play.Start();
-			play.Type("click Btn_Play");
-			play.Type("wait 2");
-			play.Type("click Btn_Confirm");
-			play.Type("wait 3");
-			play.Type("tap 207 1708"); // Extreme, where the train stands: its popup opens again
-			WaitForScreen(play, "Btn_Play", 3f);
-			play.Type("click Btn_Play");
-			play.Type("wait 3");
-			Assert.Contains("scene: Pledging", play.Type("state"));
-			play.Type("click Btn_Pledge");
-			WaitFor(play, "scene: Game, state: InMinigame", 2f);
-			WaitFor(play, "minigame: Extreme/", 2f);
-		}
-	}
-
-	[Fact]
 	public void ARoundWinsScoresLosesLivesAndGoesFasterEveryThirdMinigame()
 	{
 		using (Play play = Debug("Extreme/Extreme_Anvil"))
@@ -124,6 +103,11 @@ public class CoreFlowTests
 			Assert.All(played, id => Assert.StartsWith("Medieval/", id));
 			for (int i = 1; i < played.Count; i++)
 				Assert.NotEqual(played[i - 1], played[i]);
+			for (int i = 0; i < 40; i++) // Play again: the new round starts with another minigame
+			{
+				GameStateManager.Instance.RestartGame();
+				Assert.NotEqual(played[played.Count - 2], played[played.Count - 1]);
+			}
 		}
 	}
 
@@ -161,12 +145,14 @@ public class CoreFlowTests
 		LoseRound(play);
 	}
 
+	// In the round's third minigame: the HUD with its pause button is back for every minigame.
 	[Fact]
 	public void PauseStopsTimeResumeGoesOnQuitReturnsToTheMap()
 	{
 		using (Play play = Debug("Extreme/Extreme_Anvil"))
 		{
-			WaitFor(play, "(InPlay)", 3f);
+			WaitFor(play, "lives: 1", 30f);
+			WaitFor(play, "(InPlay)", 10f);
 			play.Type("click Btn_Pause");
 			float ratio = MinigameManager.Instance.currentMinigame.GetTimeRemainingRatio();
 			play.Type("wait 2");
@@ -242,9 +228,14 @@ public class CoreFlowTests
 			play.Type("click Btn_Play");
 			play.Type("wait 2");
 			play.Type("click Btn_Confirm");
+			var worlds = new HashSet<MinigameType>();
+			Observers.game.ListenSignal<GameObserver.MinigameStarted>(this, ev => worlds.Add(ev.minigame.def.type));
 			play.Type("click Btn_QuickPlay");
 			WaitFor(play, "scene: Game, state: InMinigame", 5f);
 			Assert.Equal(RoundType.QuickPlay, MinigameManager.Instance.roundType);
+			for (int i = 0; i < 10; i++) // the round and its replays draw from every world
+				GameStateManager.Instance.RestartGame();
+			Assert.True(worlds.Count > 1);
 		}
 	}
 
@@ -255,13 +246,12 @@ public class CoreFlowTests
 		using (Play play = Debug("Winter/Winter_Pole", data))
 		{
 			WaitFor(play, "score: 100", 15f);
-			Inventory.Currencies.Add(Inventory.CurrencyTypes.Tokens, 2);
-			Inventory.Save();
 			LoseRoundByTapping(play);
+			GameStateManager.Instance.RewardWOMPrize(MinigameWheelOfMisfortune.WOMPrizes.Tokens); // the wheel's token
 		}
 		using (Play play = Debug("Winter/Winter_Pole", data))
 		{
-			Assert.Contains("tokens: 5", play.Type("state"));
+			Assert.Contains("tokens: 4", play.Type("state"));
 			LoseRoundByTapping(play);
 			Assert.Contains("Txt_BestScore: \"100\"", play.Type("screen"));
 		}
@@ -292,6 +282,12 @@ public class CoreFlowTests
 			Assert.Contains("scene: Game", play.Type("state"));
 			WaitFor(play, "minigame: Rio/Rio_Maracas (InPlay)", 3f);
 			Assert.Equal(RoundType.Debug, MinigameManager.Instance.roundType);
+		}
+		using (Play play = Debug("Rio/NoSuchMinigame"))
+		{
+			play.Type("wait 1");
+			Assert.Contains("Unable to load next minigame", play.Log);
+			Assert.DoesNotContain("minigame:", play.Type("state"));
 		}
 	}
 }

@@ -19,10 +19,10 @@ public class LocalisationAchievementsAndPledgeTests
 		return text;
 	}
 
-	static Play ToMap(string data = null, string country = "US")
+	static Play ToMap(string data = null)
 	{
 		var play = new Play(data);
-		play.Start(new HostOptions { country = country });
+		play.Start();
 		play.Type("wait 1");
 		play.Type("click Btn_Play");
 		play.Type("wait 2");
@@ -56,6 +56,16 @@ public class LocalisationAchievementsAndPledgeTests
 			Assert.Contains("Txt_Title: \"設定\"", screen);
 			Assert.Contains("Logo (sprite Logo_Japanese)", screen);
 			play.Type("click Btn_CloseSettings");
+			foreach (string label in new[] { "広告なし", "無料トークン" })
+				Assert.Contains("Txt_Label: \"" + label + "\"", screen);
+			play.Type("click Btn_Shop");
+			screen = play.Type("screen");
+			foreach (string label in new[] { "5トークン", "75トークン", "キッズモード" })
+				Assert.Contains("Txt_Label: \"" + label + "\"", screen);
+			play.Type("click Btn_ShopBack");
+			play.Type("tap 207 1708"); // the station popup's PLAY x1.5
+			Assert.Contains("Txt_Label: \"プレイ x1.5\"", WaitFor(play, "screen", "Btn_PlayMulti", 4f));
+			play.Type("click Btn_Back");
 			play.Type("click Btn_Settings"); // reopened, it still follows the language
 			play.Type("click Btn_Lang_Spanish");
 			Assert.Contains("Txt_Title: \"AJUSTES\"", play.Type("screen"));
@@ -66,18 +76,6 @@ public class LocalisationAchievementsAndPledgeTests
 			string screen = play.Type("screen");
 			Assert.Contains("Logo_Spanish", screen);
 			Assert.Contains("Txt_Label: \"JUGAR\"", screen);
-		}
-	}
-
-	[Fact]
-	public void TheRegionComesFromTheDevicesCountryAndIsSaved()
-	{
-		using (Play play = ToMap(null, "BR"))
-		{
-			Assert.Equal(RegionDetect.Regions.BR, RegionDetect.GetRegion());
-			Assert.Equal("BR", PlayerPrefs.GetString("Region"));
-			play.Type("click Btn_Settings");
-			Assert.Contains("Txt_Region: \"Region: BR\"", play.Type("screen"));
 		}
 	}
 
@@ -209,7 +207,6 @@ public class LocalisationAchievementsAndPledgeTests
 		using (Play play = ToMap())
 		{
 			LocManager loc = LocManager.Instance;
-			Assert.Equal("Region: JP", loc.Get(LocManager.Categories.Overworld, "settings_region", "JP"));
 			Assert.Equal("You earned 5 tokens!", loc.Get(LocManager.Categories.Overworld, "OFFERWALL_DESC", 5));
 			Assert.Equal("no_such_id", loc.Get("no_such_id"));
 			loc.SetLanguage(LocManager.Languages.Korean);

@@ -135,7 +135,6 @@ public class MinigameManager : GameStateObject
 		minigameType = startParams.minigameType;
 		minigameSet = null;
 		currentResults = null;
-		currentMinigameNameFull = null;
 		OnStartRound();
 		ClearMinigameQueue();
 		Observers.game.Dispatch(new GameObserver.MinigameRoundStarted() { startParams = startParams });
@@ -169,6 +168,11 @@ public class MinigameManager : GameStateObject
 		onPauseExit = roundParams.onPauseExit == null ? null : new OnPauseExitF(roundParams.onPauseExit);
 		if (ShouldRefreshMinigameList())
 			RefreshMinigameList();
+		if (currentMinigameData == null) // nothing to play: LoadNextMinigame says so
+		{
+			LoadNextMinigame();
+			return;
+		}
 		StartNextMiniGame(true, () => {
 			Observers.game.Dispatch(new GameObserver.MinigameStarted() { roundParams = roundParams, minigame = currentMinigame });
 			if (onLoaded != null)
@@ -533,7 +537,11 @@ public class MinigameManager : GameStateObject
         if (minigameSet != null)
             minigamesQueue.AddRange(minigameSet.minigames);
         else if (roundType == RoundType.Debug)
-            minigamesQueue.Add(Defs.minigames.Get(GameStateManager.Instance.GameGlobals.debugGameId));
+        {
+            MinigameDef debugGame = Defs.minigames.Get(GameStateManager.Instance.GameGlobals.debugGameId);
+            if (debugGame != null) // an unknown id leaves nothing to play
+                minigamesQueue.Add(debugGame);
+        }
         else if (roundType == RoundType.DumbestOfTheDumb || roundType == RoundType.QuickPlay)
             minigamesQueue.AddRange(Defs.minigames.GetMinigames(MinigameType.None));
         else
@@ -740,6 +748,7 @@ public class MinigameManager : GameStateObject
 
         minigameIndex++;
         SetMinigameState(MinigameStates.NotStarted);
+        PanelManager.Instance.EnableScreen(PanelID.GameHUD);
 
         nextMinigame = null;
 		Resources.UnloadUnusedAssets();
