@@ -216,9 +216,9 @@ public static class Overworld
 		{
 			object entry = Activator.CreateInstance(dataType, true);
 			titles[i] = Scenes.Label(titleParent, "Title_" + Worlds[i], Worlds[i].ToString().ToUpperInvariant()).gameObject;
-			dataType.GetField("StationType").SetValue(entry, Worlds[i]);
-			dataType.GetField("PopupResource").SetValue(entry, "Popup_" + Worlds[i]);
-			dataType.GetField("titleImage").SetValue(entry, titles[i]);
+			GameScenes.SetField(entry, "StationType", Worlds[i]);
+			GameScenes.SetField(entry, "PopupResource", "Popup_" + Worlds[i]);
+			GameScenes.SetField(entry, "titleImage", titles[i]);
 			data.SetValue(entry, i);
 		}
 
