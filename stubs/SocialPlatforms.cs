@@ -1,5 +1,5 @@
 // Stand-in for Unity's social API (UnityEngine.Social, UnityEngine.SocialPlatforms). Sign-in answers not signed in:
-// localUser is never authenticated, leaderboards load no scores and reported scores are refused.
+// localUser is never authenticated and leaderboards load no scores.
 using System;
 
 namespace UnityEngine.SocialPlatforms
@@ -60,6 +60,5 @@ namespace UnityEngine
 
         public static ILocalUser localUser { get; } = new User();
         public static ILeaderboard CreateLeaderboard() { return new Board(); }
-        public static void ReportScore(long score, string board, Action<bool> callback) { callback?.Invoke(false); }
     }
 }

@@ -75,8 +75,6 @@ public class Spline : MonoBehaviour
         return (Evaluate(b) - Evaluate(a)).normalized;
     }
 
-    public Quaternion GetOrientationOnSpline(float param) => Quaternion.LookRotation(GetTangentToSpline(param), Vector3.up);
-
     // Coarse scan from start to end by step, then refines around the best param, halving the step each iteration.
     public float GetClosestPointParam(Vector3 point, int iterations, float start = 0f, float end = 1f, float step = 0.01f)
     {

@@ -59,8 +59,4 @@ namespace TMPro
 
         public void UpdateVertexData() { }
     }
-
-    public class TextMeshProUGUI : TMP_Text { }
-
-    public class TextMeshPro : TMP_Text { }
 }

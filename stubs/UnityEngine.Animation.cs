@@ -1,4 +1,4 @@
-// Stand-in for Unity's animation and audio modules (UnityEngine: Animator, AnimatorStateInfo, AudioClip).
+// Stand-in for Unity's animation module (UnityEngine: Animator, AnimatorStateInfo).
 // The Animator keeps its parameters and, per layer, the current state and its time. There are no clips: a prefab
 // builder declares states (length, loop), the animation events a state's clip would send (or that follow a trigger
 // or bool after some seconds) and trigger/bool transitions; the Animator sends those events to its GameObject with
@@ -109,11 +109,8 @@ namespace UnityEngine
             r.bools[name] = value;
             if (value && !old) Fire(name, false);
         }
-        public bool GetBool(string name) => R.bools.TryGetValue(name, out bool v) && v;
         public void SetFloat(string name, float value) { Sync(); R.floats[name] = value; }
-        public float GetFloat(string name) => R.floats.TryGetValue(name, out float v) ? v : 0f;
         public void SetInteger(string name, int value) { Sync(); R.ints[name] = value; }
-        public int GetInteger(string name) => R.ints.TryGetValue(name, out int v) ? v : 0;
         public void SetTrigger(string name) { Sync(); R.bools[name] = true; Fire(name, true); }
         public void SetTrigger(int id) { if (hashNames.TryGetValue(id, out var name)) SetTrigger(name); }
 
@@ -184,11 +181,5 @@ namespace UnityEngine
         public float length { get; }
         public float normalizedTime { get; }
         internal AnimatorStateInfo(string name, float length, float normalizedTime) { this.name = name; this.length = length; this.normalizedTime = normalizedTime; }
-        public bool IsName(string name) => name == this.name;
-    }
-
-    public class AudioClip : Object
-    {
-        public float length;
     }
 }

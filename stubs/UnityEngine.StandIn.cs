@@ -11,14 +11,13 @@ namespace UnityEngine
     {
         internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         internal static readonly Dictionary<string, Func<GameObject>> prefabs = new Dictionary<string, Func<GameObject>>();
-        internal static readonly List<string> sceneOrder = new List<string>();
 
         public static string ResourcesPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
         public static bool QuitRequested { get; internal set; }
         public static readonly List<string> Log = new List<string>();
         public static event Action<LogType, string> LogWritten;
 
-        public static void RegisterScene(string name, Action builder) { scenes[name] = builder; if (!sceneOrder.Contains(name)) sceneOrder.Add(name); }
+        public static void RegisterScene(string name, Action builder) => scenes[name] = builder;
         public static void RegisterPrefab(string path, Func<GameObject> builder) => prefabs[path] = builder;
 
         // Loads a scene at once (the boot scene), as the player does when it starts.
@@ -41,7 +40,7 @@ namespace UnityEngine
         public static void Reset()
         {
             Engine.Reset();
-            scenes.Clear(); prefabs.Clear(); sceneOrder.Clear();
+            scenes.Clear(); prefabs.Clear();
             Log.Clear();
             LogWritten = null;
             QuitRequested = false;

@@ -19,7 +19,6 @@ namespace UnityEngine.UI
 {
     public abstract class Graphic : UIBehaviour
     {
-        public Color color = Color.white;
         public bool raycastTarget = true;
         public RectTransform rectTransform => transform as RectTransform;
     }
@@ -58,17 +57,12 @@ namespace UnityEngine.UI
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         public SliderEvent onValueChanged = new SliderEvent();
-        float min, max = 1, val;
-        bool whole;
-        public float minValue { get => min; set { min = value; Set(val); } }
-        public float maxValue { get => max; set { max = value; Set(val); } }
-        public bool wholeNumbers { get => whole; set { whole = value; Set(val); } }
-        public float value { get => whole ? Mathf.Round(val) : val; set => Set(value); }
+        float val;
+        public float value { get => val; set => Set(value); }
 
         void Set(float v)
         {
-            v = Mathf.Clamp(v, min, max);
-            if (whole) v = Mathf.Round(v);
+            v = Mathf.Clamp01(v);
             if (v == val) return;
             val = v;
             onValueChanged.Invoke(v);
@@ -77,6 +71,6 @@ namespace UnityEngine.UI
 
     public class ScrollRect : UIBehaviour
     {
-        public bool horizontal = true, vertical = true;
+        public bool horizontal = true;
     }
 }
