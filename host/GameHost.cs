@@ -216,5 +216,6 @@ public static class Program
 		string line;
 		while (!StandIn.QuitRequested && (line = Console.ReadLine()) != null)
 			if (!GameHost.Execute(line, Console.Out)) break;
+		Tournaments.Server?.Dispose(); // a request in hand first finishes writing the server's state file
 	}
 }

@@ -1,11 +1,9 @@
-// The tournaments ("Events"): the stand-in tournament server the start runs (option --tournaments FILE) with the
-// client's server address and keys pointed at it, and the events panel (ValreVoManager with its screens and list
-// items) built into the map with the HUD's EVENTS button.
+// The tournaments ("Events"): the stand-in tournament server the start runs (option --tournaments FILE; what it is
+// told stays in StateFile in the game's data folder) with the client's server address and keys pointed at it, and the
+// events panel (ValreVoManager with its screens and list items) built into the map with the HUD's EVENTS button.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -13,31 +11,20 @@ using UnityEngine.UI;
 
 public static class Tournaments
 {
+	public const string StateFile = "TournamentServer.state.json";
 	public static TournamentServer Server { get; private set; }
-	static string serverFile;
-	static string[] codeValues;
 
-	// At each start: the client forgets what a new process would; the server (the service) lives on while its file is the same.
+	// At the start, with a tournaments file: the server, started from what it kept in the data folder, and the client
+	// pointed at it. Without one the client keeps the code's address and keys.
 	public static void Start(string tournamentsFile)
 	{
-		codeValues = codeValues ?? new[] { ValreVoManager.baseUrl, ValreVoManager.gamePublicKey, ValreVoManager.gamePublicApiKey };
-		const BindingFlags any = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-		ValreVoManager.startState = ValreVoManager.StartStates.RegOrAuth;
-		foreach (var (field, value) in new (string, object)[] { ("currentMatch", new ValreVoManager.MatchInfo(null, null)), ("currentSessionId", null),
-			("highestScore", 0), ("activeWebRequests", 0), ("awardedPrizeClaimTimes", new Dictionary<string, float>()) })
-			typeof(ValreVoManager).GetField(field, any).SetValue(null, value);
-		typeof(ValreVoManager).GetProperty("lastTournamentEntered", any).SetValue(null, null);
-
-		string file = tournamentsFile == null ? null : Path.GetFullPath(tournamentsFile);
-		if (file != serverFile)
-		{
-			Server?.Dispose();
-			Server = file == null ? null : new TournamentServer(file);
-			serverFile = file;
-		}
-		ValreVoManager.baseUrl = Server?.BaseUrl ?? codeValues[0];
-		ValreVoManager.gamePublicKey = Server?.PublicKey ?? codeValues[1];
-		ValreVoManager.gamePublicApiKey = Server?.ApiKey ?? codeValues[2];
+		Server?.Dispose();
+		Server = null;
+		if (tournamentsFile == null) return;
+		Server = new TournamentServer(tournamentsFile, Path.Combine(Application.persistentDataPath, StateFile));
+		ValreVoManager.baseUrl = Server.BaseUrl;
+		ValreVoManager.gamePublicKey = Server.PublicKey;
+		ValreVoManager.gamePublicApiKey = Server.ApiKey;
 	}
 
 	// Web requests are answered in real time: runs frames until every request sent (and any it leads to) is answered.

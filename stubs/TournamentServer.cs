@@ -1,9 +1,11 @@
 // Stand-in for the tournament service the events client (ValreVoManager) talks to: a small HTTP server on loopback
-// (HttpListener) that keeps players, sessions, matches, scores and awarded prizes in memory and computes every answer
-// from the requests. Payloads come RSA-OAEP (SHA-256) encrypted with its own 4096-bit game key, which it decrypts
-// with its private key; it answers with the device's key. Its tournaments come from a JSON data file (as in
-// TournamentServer.json): id, title, subtitle, startsIn/endsIn (seconds from the server's start), attempts,
-// playersPerMatch, regions (optional), prizes (title, description, rankFrom, rankTo, claimUrl) and scores (other players').
+// (HttpListener) that computes every answer from the requests. Like a service it keeps what it is told: its game key,
+// players, matches with their scores and awarded prizes, and its first start (tournament times count from it) stay in
+// a state file that it reads again when it starts; sessions live in memory. Payloads come RSA-OAEP (SHA-256) encrypted
+// with its own 4096-bit game key, which it decrypts with its private key; it answers with the device's key
+// (BouncyCastle). Its tournaments come from a JSON data file (as in TournamentServer.json): id, title, subtitle,
+// startsIn/endsIn (seconds from the server's first start), attempts, playersPerMatch, regions (optional), prizes
+// (title, description, rankFrom, rankTo, claimUrl) and scores (other players', in a first match made once).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -15,50 +17,77 @@ using System.Text;
 using System.Threading;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Digests;
+using Org.BouncyCastle.Crypto.Encodings;
+using Org.BouncyCastle.Crypto.Engines;
+using Org.BouncyCastle.Crypto.Parameters;
+using Org.BouncyCastle.Pkcs;
+using Org.BouncyCastle.Security;
+using Org.BouncyCastle.X509;
 
 public sealed class TournamentServer : IDisposable
 {
-	class Player { public string id, name; public RSAParameters device; }
+	class Player { public string id, name, device; } // device: the device's public key (base64 DER SubjectPublicKeyInfo)
 	class Entry { public Player player; public int attempts, scores, best, last; public long bestDate, lastDate; }
 	class Award { public string id, title, status, claimUrl; public Player player; }
 	class Tournament { public string id, title, subtitle, description, metadata; public long start, end; public int attempts, playersPerMatch; public JArray bundles, regions; }
-	class Match { public string id; public Tournament t; public List<Entry> entries = new List<Entry>(); public List<Award> awards; }
+	class Match { public string id, tournament; [JsonIgnore] public Tournament t; public List<Entry> entries = new List<Entry>(); public List<Award> awards; }
 
-	static RSA gameKey; // one a process: a 4096-bit key takes a while to make
+	// What the service keeps across starts (the state file).
+	class State
+	{
+		public string gameKey; // base64 DER PKCS#8 private key
+		public long firstStart; // ms since 1970; tournament times count from it
+		public int ids;
+		public Dictionary<string, Player> players = new Dictionary<string, Player>(); // by player token
+		public Dictionary<string, Match> matches = new Dictionary<string, Match>();
+		public Dictionary<string, long> ended = new Dictionary<string, long>(); // end times of tournaments ended early (End), by id
+	}
+
+	static readonly JsonSerializerSettings stateJson = new JsonSerializerSettings { PreserveReferencesHandling = PreserveReferencesHandling.Objects, Formatting = Formatting.Indented };
+	static string newGameKey; // one a process: a 4096-bit key takes a while to make
 	readonly HttpListener listener = new HttpListener();
+	readonly string stateFile;
+	readonly State state;
+	readonly RsaPrivateCrtKeyParameters gameKey;
 	readonly List<Tournament> tournaments = new List<Tournament>();
-	readonly Dictionary<string, Player> players = new Dictionary<string, Player>(); // by player token
 	readonly Dictionary<string, (Player player, long expires)> sessions = new Dictionary<string, (Player, long)>();
-	readonly Dictionary<string, Match> matches = new Dictionary<string, Match>();
-	int ids;
+	Dictionary<string, Match> matches => state.matches;
 
 	public string BaseUrl { get; }
 	public string PublicKey { get; } // base64 DER SubjectPublicKeyInfo, as the client keeps it
 	public string ApiKey { get; } = Guid.NewGuid().ToString("N");
 
-	public TournamentServer(string dataFile)
+	// Tournaments from dataFile; what the service was told before from stateFile (none yet: a new service).
+	public TournamentServer(string dataFile, string stateFile)
 	{
+		this.stateFile = stateFile;
+		state = File.Exists(stateFile) ? JsonConvert.DeserializeObject<State>(File.ReadAllText(stateFile), stateJson) : new State { firstStart = Now };
 		lock (typeof(TournamentServer))
-			if (gameKey == null) { gameKey = RSA.Create(); gameKey.KeySize = 4096; }
-		PublicKey = Convert.ToBase64String(Spki(gameKey.ExportParameters(false)));
-		long now = Now;
+			state.gameKey = state.gameKey ?? (newGameKey = newGameKey ?? NewGameKey());
+		gameKey = (RsaPrivateCrtKeyParameters)PrivateKeyFactory.CreateKey(Convert.FromBase64String(state.gameKey));
+		PublicKey = Convert.ToBase64String(SubjectPublicKeyInfoFactory.CreateSubjectPublicKeyInfo(new RsaKeyParameters(false, gameKey.Modulus, gameKey.PublicExponent)).GetDerEncoded());
 		foreach (JObject t in JObject.Parse(File.ReadAllText(dataFile))["tournaments"])
 		{
 			var tour = new Tournament
 			{
 				id = (string)t["id"], title = (string)t["title"], subtitle = (string)t["subtitle"] ?? "", description = (string)t["description"] ?? "",
-				metadata = (string)t["metadata"] ?? "", start = now + 1000 * ((long?)t["startsIn"] ?? -60), end = now + 1000 * (long)t["endsIn"],
+				metadata = (string)t["metadata"] ?? "", start = state.firstStart + 1000 * ((long?)t["startsIn"] ?? -60), end = state.firstStart + 1000 * (long)t["endsIn"],
 				attempts = (int?)t["attempts"] ?? 3, playersPerMatch = (int?)t["playersPerMatch"] ?? 50, bundles = (JArray)t["prizes"] ?? new JArray(),
 				regions = (JArray)t["regions"]
 			};
+			if (state.ended.TryGetValue(tour.id, out long end)) tour.end = end;
 			tournaments.Add(tour);
-			if (t["scores"] is JObject scores)
+			if (t["scores"] is JObject scores && !matches.Values.Any(m => m.tournament == tour.id))
 			{
 				Match m = NewMatch(tour);
 				foreach (var s in scores.Properties())
-					m.entries.Add(new Entry { player = new Player { id = "p" + ++ids, name = s.Name }, attempts = 1, scores = 1, best = (int)s.Value, last = (int)s.Value, bestDate = tour.start });
+					m.entries.Add(new Entry { player = new Player { id = "p" + ++state.ids, name = s.Name }, attempts = 1, scores = 1, best = (int)s.Value, last = (int)s.Value, bestDate = tour.start });
 			}
 		}
+		foreach (Match m in matches.Values) m.t = tournaments.Find(t => t.id == m.tournament);
+		foreach (string gone in matches.Values.Where(m => m.t == null).Select(m => m.id).ToList()) matches.Remove(gone); // its tournament left the data file
 		var probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
 		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -69,10 +98,25 @@ public sealed class TournamentServer : IDisposable
 		new Thread(Serve) { IsBackground = true }.Start();
 	}
 
-	public void Dispose() { listener.Close(); }
+	public void Dispose() { lock (this) listener.Close(); }
 
 	// Ends a tournament now (the service's clock reaching its end; for tests).
-	public void End(string tournamentId) { lock (this) tournaments.Find(t => t.id == tournamentId).end = Now - 1; }
+	public void End(string tournamentId)
+	{
+		lock (this)
+		{
+			tournaments.Find(t => t.id == tournamentId).end = state.ended[tournamentId] = Now - 1;
+			Save();
+		}
+	}
+
+	// Writes the state file after each request (and End); once disposed, a newer server may own the file.
+	void Save()
+	{
+		if (!listener.IsListening) return;
+		Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(stateFile)));
+		File.WriteAllText(stateFile, JsonConvert.SerializeObject(state, stateJson));
+	}
 
 	static long Now => DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
 
@@ -85,7 +129,7 @@ public sealed class TournamentServer : IDisposable
 			catch (Exception) { return; }
 			int status;
 			JToken answer;
-			try { lock (this) status = Handle(c.Request, out answer); }
+			try { lock (this) { status = Handle(c.Request, out answer); Save(); } }
 			catch (Exception e) { status = Fail(400, "Bad request: " + e.Message, out answer); }
 			byte[] body = answer == null ? new byte[0] : Encoding.UTF8.GetBytes(answer.ToString(Formatting.None));
 			c.Response.StatusCode = status;
@@ -109,18 +153,18 @@ public sealed class TournamentServer : IDisposable
 
 		if (route == "POST players/register")
 		{
-			var p = new Player { id = "p" + ++ids, device = ParseSpki(Convert.FromBase64String(Decrypt((string)body["encryptedPayload"]))) };
+			var p = new Player { id = "p" + ++state.ids, device = Decrypt((string)body["encryptedPayload"]) };
 			string token = Guid.NewGuid().ToString("N");
-			players[token] = p;
 			a = new JObject { ["encryptedPlayerToken"] = Encrypt(p.device, token), ["externalPlayerId"] = p.id };
+			state.players[token] = p;
 			return 200;
 		}
 		if (route == "POST players/auth")
 		{
 			string token;
 			try { token = Decrypt((string)body["encryptedPayload"]); }
-			catch (CryptographicException) { token = null; }
-			if (token == null || !players.TryGetValue(token, out Player p)) return Fail(400, "Unknown player", out a);
+			catch (CryptoException) { token = null; }
+			if (token == null || !state.players.TryGetValue(token, out Player p)) return Fail(400, "Unknown player", out a);
 			if (!string.IsNullOrEmpty((string)body["playerName"])) p.name = (string)body["playerName"];
 			string session = Guid.NewGuid().ToString("N");
 			long expires = Now + 3600000;
@@ -215,7 +259,7 @@ public sealed class TournamentServer : IDisposable
 
 	Match NewMatch(Tournament t)
 	{
-		var m = new Match { id = "m" + ++ids, t = t };
+		var m = new Match { id = "m" + ++state.ids, tournament = t.id, t = t };
 		matches[m.id] = m;
 		return m;
 	}
@@ -244,7 +288,7 @@ public sealed class TournamentServer : IDisposable
 		for (int i = 0; i < ranked.Count; i++)
 			foreach (JObject b in m.t.bundles)
 				if ((int)b["rankFrom"] <= i + 1 && i + 1 <= (int)b["rankTo"])
-					m.awards.Add(new Award { id = "a" + ++ids, title = (string)b["title"], status = "UNCLAIMED", claimUrl = (string)b["claimUrl"], player = ranked[i].player });
+					m.awards.Add(new Award { id = "a" + ++state.ids, title = (string)b["title"], status = "UNCLAIMED", claimUrl = (string)b["claimUrl"], player = ranked[i].player });
 		return m.awards;
 	}
 
@@ -266,59 +310,33 @@ public sealed class TournamentServer : IDisposable
 		};
 	}
 
-	static string Decrypt(string b64) => Encoding.UTF8.GetString(gameKey.Decrypt(Convert.FromBase64String(b64), RSAEncryptionPadding.OaepSHA256));
-
-	static string Encrypt(RSAParameters key, string text)
+	// A 4096-bit RSA key pair made by .NET (much quicker than BouncyCastle's), as its base64 DER PKCS#8 private key.
+	static string NewGameKey()
 	{
 		using (RSA rsa = RSA.Create())
 		{
-			rsa.ImportParameters(key);
-			return Convert.ToBase64String(rsa.Encrypt(Encoding.UTF8.GetBytes(text), RSAEncryptionPadding.OaepSHA256));
+			rsa.KeySize = 4096;
+			return Convert.ToBase64String(PrivateKeyInfoFactory.CreatePrivateKeyInfo(DotNetUtilities.GetRsaKeyPair(rsa).Private).GetDerEncoded());
 		}
 	}
 
-	// DER SubjectPublicKeyInfo of an RSA key: SEQ { SEQ { rsaEncryption OID, NULL }, BIT STRING { SEQ { INT n, INT e } } }
-	static readonly byte[] RsaAlgorithm = { 0x30, 0x0d, 0x06, 0x09, 0x2a, 0x86, 0x48, 0x86, 0xf7, 0x0d, 0x01, 0x01, 0x01, 0x05, 0x00 };
-
-	static byte[] Spki(RSAParameters k) =>
-		Der(0x30, RsaAlgorithm.Concat(Der(0x03, new byte[] { 0 }.Concat(Der(0x30, DerInt(k.Modulus).Concat(DerInt(k.Exponent)))))));
-
-	static byte[] DerInt(byte[] v) => Der(0x02, v[0] >= 0x80 ? new byte[] { 0 }.Concat(v) : v);
-
-	static byte[] Der(byte tag, IEnumerable<byte> content)
+	// RSA-OAEP with SHA-256 (and MGF1 SHA-256), as the client's ValreVoEncryption.Crypto with oaep true.
+	static IAsymmetricBlockCipher Oaep(bool encrypt, ICipherParameters key)
 	{
-		byte[] c = content.ToArray();
-		byte[] len = c.Length < 0x80 ? new[] { (byte)c.Length } : c.Length < 0x100 ? new byte[] { 0x81, (byte)c.Length } : new byte[] { 0x82, (byte)(c.Length >> 8), (byte)c.Length };
-		return new[] { tag }.Concat(len).Concat(c).ToArray();
+		var oaep = new OaepEncoding(new RsaEngine(), new Sha256Digest(), new Sha256Digest(), null);
+		oaep.Init(encrypt, key);
+		return oaep;
 	}
 
-	static RSAParameters ParseSpki(byte[] d)
+	string Decrypt(string b64)
 	{
-		int p = 0;
-		Open(d, ref p, 0x30);
-		int algorithm = Open(d, ref p, 0x30);
-		p += algorithm;
-		Open(d, ref p, 0x03);
-		p++; // no unused bits
-		Open(d, ref p, 0x30);
-		return new RSAParameters { Modulus = DerInt(d, ref p), Exponent = DerInt(d, ref p) };
+		byte[] data = Convert.FromBase64String(b64);
+		return Encoding.UTF8.GetString(Oaep(false, gameKey).ProcessBlock(data, 0, data.Length));
 	}
 
-	static int Open(byte[] d, ref int p, byte tag)
+	static string Encrypt(string devicePublicKey, string text)
 	{
-		if (d[p++] != tag) throw new FormatException("Not an RSA public key");
-		int n = d[p++];
-		if (n <= 0x80) return n;
-		int len = 0;
-		for (int i = 0x80; i < n; i++) len = len << 8 | d[p++];
-		return len;
-	}
-
-	static byte[] DerInt(byte[] d, ref int p)
-	{
-		int n = Open(d, ref p, 0x02), s = p;
-		p += n;
-		while (n > 1 && d[s] == 0) { s++; n--; }
-		return d.Skip(s).Take(n).ToArray();
+		byte[] data = Encoding.UTF8.GetBytes(text);
+		return Convert.ToBase64String(Oaep(true, PublicKeyFactory.CreateKey(Convert.FromBase64String(devicePublicKey))).ProcessBlock(data, 0, data.Length));
 	}
 }

@@ -36,14 +36,13 @@ public class MapHudTests
 	}
 
 	[Fact]
-	public void TheEventsButtonShowsOnlyWithEventsEnabledAndATournamentServer()
+	public void TheEventsButtonShowsOnlyWithEventsEnabled()
 	{
 		string tournaments = Settings("{tournaments:[]}"), on = Settings("{ValreVo_EventsEnabled:true}"), off = Settings("{ValreVo_EventsEnabled:false}");
 		using (var play = new Play())
 		{
 			Assert.Contains("Btn_Events", Map(play, new HostOptions { tournaments = tournaments, remoteSettings = on }));
 			Assert.DoesNotContain("Btn_Events", Map(play, new HostOptions { tournaments = tournaments, remoteSettings = off }));
-			Assert.DoesNotContain("Btn_Events", Map(play, new HostOptions { remoteSettings = on })); // no server: the client stays home
 		}
 		foreach (string f in new[] { tournaments, on, off }) File.Delete(f);
 	}

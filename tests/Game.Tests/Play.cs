@@ -23,6 +23,7 @@ public class Play : IDisposable
 	{
 		options = options ?? new HostOptions();
 		options.dataPath = dataPath;
+		TournamentTests.ForgetClient();
 		GameHost.Start(options);
 		StandIn.LogWritten += (type, text) => output.WriteLine(text);
 	}

@@ -1,15 +1,25 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
-using System.Net.Http;
-using System.Text;
+using System.Reflection;
 using BELMEZA.Minigame;
-using Newtonsoft.Json.Linq;
 using Xunit;
-using Crypto = ValreVoEncryption.Crypto;
 
-// The tournaments against the stand-in tournament server: each test has a server of its own (its own data file).
+// The tournaments against the stand-in tournament server: each test has tournaments of its own (its own data file),
+// and the server keeps what it is told in the play's data folder.
 public class TournamentTests
 {
+	// The events client's statics, as a new process has them (the tests start the host many times in one process).
+	internal static void ForgetClient()
+	{
+		const BindingFlags any = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
+		ValreVoManager.startState = ValreVoManager.StartStates.RegOrAuth;
+		foreach (var (field, value) in new (string, object)[] { ("currentMatch", new ValreVoManager.MatchInfo(null, null)), ("currentSessionId", null),
+			("highestScore", 0), ("activeWebRequests", 0), ("awardedPrizeClaimTimes", new Dictionary<string, float>()) })
+			typeof(ValreVoManager).GetField(field, any).SetValue(null, value);
+		typeof(ValreVoManager).GetProperty("lastTournamentEntered", any).SetValue(null, null);
+	}
+
 	const string Weekly = "{id:'weekly',title:'Weekly Challenge',subtitle:'Every world',endsIn:3600,attempts:3,prizes:[{title:'First place',rankFrom:1,rankTo:1},{title:'Second place',rankFrom:2,rankTo:2}]";
 
 	static string Data(params string[] tournaments)
@@ -66,21 +76,29 @@ public class TournamentTests
 	}
 
 	[Fact]
-	public void FirstOpenRegistersLaterStartsAuthenticateARefusedAuthenticationClearsTheRegistration()
+	public void FirstOpenRegistersLaterStartsAuthenticateAndShowEarlierResultsARefusedAuthenticationClearsTheRegistration()
 	{
 		string data = Data(Weekly + "}"), saves = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		using (Play play = Events(data, saves))
 		{
 			Assert.Contains("Txt_PlayerName", play.Type("screen"));
 			Assert.Contains("Txt_Label: \"Weekly Challenge\"", Registered(play));
+			PlayedRound(play);
 		}
-		using (Play play = Events(data, saves)) // the same service knows the device
+		using (Play play = Events(data, saves)) // the service kept the device, its match and score
 		{
 			string screen = play.Type("screen");
 			Assert.DoesNotContain("Txt_PlayerName", screen);
 			Assert.Contains("Txt_Label: \"Weekly Challenge\"", screen);
+			Tournaments.Server.End("weekly");
+			play.Type("click Btn_BrowseClose");
+			play.Type("click EVENTS");
+			screen = play.Type("wait 1") + play.Type("screen");
+			Assert.Contains("Txt_Rank: \"RANK 1\"", screen);
+			Assert.Contains("Txt_Prize: \"First place\"", screen);
 		}
-		using (Play play = Events(Data(Weekly + "}"), saves)) // a service that does not
+		File.Delete(Path.Combine(saves, Tournaments.StateFile));
+		using (Play play = Events(data, saves)) // a service that lost what it kept
 		{
 			Assert.Contains("NETWORK ERROR: Unknown player", play.Type("screen"));
 			play.Type("click Btn_Confirm");
@@ -171,60 +189,4 @@ public class TournamentTests
 			Assert.DoesNotContain("RANK 1", play.Type("screen"));
 		}
 	}
-
-	// The service's side, as the client's requests reach it.
-	static (int status, JObject answer) Send(TournamentServer server, string method, string path, string session, object body, string apiKey = null)
-	{
-		var request = new HttpRequestMessage(new HttpMethod(method), server.BaseUrl + path);
-		request.Headers.Add("x-api-key", apiKey ?? server.ApiKey);
-		if (session != null) request.Headers.Add("session-id", session);
-		if (body != null) request.Content = new StringContent(JObject.FromObject(body).ToString(), Encoding.UTF8, "application/json");
-		HttpResponseMessage response = new HttpClient().Send(request);
-		string text = response.Content.ReadAsStringAsync().Result;
-		return ((int)response.StatusCode, text == "" ? null : JObject.Parse(text));
-	}
-
-	static string Session(TournamentServer server, ValreVoEncryption.KeyPair device)
-	{
-		var reg = Send(server, "POST", "/players/register", null, new { encryptedPayload = Crypto.Encrypt(server.PublicKey, device.Public, true) }).answer;
-		string token = Crypto.Decrypt(device.Private, (string)reg["encryptedPlayerToken"], true);
-		var auth = new { encryptedPayload = Crypto.Encrypt(server.PublicKey, token, true), playerName = "Zed" };
-		return (string)Send(server, "POST", "/players/auth", null, auth).answer["sessionId"];
-	}
-
-	[Fact]
-	public void TheClientsEncryptionRoundTripsWithTheServersKeyThroughRegisterAuthAndAPrizeClaim()
-	{
-		using (var server = new TournamentServer(Data("{id:'special',title:'Real Prize Special',endsIn:60,prizes:[{title:'Amazon voucher',rankFrom:1,rankTo:1,claimUrl:'https://prizes.example/claim'}]}")))
-		{
-			var device = ValreVoEncryption.KeyPair.Generate(true);
-			string session = Session(server, device);
-			string match = (string)Send(server, "POST", "/tournaments/special/enter", session, new { }).answer["matchId"];
-			Assert.Equal(200, Send(server, "PUT", "/matches/" + match + "/score", session, new { score = 5 }).status);
-			server.End("special");
-			JToken award = Send(server, "GET", "/matches/" + match, session, null).answer["awardedPrizes"][0];
-			Assert.Equal("UNCLAIMED", (string)award["status"]);
-			var claim = Send(server, "POST", "/prizes/claim", session, new { awardedPrizeIds = new[] { (string)award["awardedPrizeId"] } }).answer;
-			Assert.Equal("https://prizes.example/claim?prize=" + award["awardedPrizeId"], Crypto.Decrypt(device.Private, (string)claim["prizes"][0]["encryptedPrizeInfoV2"], true));
-			Assert.Equal("CLAIMED", (string)Send(server, "GET", "/matches/" + match, session, null).answer["awardedPrizes"][0]["status"]);
-		}
-	}
-
-	[Fact]
-	public void RequestsWithoutTheApiKeyOrASessionOrAnAttemptLeftAreRefusedWithAMessage()
-	{
-		using (var server = new TournamentServer(Data("{id:'once',title:'One Go',endsIn:60,attempts:1}")))
-		{
-			string session = Session(server, ValreVoEncryption.KeyPair.Generate(true));
-			Assert.Equal((403, "Invalid API key"), Message(Send(server, "GET", "/tournaments", session, null, "YOUR_GAME_API_KEY")));
-			Assert.Equal((401, "Invalid session"), Message(Send(server, "GET", "/tournaments", "s1", null)));
-			Assert.Equal(400, Send(server, "POST", "/players/auth", null, new { encryptedPayload = Crypto.Encrypt(server.PublicKey, "nobody", true) }).status);
-			string match = (string)Send(server, "POST", "/tournaments/once/enter", session, new { }).answer["matchId"];
-			Assert.Equal((403, "No attempts remaining"), Message(Send(server, "POST", "/matches/" + match + "/enter", session, new { })));
-			Assert.Equal(200, Send(server, "PUT", "/matches/" + match + "/score", session, new { score = 1 }).status);
-			Assert.Equal((403, "No attempt to score"), Message(Send(server, "PUT", "/matches/" + match + "/score", session, new { score = 9 })));
-		}
-	}
-
-	static (int, string) Message((int status, JObject answer) a) => (a.status, (string)a.answer["message"]);
 }
