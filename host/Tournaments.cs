@@ -42,13 +42,8 @@ public static class Tournaments
 	// Returns the HUD's EVENTS button (MapHUD's eventsButton).
 	public static Button Build(Transform canvas, GameObject hud, PanelManager panels)
 	{
-		GameObject root = Scenes.UI(canvas, "ValreVo", typeof(Image), typeof(DisableMapControls));
-		((RectTransform)root.transform).position = new Vector3(540f, 960f, 0f);
-		((RectTransform)root.transform).sizeDelta = new Vector2(1080f, 1920f);
-		root.SetActive(false);
-		Panel panel = root.AddComponent<Panel>();
-		panel.id = PanelID.ValreVo;
-		panels.panels = panels.panels.Append(panel).ToArray();
+		GameObject root = Scenes.Page(canvas, "ValreVo", true, typeof(DisableMapControls));
+		panels.panels = panels.panels.Append(Scenes.PanelOf(root, PanelID.ValreVo)).ToArray();
 		// MapHUD shows the button when the remote settings enable events; without a server (no --tournaments) its holder
 		// stays off, so no run reaches the address the code names.
 		GameObject holder = Scenes.UI(hud.transform, "Events");
