@@ -1,4 +1,4 @@
-// The prefabs of the Extreme, Medieval, Train-safety and wheel minigames (Resources "Minigames/<id>"), built with host/Minigames.cs's helpers as the first twelve:
+// The prefabs of the Extreme, Medieval, Train-safety and wheel minigames (Resources "Minigames/<id>"), built with the helpers of host/Minigames.cs and host/Scenes.cs as the first twelve:
 // the root holds the minigame, a hidden title ends the intro through its relay, outro objects end the outro through
 // theirs. Wheels, limbs, beans and bugs are 2D colliders the pointer picks (world units: the screen is 10 high).
 // The Train games carry a camera of their own, since on the map they are played under the map's camera.
@@ -7,9 +7,9 @@ using System.Linq;
 using BELMEZA.Minigame;
 using BELMEZA.Utility;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using static Minigames;
+using static Scenes;
 
 public static class ExtremeMedievalTrainMinigames
 {
@@ -132,7 +132,7 @@ public static class ExtremeMedievalTrainMinigames
 	static void Forcing(MiniGameTrainForcing game)
 	{
 		Transform t = game.transform;
-		OwnCamera(t);
+		MinigameCamera(t, "Camera");
 		Anim(game.gameObject, "DoorsClosing", 2.5f).AddEvent("DoorsClosing", 2.5f, "DoorsClosed");
 		Set(game, "characterAnim", Anim(Child(t, "Passenger"), "Idle", 1f, true).AddState("Safe", 1f).AddState("Squashed", 1f)
 			.AddTransition("Success", "Safe").AddTransition("Fail", "Squashed"));
@@ -142,7 +142,7 @@ public static class ExtremeMedievalTrainMinigames
 		{
 			GameObject limb = limbs[i] = Child(t, "Limb_" + i, at[i, 0], at[i, 1]);
 			limb.AddComponent<BoxCollider2D>().size = new Vector2(1.2f, 1.2f);
-			limb.AddComponent<TapEvent>().onTap.AddListener(() => { game.LimbTouched(); limb.SetActive(false); });
+			limb.AddComponent<TouchableEvent>().onInteract.AddListener(() => { game.LimbTouched(); limb.SetActive(false); });
 		}
 		Set(game, "limbs", limbs);
 		Set(game, "TotalGameTime", new ScaledFloat(5f, 3f, 2f));
@@ -152,7 +152,7 @@ public static class ExtremeMedievalTrainMinigames
 	static void StayingBehind(MinigameTrainSafetyStayingBehind game)
 	{
 		Transform t = game.transform;
-		OwnCamera(t);
+		MinigameCamera(t, "Camera");
 		Child(t, "Line", 0f, -1f);
 		var beans = new StayingBehindBean[3];
 		Animator train = Anim(game.gameObject, "Waiting", 1f, true).AddState("TrainPassing", 2f).AddTransition("Train", "TrainPassing")
@@ -208,33 +208,4 @@ public static class ExtremeMedievalTrainMinigames
 		return wheel.AddComponent<RotatableCircle>();
 	}
 
-	static void OwnCamera(Transform parent)
-	{
-		GameObject cam = Child(parent, "Camera");
-		cam.transform.localPosition = new Vector3(0f, 0f, -10f);
-		cam.AddComponent<Camera>().orthographic = true;
-	}
-
-	static void Relay(GameObject go, UnityAction custom0)
-	{
-		var callback = new UnityEvent();
-		callback.AddListener(custom0);
-		Set(go.AddComponent<AnimEventRelay>(), "CustomCallback", new[] { callback });
-	}
-
-	static GameObject Child(Transform parent, string name, float x = 0f, float y = 0f, bool active = true)
-	{
-		GameObject go = GameScenes.Go(parent, name);
-		go.transform.localPosition = new Vector3(x, y, 0f);
-		go.SetActive(active);
-		return go;
-	}
-}
-
-// A tap on the object's collider (press and release on it) invokes onTap, as an inspector-wired tap handler does.
-public class TapEvent : MonoBehaviour
-{
-	public UnityEvent onTap = new UnityEvent();
-
-	void OnMouseUpAsButton() => onTap.Invoke();
 }

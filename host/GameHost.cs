@@ -147,13 +147,14 @@ public static class GameHost
 		StandIn.Frame();
 	}
 
-	// For the screen command: where to touch an object with a 2D collider (" @x y"), through the first camera, a
-	// minigame's TouchCamera (it may move), then the main one, whose view holds it; "" otherwise.
+	// For the screen command: where to touch an object with a 2D collider (" @x y"), through its minigame's own camera
+	// (it may move) if it has one, else the first camera, a minigame's TouchCamera, then the main one, whose view holds
+	// it; "" otherwise.
 	static string TapPoint(Transform t)
 	{
 		if (t.GetComponent<Collider2D>() == null) return "";
-		Camera main = Camera.main;
-		foreach (Camera cam in new[] { UnityEngine.Object.FindObjectOfType<TouchCamera>()?.GetComponent<Camera>(), main }.Concat(UnityEngine.Object.FindObjectsOfType<Camera>()))
+		Camera main = Camera.main, own = t.GetComponentInParent<BELMEZA.Minigame.MiniGame>()?.GetComponentInChildren<Camera>();
+		foreach (Camera cam in own ? new[] { own } : new[] { UnityEngine.Object.FindObjectOfType<TouchCamera>()?.GetComponent<Camera>(), main }.Concat(UnityEngine.Object.FindObjectsOfType<Camera>()))
 		{
 			Vector3 v = cam ? cam.WorldToViewportPoint(t.position) : Vector3.zero;
 			if (cam && cam.isActiveAndEnabled && cam.orthographic && v.x >= 0f && v.x <= 1f && v.y >= 0f && v.y <= 1f)

@@ -8,6 +8,7 @@ using BELMEZA.Utility;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
+using static Scenes;
 
 public static class Minigames
 {
@@ -94,9 +95,7 @@ public static class Minigames
 		Set(game, "piranhasIntroSpeed", 3f);
 		Set(game, "piranhasOutroSpeed", 0.6f);
 		Anim(game.gameObject, "Swim", 0.5f, true).AddEvent("Swim", 0.5f, "AnimLoopFinished");
-		GameObject cam = Child(game.transform, "Camera", 0f, -10f);
-		cam.tag = "MainCamera";
-		cam.AddComponent<Camera>().orthographic = true;
+		MinigameCamera(game.transform, "Camera").tag = "MainCamera";
 	}
 
 	static void TimedBar(MinigameTimedInteractBase game, GestureTypes gesture)
@@ -177,21 +176,6 @@ public static class Minigames
 		Anim(go, "Play", length).AddEvent("Play", length, relayEvent);
 		go.AddComponent<AnimEventRelay>();
 		go.SetActive(false);
-		return go;
-	}
-
-	static void Relay(GameObject go, UnityAction custom0)
-	{
-		var callback = new UnityEvent();
-		callback.AddListener(custom0);
-		Set(go.AddComponent<AnimEventRelay>(), "CustomCallback", new[] { callback });
-	}
-
-	internal static GameObject Child(Transform parent, string name, float x = 0f, float z = 0f)
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent, false);
-		go.transform.localPosition = new Vector3(x, 0f, z);
 		return go;
 	}
 

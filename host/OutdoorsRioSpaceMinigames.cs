@@ -12,6 +12,7 @@ using BELMEZA.Utility;
 using SVGImporter;
 using UnityEngine;
 using static Minigames;
+using static Scenes;
 
 public static class OutdoorsRioSpaceMinigames
 {
@@ -41,33 +42,11 @@ public static class OutdoorsRioSpaceMinigames
 		Add<MinigameSpaceTea>("Space/Space_Tea", "Steer the tea to the bean!", Tea);
 	}
 
-	static TouchCamera Cam(MiniGame g, float y = 0f)
-	{
-		GameObject go = Child(g.transform, "TouchCamera", 0f, -10f);
-		go.transform.localPosition += Vector3.up * y;
-		go.AddComponent<Camera>().orthographic = true;
-		return go.AddComponent<TouchCamera>();
-	}
-
-	// An object at (x, y) with a round or box collider (a prefab of its own when parent is null).
-	static GameObject Place(Transform parent, string name, float x, float y)
-	{
-		GameObject go = parent ? Child(parent, name) : new GameObject(name);
-		go.transform.localPosition = new Vector3(x, y, 0f);
-		return go;
-	}
-
+	// An object at (x, y) with a round collider (a prefab of its own when parent is null).
 	static GameObject Spot(Transform parent, string name, float x, float y, float radius)
 	{
-		GameObject go = Place(parent, name, x, y);
+		GameObject go = Child(parent, name, x, y);
 		go.AddComponent<CircleCollider2D>().radius = radius;
-		return go;
-	}
-
-	static GameObject Box(Transform parent, string name, float x, float y, float width, float height)
-	{
-		GameObject go = Place(parent, name, x, y);
-		go.AddComponent<BoxCollider2D>().size = new Vector2(width, height);
 		return go;
 	}
 
@@ -86,7 +65,7 @@ public static class OutdoorsRioSpaceMinigames
 		Set(g, "totalIndicatorTime", new ScaledFloat(1.5f, 1f));
 		Set(g, "clickableTime", new ScaledFloat(0.5f, 0.3f));
 		Set(g, "TotalGameTime", new ScaledFloat(11f, 11f));
-		TouchCamera cam = Cam(g);
+		TouchCamera cam = MinigameCamera(g.transform, "TouchCamera").AddComponent<TouchCamera>();
 		Set(g, "touchCamera", cam);
 		return cam;
 	}
@@ -100,7 +79,7 @@ public static class OutdoorsRioSpaceMinigames
 		Set(g, "ringDelay", new ScaledFloat(1f, 0.6f));
 		Set(g, "ringTime", new ScaledFloat(1f, 0.6f));
 		Set(g, "musicArray", new[] { "Capoeira_Music_1", "Capoeira_Music_2", "Capoeira_Music_3", "Capoeira_Music_4" });
-		Set(g, "touchCamera", Cam(g));
+		Set(g, "touchCamera", MinigameCamera(g.transform, "TouchCamera").AddComponent<TouchCamera>());
 	}
 
 	// A branch prefab whose landing spot is reach units from the trunk.
@@ -130,7 +109,7 @@ public static class OutdoorsRioSpaceMinigames
 		Set(g, "monkeyDelay", 1f);
 		Set(g, "warmupTime", new ScaledFloat(1f, 0.5f));
 		Set(g, "timeBufferPerBranch", new ScaledFloat(1f, 0.7f));
-		Set(g, "touchCamera", Cam(g, 3.5f));
+		Set(g, "touchCamera", MinigameCamera(g.transform, "TouchCamera", 3.5f).AddComponent<TouchCamera>());
 	}
 
 	static void Fire(MinigameOutdoorsFire g)
@@ -147,7 +126,9 @@ public static class OutdoorsRioSpaceMinigames
 		Set(g, "TotalGameTime", new ScaledFloat(6f, 5f));
 	}
 
-	// Rows from y -3 up to the far bank at 3.5; the crosser waits on the near bank at (0, -4.3).
+	// Rows from y -3 up to the far bank at 3.5; the crosser waits on the near bank at (0, -4.3). The rows' speeds are
+	// startSpeed times 1, 1.5, 2.25, 3.375 and 5.06: the fastest moves under 2 in a hop interval at every difficulty, so
+	// every crossing point stays within x ±2, on screen.
 	static void River(MinigameOutdoorsRiver g)
 	{
 		Transform river = Child(g.transform, "River").transform;
@@ -160,7 +141,7 @@ public static class OutdoorsRioSpaceMinigames
 		Set(g, "maxSpawnY", 3.5f);
 		Set(g, "minCrossX", -2f);
 		Set(g, "maxCrossX", 2f);
-		Set(g, "startSpeed", new ScaledFloat(1f, 1.5f));
+		Set(g, "startSpeed", new ScaledFloat(0.25f, 0.375f));
 		Set(g, "jumpIntervalBase", new ScaledFloat(1.5f, 1f));
 		Set(g, "jumpIntervalRange", 2);
 		var player = Spot(river, "Crosser", 0f, -4.3f, 0.3f).AddComponent<RiverPlayer>();
@@ -170,9 +151,9 @@ public static class OutdoorsRioSpaceMinigames
 
 	static RiverObstacle Obstacle(string name, float length, bool croc)
 	{
-		var obstacle = Box(null, name, 0f, 0f, length, 0.8f).AddComponent<RiverObstacle>();
+		var obstacle = Box(Child(null, name), length, 0.8f, false).gameObject.AddComponent<RiverObstacle>();
 		if (croc)
-			Set(obstacle, "head", Box(obstacle.transform, "Head", length / 2f - 0.3f, 0f, 0.6f, 0.8f).GetComponent<Collider2D>());
+			Set(obstacle, "head", Box(Child(obstacle.transform, "Head", length / 2f - 0.3f), 0.6f, 0.8f, false));
 		return obstacle;
 	}
 
@@ -185,7 +166,7 @@ public static class OutdoorsRioSpaceMinigames
 		Set(g, "salmonPrefab", fish);
 		Set(g, "salmonSpawnHeights", new[] { new MinigameOutdoorsSalmon.SpawnHeight { yPos = -4f, sortingLayer = 1 },
 			new MinigameOutdoorsSalmon.SpawnHeight { yPos = -3.5f, sortingLayer = 2 } });
-		Set(g, "touchCamera", Cam(g));
+		Set(g, "touchCamera", MinigameCamera(g.transform, "TouchCamera").AddComponent<TouchCamera>());
 	}
 
 	// Six feathers in an arc over the dancer.
@@ -201,7 +182,7 @@ public static class OutdoorsRioSpaceMinigames
 		Set(g, "randOffsetY", 0.3f);
 		Set(g, "randRotation", 30f);
 		Set(g, "TotalGameTime", new ScaledFloat(6f, 5f));
-		Cam(g);
+		MinigameCamera(g.transform, "TouchCamera").AddComponent<TouchCamera>();
 	}
 
 	// Two saucers at (±1.4, 3.5), three cows waiting on the ground (y -3.5) under each.
@@ -212,14 +193,14 @@ public static class OutdoorsRioSpaceMinigames
 		for (int b = 0; b < 2; b++)
 		{
 			float x = b == 0 ? -1.4f : 1.4f;
-			GameObject saucer = Place(g.transform, "Saucer_" + b, x, 3.5f);
+			GameObject saucer = Child(g.transform, "Saucer_" + b, x, 3.5f);
 			var beam = saucer.AddComponent<SpaceAbductionBeam>();
 			GameObject light = Child(saucer.transform, "Beam");
 			light.SetActive(false);
 			Set(beam, "beamLight", light);
 			var cows = new List<SpaceAbductionCow>();
 			for (int c = 0; c < 3; c++)
-				cows.Add(Box(g.transform, "Cow_" + b + "_" + c, x + (c - 1) * 0.5f, -3.5f, 0.45f, 0.4f).AddComponent<SpaceAbductionCow>());
+				cows.Add(Box(Child(g.transform, "Cow_" + b + "_" + c, x + (c - 1) * 0.5f, -3.5f), 0.45f, 0.4f, false).gameObject.AddComponent<SpaceAbductionCow>());
 			object queue = Activator.CreateInstance(queueType, true);
 			Set(queue, "beam", beam);
 			Set(queue, "cows", cows);
@@ -229,7 +210,7 @@ public static class OutdoorsRioSpaceMinigames
 		Set(g, "beamTime", new ScaledFloat(3f, 2f));
 		Set(g, "cowInterval", new ScaledFloat(1.5f, 1f));
 		Set(g, "introTime", new ScaledFloat(1f, 0.5f));
-		Set(g, "touchCamera", Cam(g));
+		Set(g, "touchCamera", MinigameCamera(g.transform, "TouchCamera").AddComponent<TouchCamera>());
 	}
 
 	// Five polyps along y -2.
@@ -243,7 +224,7 @@ public static class OutdoorsRioSpaceMinigames
 		Set(g, "spawnTrans", Child(g.transform, "Aliens").transform);
 		Set(g, "numSpawns", new ScaledFloat(3f, 5f));
 		Set(g, "TotalGameTime", new ScaledFloat(6f, 5f));
-		Set(g, "touchCamera", Cam(g));
+		Set(g, "touchCamera", MinigameCamera(g.transform, "TouchCamera").AddComponent<TouchCamera>());
 	}
 
 	// Four receivers zigzagging up the screen; each but the last owns a dish first built pointing at the next.
@@ -252,7 +233,7 @@ public static class OutdoorsRioSpaceMinigames
 		var receivers = new List<SatelliteReciever>();
 		for (int i = 0; i < 4; i++)
 		{
-			GameObject r = Place(g.transform, "Receiver_" + i, i % 2 == 0 ? -1.8f : 1.8f, 2f * i - 3.5f);
+			GameObject r = Child(g.transform, "Receiver_" + i, i % 2 == 0 ? -1.8f : 1.8f, 2f * i - 3.5f);
 			var receiver = r.AddComponent<SatelliteReciever>();
 			GameObject light = Child(r.transform, "Powered");
 			light.SetActive(false);
@@ -272,7 +253,7 @@ public static class OutdoorsRioSpaceMinigames
 		Set(g, "minAngle", new ScaledFloat(30f, 45f));
 		Set(g, "maxAngle", new ScaledFloat(90f, 150f));
 		Set(g, "TotalGameTime", new ScaledFloat(8f, 6f));
-		Cam(g);
+		MinigameCamera(g.transform, "TouchCamera").AddComponent<TouchCamera>();
 	}
 
 	static void Tea(MinigameSpaceTea g)
@@ -295,6 +276,6 @@ public static class OutdoorsRioSpaceMinigames
 		}
 		Set(g, "spawnLocs", locs);
 		Set(g, "TotalGameTime", new ScaledFloat(6f, 5f));
-		Set(g, "touchCamera", Cam(g));
+		Set(g, "touchCamera", MinigameCamera(g.transform, "TouchCamera").AddComponent<TouchCamera>());
 	}
 }

@@ -86,4 +86,40 @@ public static class Scenes
 		button.onClick.AddListener(onClick);
 		return button;
 	}
+
+	// A child of parent (none: a prefab root of its own) at local (x, y), shown or hidden.
+	public static GameObject Child(Transform parent, string name, float x = 0f, float y = 0f, bool active = true)
+	{
+		GameObject go = GameScenes.Go(parent, name);
+		go.transform.localPosition = new Vector3(x, y, 0f);
+		go.SetActive(active);
+		return go;
+	}
+
+	// A box collider of that size on the object, a trigger unless told otherwise.
+	public static BoxCollider2D Box(GameObject go, float width, float height, bool isTrigger = true)
+	{
+		var box = go.AddComponent<BoxCollider2D>();
+		box.size = new Vector2(width, height);
+		box.isTrigger = isTrigger;
+		return box;
+	}
+
+	// A minigame's own orthographic camera (size 5), 10 in front of its parent's origin and y above it: it shows local
+	// (x, y) at screen (540 + 192 x, 960 + 192 (y - its y)).
+	public static GameObject MinigameCamera(Transform parent, string name, float y = 0f)
+	{
+		GameObject go = Child(parent, name, 0f, y);
+		go.transform.localPosition += Vector3.back * 10f;
+		go.AddComponent<Camera>().orthographic = true;
+		return go;
+	}
+
+	// An AnimEventRelay whose CustomTrigger(0) (an animation event) calls custom0.
+	public static void Relay(GameObject go, UnityAction custom0)
+	{
+		var callback = new UnityEvent();
+		callback.AddListener(custom0);
+		GameScenes.SetField(go.AddComponent<AnimEventRelay>(), "CustomCallback", new[] { callback });
+	}
 }

@@ -7,6 +7,7 @@ using BELMEZA.Minigame;
 using BELMEZA.Utility;
 using UnityEngine;
 using static Minigames;
+using static Scenes;
 
 public static class TrackWaterWinterMinigames
 {
@@ -14,11 +15,11 @@ public static class TrackWaterWinterMinigames
 	{
 		Add<MinigameTrackDynamite>("Track/Track_Dynamite", "Drag the baton to your teammate!", g =>
 		{
-			GameObject arm = At(g.transform, "PlayerArm", -1f, -2f);
+			GameObject arm = Child(g.transform, "PlayerArm", -1f, -2f);
 			Box(arm, 0.8f, 0.8f);
 			arm.AddComponent<DraggableObject>();
 			Set(g, "playerArm", arm.transform);
-			Set(g, "otherArm", At(g.transform, "OtherArm", 1f, 2f).transform);
+			Set(g, "otherArm", Child(g.transform, "OtherArm", 1f, 2f).transform);
 			Set(g, "batonPassDist", 0.5f);
 		});
 		Add<MinigameTrackJerk>("Track/Track_Jerk", "Tilt to keep him level!", g =>
@@ -52,14 +53,19 @@ public static class TrackWaterWinterMinigames
 		Add<MinigameWaterShark>("Water/Water_Shark", "Tap to jump the sharks!", g =>
 		{
 			Set(g, "charAnim", Jumper(g, "Ride"));
-			GameObject shark = At(g.transform, "Shark", 0f, -1f);
-			Set(g, "sharkAnim", Anim(shark, "Swim", 1f, true).AddState("Jump", 0.6f).AddTransition("Jump", "Jump"));
+			// The shark's leap clip ends back in its swim, through its relay.
+			GameObject shark = Child(g.transform, "Shark", 0f, -1f);
+			Box(shark, 1.2f, 0.6f);
+			Animator swim = Anim(shark, "Swim", 1f, true).AddState("Jump", 0.6f).AddTransition("Jump", "Jump").AddEvent("Jump", 0.6f, "CustomTrigger", 0);
+			Relay(shark, () => swim.Play("Swim"));
+			Set(g, "sharkAnim", swim);
 			Set(g, "sharkPivot", shark.transform);
 		});
 		Add<MinigameWinterSkating>("Winter/Winter_Skating", "Tap to jump the cracks!", g =>
 		{
 			Set(g, "charAnim", Jumper(g, "Skate").AddState("Fail", 1f).AddTransition("Fail", "Fail"));
-			GameObject crack = At(g.transform, "Crack", 0f, -1f);
+			GameObject crack = Child(g.transform, "Crack", 0f, -1f);
+			Box(crack, 1f, 0.4f);
 			Set(g, "crackAnim", Anim(crack, "Idle", 1f, true).AddState("Fail", 1f).AddTransition("Fail", "Fail"));
 			Set(g, "crackPivot", crack.transform);
 			Set(g, "snowAnim", Anim(Child(g.transform, "Snow"), "Fall", 1f, true));
@@ -69,7 +75,7 @@ public static class TrackWaterWinterMinigames
 			var shutters = new List<TouchableObject>();
 			for (int i = 0; i < 4; i++)
 			{
-				GameObject go = At(g.transform, "Shutter_" + i, i % 2 == 0 ? -1.2f : 1.2f, i < 2 ? 1.5f : -1.5f);
+				GameObject go = Child(g.transform, "Shutter_" + i, i % 2 == 0 ? -1.2f : 1.2f, i < 2 ? 1.5f : -1.5f);
 				Box(go, 1.6f, 1.6f);
 				Animator anim = Anim(go, "Closed", 0.3f).AddState("Open", 0.3f).AddTransition("Open", "Open").AddTransition("Close", "Closed");
 				var shutter = go.AddComponent<TouchableEvent>();
@@ -103,7 +109,7 @@ public static class TrackWaterWinterMinigames
 			var strips = new List<YetiWaxStrip>();
 			for (int i = 0; i < 5; i++)
 			{
-				GameObject strip = At(yeti.transform, "Strip_" + i, -1.6f + 0.8f * i, 0f);
+				GameObject strip = Child(yeti.transform, "Strip_" + i, -1.6f + 0.8f * i, 0f);
 				Box(strip, 0.6f, 1.5f);
 				strips.Add(strip.AddComponent<YetiWaxStrip>());
 			}
@@ -119,7 +125,7 @@ public static class TrackWaterWinterMinigames
 		Set(game, "warmupTime", new ScaledFloat(1f, 0.5f));
 	}
 
-	// The mines are a prefab of their own; the diver's triggers end its outro.
+	// The mines are a prefab of their own; the diver's triggers end its outro; the game's camera rises with the diver.
 	static void Magnet(MinigameWaterMagnet game)
 	{
 		Transform t = game.transform;
@@ -136,6 +142,9 @@ public static class TrackWaterWinterMinigames
 		Box(diver, 0.8f, 0.8f);
 		OutroAnimator(diver, "Success", "Failed");
 		Set(game, "character", diver.AddComponent<WaterMagnetCharacter>());
+		var follow = MinigameCamera(t, "Camera").AddComponent<FollowTransform>();
+		follow.target = diver.transform;
+		follow.includeX = follow.includeZ = false;
 		Set(game, "chestAnim", Anim(Child(t, "Chest"), "Closed", 1f).AddState("Open", 1f).AddTransition("Success", "Open"));
 		Set(game, "backGround", Child(t, "Background").transform);
 	}
@@ -147,7 +156,7 @@ public static class TrackWaterWinterMinigames
 		var swimmers = new WaterSavingCharacter[3];
 		for (int i = 0; i < swimmers.Length; i++)
 		{
-			GameObject go = At(t, "Swimmer_" + i, 0f, 2f - 2f * i);
+			GameObject go = Child(t, "Swimmer_" + i, 0f, 2f - 2f * i);
 			Box(go, 0.8f, 0.8f);
 			swimmers[i] = go.AddComponent<WaterSavingCharacter>();
 			Set(swimmers[i], "axes", Vector3.right);
@@ -195,20 +204,5 @@ public static class TrackWaterWinterMinigames
 	{
 		return Anim(game.gameObject, state, 1f, true).AddEvent("Jump", 0.15f, "OnCharacterAltitudeHigh")
 			.AddEvent("Jump", 0.65f, "OnCharacterAltitudeLow").AddEvent("Jump", 0.8f, "OnCharacterJumpLanded");
-	}
-
-	static GameObject At(Transform parent, string name, float x, float y)
-	{
-		GameObject go = Child(parent, name);
-		go.transform.localPosition = new Vector3(x, y, 0f);
-		return go;
-	}
-
-	static BoxCollider2D Box(GameObject go, float width, float height)
-	{
-		var box = go.AddComponent<BoxCollider2D>();
-		box.size = new Vector2(width, height);
-		box.isTrigger = true;
-		return box;
 	}
 }

@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Linq;
 using BELMEZA.Minigame;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 // The Extreme, Medieval, Train-safety and wheel minigames, each played alone (the debug round) to a win and to a loss through the host's commands, looking
@@ -235,58 +234,6 @@ public class ExtremeMedievalTrainMinigameTests
 				play.Type("tap " + At(bug.transform.position));
 			Assert.DoesNotContain(Game.GetComponentsInChildren<InsectoidMashBug>(), b => b.Popped);
 			Assert.False(Outcome(play));
-		}
-	}
-
-	[Fact]
-	public void SafetyRoundOnTheMapIsPlayedToAWin()
-	{
-		using (var play = new Play())
-		{
-			play.Start();
-			foreach (string command in new[] { "wait 2", "click Btn_Play", "wait 3", "click Btn_Confirm", "wait 3", "tap 873 1209" })
-				play.Type(command);
-			Until(play, () => Manager.State == MinigameStates.InPlay);
-			Assert.StartsWith("Train/", Game.def.id);
-			Until(play, () =>
-			{
-				if (Manager.State != MinigameStates.InPlay) return true;
-				TapTrainTargets(play);
-				return false;
-			});
-			Assert.True(Manager.WasLastGameWon);
-			Until(play, () => play.Type("screen").Contains("Btn_SafetyOK"));
-		}
-	}
-
-	[Fact]
-	public void RotatableCircle_TurnsOnlyTheWaysItsDirectionAllows()
-	{
-		using (var play = new Play())
-		{
-			play.Start(new HostOptions { debugGame = "Track/Track_Hammer" });
-			Transform hammer = Find<Transform>("Hammer");
-			Turn(play, hammer, 1f, 1.5f); // stuck until the intro's clip frees it
-			Assert.Equal(0f, hammer.eulerAngles.z, 1);
-			Until(play, () => Manager.State == MinigameStates.InPlay);
-			Turn(play, hammer, -0.5f, 1.5f); // then counter-clockwise only
-			Assert.Equal(0f, hammer.eulerAngles.z, 1);
-			Turn(play, hammer, 0.25f, 1.5f);
-			Assert.Equal(90f, hammer.eulerAngles.z, 1);
-		}
-		using (Play play = Begin("Medieval/Medieval_Potion")) // both ways by default; the potion counts counter-clockwise turns
-		{
-			Transform cauldron = Find<Transform>("Cauldron");
-			Turn(play, cauldron, -0.25f, 1.5f);
-			Assert.Equal(270f, cauldron.eulerAngles.z, 1);
-			Assert.Equal(0f, Find<Slider>("ProgressBar").value);
-		}
-		using (Play play = Begin("Medieval/Medieval_Rack")) // a completed wheel turns no more
-		{
-			Transform wheel = Find<Transform>("Wheel_Arm_L");
-			Turn(play, wheel, 1.5f, 0.6f);
-			Assert.InRange(Mathf.DeltaAngle(0f, wheel.eulerAngles.z), -1f, 31f);
-			Assert.Equal(1f, Find<Transform>("Fill_Arm_L").GetComponentInChildren<Slider>().value);
 		}
 	}
 

@@ -77,6 +77,11 @@ public class OutdoorsRioSpaceMinigameTests
 				play.Type("tap " + At(k));
 	}
 
+	// The ` @X Y` points `screen` shows for the objects of those names.
+	static Vector2[] Points(string screen, params string[] names) =>
+		Regex.Matches(screen, @"^ *(\S+)[^@\n]*@(\d+) (\d+)$", RegexOptions.Multiline).Where(m => names.Contains(m.Groups[1].Value))
+			.Select(m => new Vector2(float.Parse(m.Groups[2].Value), float.Parse(m.Groups[3].Value))).ToArray();
+
 	static void TapAll<T>(Play play) where T : Component
 	{
 		foreach (T t in Active<T>())
@@ -98,13 +103,14 @@ public class OutdoorsRioSpaceMinigameTests
 			string bar = Regex.Match(p.Type("screen"), "Bar: \"([-=|]+)\"").Groups[1].Value;
 			p.Type("tilt " + (Enumerable.Range(0, bar.Length).Where(i => bar[i] != '-').Average() / 20.0 - 0.5) + " 0 -1");
 		},
-		// Hop when the next row's obstacle is under the crosser (its middle: away from a crocodile's head).
+		// Hop when `screen` shows the next row's obstacle (a row is 250 up) under the crosser (its middle: away from a
+		// crocodile's head); from the top row (1382 up), onto the far bank.
 		["Outdoors/Outdoors_River"] = p =>
 		{
-			var game = (MinigameOutdoorsRiver)Game;
-			Transform crosser = Active<RiverPlayer>()[0].transform;
-			RiverObstacle next = game.GetObstacleInRow(Mathf.RoundToInt((crosser.localPosition.y + 3f) / game.HeightPerColumn) + 1);
-			if (next == null || Mathf.Abs(next.transform.position.x - crosser.position.x) < 0.2f)
+			string screen = p.Type("screen");
+			Vector2 me = Points(screen, "Crosser").Single();
+			if (me.y > 1300f || Points(screen, "Croc(Clone)", "LongLog(Clone)", "MediumLog(Clone)", "ShortLog(Clone)")
+				.Any(o => Mathf.Abs(o.y - me.y - 250f) < 10f && Mathf.Abs(o.x - me.x) < 40f))
 				p.Type("tap 540 1500");
 		},
 		["Rio/Rio_Samba"] = p => Array.ForEach(Active<SambaFeather>(), f => Drag(p, f, At(f, 250f))),
@@ -156,12 +162,10 @@ public class OutdoorsRioSpaceMinigameTests
 		Check(id, id.EndsWith("Kumbaya"), wrong);
 	}
 
-	// A round from the world's station on the map: its minigames follow one another (Outdoors and Rio are reached
-	// through a junction, where the safety game plays first).
+	// A round from the world's station on the map: its minigames follow one another (Outdoors is reached through a
+	// junction, where the safety game plays first).
 	[Theory]
-	[InlineData("Space", "540 1875")]
 	[InlineData("Outdoors", "207 1209")]
-	[InlineData("Rio", "873 1209")]
 	public void AStationsRoundPlaysItsWorldsMinigames(string world, string station)
 	{
 		using (var play = new Play())

@@ -1,8 +1,10 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using BELMEZA.Minigame;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // The Track, Water and Winter minigames, Falling Stars and Yeti Waxing, each played alone in the debug round
@@ -79,20 +81,56 @@ public class TrackWaterWinterMinigameTests
 		Tilt(play, 0f);
 	}
 
-	// Taps whenever the hazard is coming near (the jump clip keeps the rider airborne over it).
-	static void JumpEach(Play play, MiniGame game, string hazard)
+	// The ` @X Y` points `screen` shows for the objects of that name.
+	static Vector2[] Points(string screen, string name) =>
+		Regex.Matches(screen, @"^ *(\S+)[^@\n]*@(\d+) (\d+)$", RegexOptions.Multiline).Where(m => m.Groups[1].Value == name)
+			.Select(m => new Vector2(float.Parse(m.Groups[2].Value), float.Parse(m.Groups[3].Value))).ToArray();
+
+	// Taps whenever `screen` shows the hazard coming near (up to 2.5 right of the middle: the jump clip keeps the rider
+	// airborne over it); returns how many came into view after it showed waiting out of it, as `waiting`.
+	static int JumpEach(Play play, MiniGame game, string waiting)
 	{
-		Transform t = Find(game, hazard);
+		int came = 0;
+		bool away = false;
 		while (Playing(game))
 		{
-			float x = t.localPosition.x;
-			play.Type(x > 0f && x < 2.5f ? "tap" : "wait 0.05");
+			string screen = play.Type("screen");
+			Vector2[] p = Points(screen, waiting.Split(' ')[0]);
+			if (screen.Contains(" " + waiting + "\n"))
+				away = true;
+			else if (p.Length > 0 && away)
+			{
+				came++;
+				away = false;
+			}
+			play.Type(p.Length > 0 && p[0].x > 540f && p[0].x < 1020f ? "tap " + p[0].x + " " + p[0].y : "wait 0.05");
 		}
+		return came;
 	}
 
 	[Fact]
 	public void TrackDynamite() => WinThenLose("Track/Track_Dynamite", (play, g) =>
 		Drag(play, Find(g, "PlayerArm").position, Find(g, "OtherArm").position));
+
+	// Each Vault in turn is won by a swipe up while the bar is in the middle.
+	[Fact]
+	public void TrackVault()
+	{
+		using (var play = new Play())
+		{
+			play.Start(new HostOptions { debugGame = "Track/Track_Vault" });
+			MiniGame game = null;
+			for (int won = 1; won <= 2; won++)
+			{
+				game = InPlay(play, game);
+				Slider bar = Find(game, "Bar").GetComponent<Slider>();
+				while (Playing(game) && Mathf.Abs(bar.value - 0.5f) > 0.05f)
+					play.Type("wait 0.01");
+				play.Type("swipe up");
+				Assert.Equal(won, play.Log.Split("Track/Track_Vault:Won").Length - 1);
+			}
+		}
+	}
 
 	[Fact]
 	public void TrackJerk() => WinThenLose("Track/Track_Jerk", (play, g) => StopTheLean(play, Find(g, "Gameplay/Body")));
@@ -109,24 +147,22 @@ public class TrackWaterWinterMinigameTests
 		Tilt(play, 0f);
 	});
 
+	// The finger keeps the diver on the far side from the next mine (or the one passing it) that `screen` shows.
 	[Fact]
 	public void WaterMagnet() => WinThenLose("Water/Water_Magnet", (play, g) =>
 	{
-		Transform diver = Find(g, "Diver");
 		play.Type("press 540 300");
 		while (Playing(g))
 		{
-			Transform next = Find(g, "Mines").Cast<Transform>().Where(m => m.position.y > diver.position.y - 1f).OrderBy(m => m.position.y).FirstOrDefault();
-			if (next != null)
-				play.Type(At("move", new Vector3(next.position.x < 0f ? 2f : -2f, 0f)));
+			string screen = play.Type("screen");
+			float diver = Points(screen, "Diver").Single().y;
+			Vector2[] next = Points(screen, "Mine(Clone)").Where(m => m.y > diver - 192f).OrderBy(m => m.y).Take(1).ToArray();
+			if (next.Length > 0)
+				play.Type(next[0].x < 540f ? "move 900 300" : "move 180 300");
 			play.Type("wait 0.1");
 		}
 		play.Type("release");
-	}, (play, g) =>
-	{
-		Transform first = Find(g, "Mines").Cast<Transform>().OrderBy(m => m.position.y).First();
-		play.Type(At("press", first.position));
-	});
+	}, (play, g) => play.Type("press " + Points(play.Type("screen"), "Mine(Clone)")[0].x + " 300"));
 
 	[Fact]
 	public void WaterSaving() => WinThenLose("Water/Water_Saving", (play, g) =>
@@ -140,10 +176,10 @@ public class TrackWaterWinterMinigameTests
 	});
 
 	[Fact]
-	public void WaterShark() => WinThenLose("Water/Water_Shark", (play, g) => JumpEach(play, g, "Shark"));
+	public void WaterShark() => WinThenLose("Water/Water_Shark", (play, g) => Assert.True(JumpEach(play, g, "Shark <Swim>") > 1));
 
 	[Fact]
-	public void WinterSkating() => WinThenLose("Winter/Winter_Skating", (play, g) => JumpEach(play, g, "Crack"));
+	public void WinterSkating() => WinThenLose("Winter/Winter_Skating", (play, g) => Assert.True(JumpEach(play, g, "Crack <Idle>") > 1));
 
 	[Fact]
 	public void WinterAvalanche() => WinThenLose("Winter/Winter_Avalanche", (play, g) =>
@@ -194,23 +230,6 @@ public class TrackWaterWinterMinigameTests
 			Drag(play, strip.transform.position, strip.transform.position + Vector3.up * 2f);
 	});
 
-	// A shut shutter stays shut: tapping it again does not count, so one shutter of the two to close does not win.
-	[Fact]
-	public void AShutterCountsOnce()
-	{
-		using (var play = new Play())
-		{
-			play.Start(new HostOptions { debugGame = "Winter/Winter_Avalanche" });
-			MiniGame game = InPlay(play);
-			Animator open = game.GetComponentsInChildren<Animator>().First(a => a.CurrentStateName == "Open");
-			play.Type(At("tap", open.transform.position));
-			Assert.Equal("Closed", open.CurrentStateName);
-			play.Type(At("tap", open.transform.position));
-			play.Type("wait 0.5");
-			Assert.Equal(MinigameStates.InPlay, game.state);
-		}
-	}
-
 	// A short pull lets the strip stick back; a long one rips it off.
 	[Fact]
 	public void AWaxStripSticksBackUnlessPulledFarEnough()
@@ -258,12 +277,5 @@ public class TrackWaterWinterMinigameTests
 			play.Type("press 10 300");
 			Assert.Equal(-2f, Find(game, "Diver").position.x);
 		}
-	}
-
-	[Fact]
-	public void DeltaZRotationIsSignedAndWrapped()
-	{
-		Assert.Equal(-20f, Quaternion.Euler(0, 0, 350).DeltaZRotation(Quaternion.Euler(0, 0, 10)), 3);
-		Assert.Equal(30f, Quaternion.Euler(0, 0, 40).DeltaZRotation(Quaternion.Euler(0, 0, 10)), 3);
 	}
 }

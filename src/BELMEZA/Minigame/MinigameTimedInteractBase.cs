@@ -33,6 +33,7 @@ namespace BELMEZA.Minigame
 		{
 			base.StartGame( );
 			currentBarTime = 0;
+			TouchGestures.instance.ResetGestures( );
 		}
 
 		public override void UpdateGamePlay( )
