@@ -162,7 +162,7 @@ public static class Scenes
 	public static GameObject MinigameCamera(Transform parent, string name, float y = 0f)
 	{
 		GameObject go = Child(parent, name, 0f, y);
-		go.transform.localPosition += Vector3.back * 10f;
+		go.transform.localPosition = new Vector3(0f, y, -10f);
 		go.AddComponent<Camera>().orthographic = true;
 		return go;
 	}
