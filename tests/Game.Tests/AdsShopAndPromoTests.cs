@@ -27,12 +27,6 @@ public class AdsShopAndPromoTests
 		foreach (string c in commands) play.Type(c);
 	}
 
-	static void Until(Play play, Func<bool> done)
-	{
-		for (int i = 0; i < 240 && !done(); i++) play.Type("wait 0.25");
-		Assert.True(done(), play.Type("state"));
-	}
-
 	static int Count(Play play, string text) => Regex.Matches(play.Log, Regex.Escape(text)).Count;
 	static bool ExtraLifeOffered(Play play) => play.Type("screen").Contains("Popup_ExtraLife");
 	static bool In(GameState state) => Gsm.GameState == state;
@@ -42,7 +36,8 @@ public class AdsShopAndPromoTests
 	static Play ToStation(HostOptions options = null, string settingsJson = null)
 	{
 		Play play = Start(options, settingsJson);
-		Type(play, "wait 2", "click Btn_Play", "wait 3", "click Btn_Confirm", "wait 3", "tap 207 1708", "wait 4");
+		play.ToMap();
+		Type(play, "tap 207 1708", "wait 4");
 		return play;
 	}
 
@@ -50,14 +45,14 @@ public class AdsShopAndPromoTests
 	static void PlayRound(Play play, string playButton = "click Btn_Play")
 	{
 		Type(play, playButton, "wait 3", "click Btn_Pledge");
-		Until(play, () => Gsm.Lives == 0 && (GameOverShown || ExtraLifeOffered(play)));
+		play.Until(() => Gsm.Lives == 0 && (GameOverShown || ExtraLifeOffered(play)));
 	}
 
 	static void ToGameOver(Play play)
 	{
-		Until(play, () => GameOverShown || ExtraLifeOffered(play));
+		play.Until(() => GameOverShown || ExtraLifeOffered(play));
 		if (ExtraLifeOffered(play)) play.Type("click Btn_Cancel");
-		Until(play, () => GameOverShown);
+		play.Until(() => GameOverShown);
 	}
 
 	[Fact]
@@ -70,11 +65,11 @@ public class AdsShopAndPromoTests
 			Assert.DoesNotContain("CrossPromoIcon", play.Type("screen")); // cross promo is off without remote settings
 			play.Type("click Btn_PlayAgain");
 			Assert.Equal(1, Count(play, "[IronSource] blank interstitial shown"));
-			Until(play, () => !GameOverShown && Gsm.Lives == 3);
+			play.Until(() => !GameOverShown && Gsm.Lives == 3);
 			ToGameOver(play);
 			play.Type("click Btn_ToMap");
 			Assert.Equal(2, Count(play, "[IronSource] blank interstitial shown"));
-			Until(play, () => In(GameState.Overworld));
+			play.Until(() => In(GameState.Overworld));
 		}
 	}
 
@@ -88,12 +83,12 @@ public class AdsShopAndPromoTests
 			Assert.False(ExtraLifeOffered(play));
 			ToGameOver(play);
 			play.Type("click Btn_PlayAgain");
-			Until(play, () => !GameOverShown && Gsm.Lives == 3);
+			play.Until(() => !GameOverShown && Gsm.Lives == 3);
 			SaveState.Save("hasAdFreeMode", false);
 			SaveState.Save("isKidsMode", true);
 			ToGameOver(play);
 			play.Type("click Btn_ToMap");
-			Until(play, () => In(GameState.Overworld));
+			play.Until(() => In(GameState.Overworld));
 			Assert.Equal(0, Count(play, "interstitial shown"));
 		}
 	}
@@ -107,11 +102,11 @@ public class AdsShopAndPromoTests
 			Assert.True(ExtraLifeOffered(play));
 			play.Type("click Btn_Confirm");
 			Assert.Contains("[IronSource] blank rewarded video shown: ExtraLifePopup", play.Log);
-			Until(play, () => Gsm.Lives == 3 && In(GameState.InMinigame));
-			Until(play, () => Gsm.Lives == 0 && GameOverShown);
+			play.Until(() => Gsm.Lives == 3 && In(GameState.InMinigame));
+			play.Until(() => Gsm.Lives == 0 && GameOverShown);
 			Assert.False(ExtraLifeOffered(play));
 			play.Type("click Btn_PlayAgain");
-			Until(play, () => Gsm.Lives == 0 && (GameOverShown || ExtraLifeOffered(play)));
+			play.Until(() => Gsm.Lives == 0 && (GameOverShown || ExtraLifeOffered(play)));
 			Assert.True(ExtraLifeOffered(play)); // a new round offers it again
 		}
 	}
@@ -123,12 +118,12 @@ public class AdsShopAndPromoTests
 		{
 			Type(play, "click Btn_Back");
 			Type(play, "click Btn_QuickPlay", "wait 3");
-			Until(play, () => Gsm.Lives == 0 && (GameOverShown || ExtraLifeOffered(play)));
+			play.Until(() => Gsm.Lives == 0 && (GameOverShown || ExtraLifeOffered(play)));
 			Assert.False(ExtraLifeOffered(play));
-			Until(play, () => play.Type("screen").Contains("Btn_QuickPlayContinue"));
+			play.Until(() => play.Type("screen").Contains("Btn_QuickPlayContinue"));
 			play.Type("click Btn_QuickPlayContinue");
 			Assert.Contains("rewarded video shown: QuickPlayContinuePressed", play.Log);
-			Until(play, () => Gsm.Lives == 3 && In(GameState.InMinigame));
+			play.Until(() => Gsm.Lives == 3 && In(GameState.InMinigame));
 		}
 	}
 
@@ -144,7 +139,7 @@ public class AdsShopAndPromoTests
 			ToGameOver(play);
 			play.Type("click Btn_PlayAgainMulti");
 			Assert.Contains("rewarded video shown: PlayAgainMulti", play.Log);
-			Until(play, () => !GameOverShown && Gsm.Lives == 3);
+			play.Until(() => !GameOverShown && Gsm.Lives == 3);
 			Assert.Equal(1.5f, Gsm.ScoreMultiplier); // raised from a fresh round's 1, not stacked on the last round's
 		}
 	}
@@ -209,7 +204,7 @@ public class AdsShopAndPromoTests
 		{
 			for (int i = 0; i < OverworldStation.StationShieldsToEarnToken; i++)
 				SaveState.Save(SaveState.ToStationKey((StationType)i, "shieldActive"), i == 0 ? 1 : 2);
-			Type(play, "wait 2", "click Btn_Play", "wait 3", "click Btn_Confirm", "wait 3");
+			play.ToMap();
 			string popup = play.Type("screen");
 			Assert.Contains("Txt_Title: \"ALL SHIELDS WON!\"", popup);
 			Assert.Contains("Txt_Message: \"You won 3 tokens!\"", popup);
@@ -240,7 +235,8 @@ public class AdsShopAndPromoTests
 		File.WriteAllText(tournaments, "{tournaments:[]}");
 		using (Play play = Start(new HostOptions { tournaments = tournaments }, "{\"ValreVo_EventsEnabled\": true, \"ValreVo_EventsVersion\": 2}"))
 		{
-			Type(play, "wait 2", "click Btn_Play", "wait 3", "click Btn_Confirm", "wait 3", "click Btn_Events", "wait 1");
+			play.ToMap();
+			Type(play, "click Btn_Events", "wait 1");
 			Assert.Contains("Please update to the latest version", play.Type("screen"));
 		}
 		File.Delete(tournaments);

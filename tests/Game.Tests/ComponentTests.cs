@@ -356,8 +356,9 @@ public class ComponentTests : IDisposable
 		using (var play = new Play())
 		{
 			play.Start();
-			foreach (string command in new[] { "wait 2", "click Btn_Play", "wait 3", "click Btn_Confirm", "wait 3", "tap 873 1708", "wait 4" })
-				play.Type(command); // to the map, then the Medieval station's popup
+			play.ToMap();
+			play.Type("tap 873 1708"); // the Medieval station's popup
+			play.Type("wait 4");
 			GameObject banner = Go("Banner", typeof(SVGRenderer), typeof(BannerTint));
 			banner.GetComponent<BannerTint>().Set("tintColors", new[] {
 				new BannerTint.TintInfo { minigame = MinigameType.Extreme, color = Color.red },

@@ -7,25 +7,6 @@ using Xunit;
 // The core game flow, played through the host's commands.
 public class CoreFlowTests
 {
-	// Runs frames until the state line says `what`, at most `seconds`.
-	static string WaitFor(Play play, string what, float seconds = 40f)
-	{
-		string state = play.Type("state");
-		for (float t = 0; t < seconds && !state.Contains(what); t += 0.5f)
-			state = play.Type("wait 0.5") + play.Type("state");
-		Assert.Contains(what, state);
-		return state;
-	}
-
-	static string WaitForScreen(Play play, string what, float seconds = 10f)
-	{
-		string screen = play.Type("screen");
-		for (float t = 0; t < seconds && !screen.Contains(what); t += 0.5f)
-			screen = play.Type("wait 0.5") + play.Type("screen");
-		Assert.Contains(what, screen);
-		return screen;
-	}
-
 	static Play Debug(string game, string dataPath = null)
 	{
 		var play = new Play(dataPath);
@@ -36,7 +17,7 @@ public class CoreFlowTests
 	// Loses the minigames until the game-over screen shows (declining the extra-life offer).
 	static void LoseRound(Play play)
 	{
-		WaitFor(play, "lives: 0", 120f);
+		play.WaitFor("state", "lives: 0", 120f);
 		for (int i = 0; i < 20 && !play.Type("state").Contains("state: GameOver"); i++)
 		{
 			if (play.Type("screen").Contains("Do you want to watch an ad"))
@@ -59,7 +40,7 @@ public class CoreFlowTests
 			Assert.Contains("Are you sure that you want to quit?", play.Type("screen"));
 			play.Type("click Btn_Cancel");
 			play.Type("click Btn_Play");
-			WaitFor(play, "scene: Overworld, state: Overworld", 3f);
+			play.WaitFor("state", "scene: Overworld, state: Overworld", 3f);
 		}
 	}
 
@@ -68,19 +49,19 @@ public class CoreFlowTests
 	{
 		using (Play play = Debug("Extreme/Extreme_Anvil"))
 		{
-			WaitFor(play, "(InPlay)", 3f);
+			play.WaitFor("state", "(InPlay)", 3f);
 			for (int i = 0; i < 30; i++)
 				play.Type("tap");
-			string won = WaitFor(play, "lives: 3, score: 1", 2f);
-			WaitFor(play, "state: Interstitial", 10f);
+			string won = play.WaitFor("state", "lives: 3, score: 1", 2f);
+			play.WaitFor("state", "state: Interstitial", 10f);
 			Assert.Contains("Txt_LevelScore: \"1", play.Type("screen"));
-			WaitFor(play, "lives: 2", 20f);
+			play.WaitFor("state", "lives: 2", 20f);
 			float difficulty = GameStateManager.Instance.Difficulty;
-			WaitFor(play, "lives: 1", 20f);
-			WaitFor(play, "state: Faster", 10f);
+			play.WaitFor("state", "lives: 1", 20f);
+			play.WaitFor("state", "state: Faster", 10f);
 			Assert.Contains("FASTER!", play.Type("screen"));
 			Assert.Equal(difficulty + 1f, GameStateManager.Instance.Difficulty);
-			WaitFor(play, "state: InMinigame", 5f);
+			play.WaitFor("state", "state: InMinigame", 5f);
 		}
 	}
 
@@ -116,10 +97,10 @@ public class CoreFlowTests
 	{
 		using (Play play = Debug("Winter/Winter_Pole"))
 		{
-			WaitFor(play, "score: 100", 15f); // the pole is won by not tapping
+			play.WaitFor("state", "score: 100", 15f); // the pole is won by not tapping
 			for (int i = 0; i < 3; i++)
 			{
-				WaitFor(play, "(InPlay)", 10f);
+				play.WaitFor("state", "(InPlay)", 10f);
 				play.Type("tap");
 				play.Type("wait 1");
 			}
@@ -128,10 +109,10 @@ public class CoreFlowTests
 			Assert.Contains("Txt_Score: \"100\"", screen);
 			Assert.Contains("Txt_BestScore: \"100\"", screen);
 			play.Type("click Btn_PlayAgain");
-			WaitFor(play, "state: InMinigame, lives: 3, score: 0", 5f);
+			play.WaitFor("state", "state: InMinigame, lives: 3, score: 0", 5f);
 			LoseRoundByTapping(play);
 			play.Type("click Btn_ToMap");
-			WaitFor(play, "scene: Overworld, state: Overworld", 5f);
+			play.WaitFor("state", "scene: Overworld, state: Overworld", 5f);
 		}
 	}
 
@@ -151,8 +132,8 @@ public class CoreFlowTests
 	{
 		using (Play play = Debug("Extreme/Extreme_Anvil"))
 		{
-			WaitFor(play, "lives: 1", 30f);
-			WaitFor(play, "(InPlay)", 10f);
+			play.WaitFor("state", "lives: 1", 30f);
+			play.WaitFor("state", "(InPlay)", 10f);
 			play.Type("click Btn_Pause");
 			float ratio = MinigameManager.Instance.currentMinigame.GetTimeRemainingRatio();
 			play.Type("wait 2");
@@ -163,7 +144,7 @@ public class CoreFlowTests
 			Assert.True(MinigameManager.Instance.currentMinigame.GetTimeRemainingRatio() < ratio);
 			play.Type("click Btn_Pause");
 			play.Type("click Btn_Quit");
-			WaitFor(play, "scene: Overworld, state: Overworld", 5f);
+			play.WaitFor("state", "scene: Overworld, state: Overworld", 5f);
 			Assert.DoesNotContain("minigame:", play.Type("state"));
 		}
 	}
@@ -176,7 +157,7 @@ public class CoreFlowTests
 			PlayerPrefs.SetInt("consecutiveLosses", 3); // three stored losses force a win
 			MinigameManager.Instance.RestartRound();
 			GameStateManager.Instance.RemoveLife();
-			WaitFor(play, "(InPlay)", 3f);
+			play.WaitFor("state", "(InPlay)", 3f);
 			var prize = MinigameWheelOfMisfortune.WOMPrizes.None;
 			Observers.minigame.ListenSignal<MinigameObserver.SpinWheelOfMisfortune>(this, ev => prize = ev.prize);
 			play.Type("click Btn_Spin");
@@ -199,39 +180,32 @@ public class CoreFlowTests
 	[Fact]
 	public void DumbestOfTheDumbReplayCostsAToken()
 	{
-		using (var play = new Play())
+		using (Play play = Play.OnMap())
 		{
-			play.Start();
-			play.Type("click Btn_Play");
-			play.Type("wait 2");
 			MinigameManager.Instance.StartRound(new RoundStartParams {
 				roundType = RoundType.DumbestOfTheDumb, minigameType = MinigameType.None, onMinigameFinished = GameStateManager.Instance.OnMinigameFinished });
 			MinigameManager.Instance.Hide();
 			GameStateManager.Instance.SetGameState(GameState.InMinigame, true, false);
-			WaitFor(play, "scene: Game, state: InMinigame", 3f);
+			play.WaitFor("state", "scene: Game, state: InMinigame", 3f);
 			SaveState.Save("isKidsMode", true); // no wheel in kids mode, and no token cost: clear it again for the replay
 			LoseRound(play);
 			SaveState.Save("isKidsMode", false);
 			play.Type("click Btn_PlayAgain");
 			Assert.Contains("Playing again costs 1 token.", play.Type("screen"));
 			play.Type("click Btn_NoticeOK");
-			WaitFor(play, "state: InMinigame, lives: 3, score: 0, tokens: 2", 5f);
+			play.WaitFor("state", "state: InMinigame, lives: 3, score: 0, tokens: 2", 5f);
 		}
 	}
 
 	[Fact]
 	public void QuickPlayFromTheMapPlaysTheMixedPool()
 	{
-		using (var play = new Play())
+		using (Play play = Play.OnMap())
 		{
-			play.Start();
-			play.Type("click Btn_Play");
-			play.Type("wait 2");
-			play.Type("click Btn_Confirm");
 			var worlds = new HashSet<MinigameType>();
 			Observers.game.ListenSignal<GameObserver.MinigameStarted>(this, ev => worlds.Add(ev.minigame.def.type));
 			play.Type("click Btn_QuickPlay");
-			WaitFor(play, "scene: Game, state: InMinigame", 5f);
+			play.WaitFor("state", "scene: Game, state: InMinigame", 5f);
 			Assert.Equal(RoundType.QuickPlay, MinigameManager.Instance.roundType);
 			for (int i = 0; i < 10; i++) // the round and its replays draw from every world
 				GameStateManager.Instance.RestartGame();
@@ -245,7 +219,7 @@ public class CoreFlowTests
 		string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 		using (Play play = Debug("Winter/Winter_Pole", data))
 		{
-			WaitFor(play, "score: 100", 15f);
+			play.WaitFor("state", "score: 100", 15f);
 			LoseRoundByTapping(play);
 			GameStateManager.Instance.RewardWOMPrize(MinigameWheelOfMisfortune.WOMPrizes.Tokens); // the wheel's token
 		}
@@ -280,7 +254,7 @@ public class CoreFlowTests
 		using (Play play = Debug("Rio/Rio_Maracas"))
 		{
 			Assert.Contains("scene: Game", play.Type("state"));
-			WaitFor(play, "minigame: Rio/Rio_Maracas (InPlay)", 3f);
+			play.WaitFor("state", "minigame: Rio/Rio_Maracas (InPlay)", 3f);
 			Assert.Equal(RoundType.Debug, MinigameManager.Instance.roundType);
 		}
 		using (Play play = Debug("Rio/NoSuchMinigame"))

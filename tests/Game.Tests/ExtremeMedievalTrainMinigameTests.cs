@@ -16,32 +16,23 @@ public class ExtremeMedievalTrainMinigameTests
 	{
 		var play = new Play();
 		play.Start(new HostOptions { debugGame = id });
-		Until(play, () => Manager.State == MinigameStates.InPlay);
+		play.Until(() => Manager.State == MinigameStates.InPlay, step: 0.05f);
 		return play;
-	}
-
-	static void Until(Play play, Func<bool> done, float seconds = 20f)
-	{
-		for (float t = 0f; !done(); t += 0.05f)
-		{
-			Assert.True(t < seconds, "timed out in " + GameHost.State());
-			play.Type("wait 0.05");
-		}
 	}
 
 	// Plays on (each: the player's move every 0.05 s) until the game ends, its outro shows what is named, and its score
 	// shows on the interstitial (0 on a loss); returns whether it was won.
 	static bool Outcome(Play play, Action each = null, string shows = null)
 	{
-		Until(play, () =>
+		play.Until(() =>
 		{
 			if (Manager.State != MinigameStates.InPlay) return true;
 			each?.Invoke();
 			return false;
-		});
+		}, step: 0.05f);
 		bool won = Manager.WasLastGameWon;
-		if (shows != null) Until(play, () => play.Type("screen").Contains(shows));
-		Until(play, () => play.Type("screen").Contains("Txt_LevelScore"));
+		if (shows != null) play.Until(() => play.Type("screen").Contains(shows), step: 0.05f);
+		play.Until(() => play.Type("screen").Contains("Txt_LevelScore"), step: 0.05f);
 		int score = GameStateManager.Instance.Score; // each play is one game, from 0
 		Assert.Contains("Txt_LevelScore: \"" + score + "\"", play.Type("screen"));
 		Assert.Equal(won, score > 0);
@@ -51,21 +42,15 @@ public class ExtremeMedievalTrainMinigameTests
 	static T Find<T>(string name) where T : Component =>
 		Game.GetComponentsInChildren<Transform>(true).First(t => t.name == name).GetComponent<T>();
 
-	static string At(Vector3 world, Camera camera = null)
-	{
-		Vector3 s = (camera ?? Camera.main).WorldToScreenPoint(world);
-		return s.x.ToString("0", CultureInfo.InvariantCulture) + " " + s.y.ToString("0", CultureInfo.InvariantCulture);
-	}
-
 	// Drags round the wheel at radius r, 30 degrees a frame; turns > 0 is counter-clockwise.
 	static void Turn(Play play, Transform wheel, float turns, float r)
 	{
 		Vector3 c = wheel.position;
-		play.Type("press " + At(c + Vector3.right * r));
+		play.Type("press " + Play.At(c + Vector3.right * r));
 		for (int i = 1; i <= Mathf.CeilToInt(Mathf.Abs(turns) * 12f); i++)
 		{
 			float a = Mathf.Sign(turns) * i * 30f * Mathf.Deg2Rad;
-			play.Type("move " + At(c + new Vector3(Mathf.Cos(a), Mathf.Sin(a)) * r));
+			play.Type("move " + Play.At(c + new Vector3(Mathf.Cos(a), Mathf.Sin(a)) * r));
 		}
 		play.Type("release");
 	}
@@ -76,7 +61,7 @@ public class ExtremeMedievalTrainMinigameTests
 		Camera camera = Game.GetComponentInChildren<Camera>();
 		foreach (Transform t in Game.GetComponentsInChildren<Transform>())
 			if (t.name.StartsWith("Limb_") || t.GetComponent<StayingBehindBean>() && t.localPosition.y < 1.5f)
-				play.Type("tap " + At(t.position, camera));
+				play.Type("tap " + Play.At(t.position, camera));
 	}
 
 	static string Tilt(float x, float y) =>
@@ -222,16 +207,14 @@ public class ExtremeMedievalTrainMinigameTests
 			Assert.Equal(4, Game.GetComponentsInChildren<InsectoidMashBug>().Length);
 			foreach (InsectoidMashBug bug in Game.GetComponentsInChildren<InsectoidMashBug>())
 			{
-				play.Type("press " + At(bug.transform.position));
-				play.Type("move " + At(bug.transform.position + new Vector3(1.5f, 0.5f)));
-				play.Type("release");
+				play.Drag(Play.At(bug.transform.position), Play.At(bug.transform.position + new Vector3(1.5f, 0.5f)));
 			}
 			Assert.True(Outcome(play));
 		}
 		using (Play play = Begin("Space/Space_InsectoidMash"))
 		{
 			foreach (InsectoidMashBug bug in Game.GetComponentsInChildren<InsectoidMashBug>())
-				play.Type("tap " + At(bug.transform.position));
+				play.Type("tap " + Play.At(bug.transform.position));
 			Assert.DoesNotContain(Game.GetComponentsInChildren<InsectoidMashBug>(), b => b.Popped);
 			Assert.False(Outcome(play));
 		}
@@ -243,9 +226,9 @@ public class ExtremeMedievalTrainMinigameTests
 		using (Play play = Begin("Train/Train_StayingBehind"))
 		{
 			StayingBehindBean[] beans = Game.GetComponentsInChildren<StayingBehindBean>();
-			Until(play, () => beans.Any(b => b.transform.localPosition.y <= 1f));
+			play.Until(() => beans.Any(b => b.transform.localPosition.y <= 1f), step: 0.05f);
 			StayingBehindBean bean = beans.First(b => b.transform.localPosition.y <= 1f);
-			play.Type("tap " + At(bean.transform.position));
+			play.Type("tap " + Play.At(bean.transform.position));
 			play.Type("wait 0.45");
 			Assert.Equal(2f, bean.transform.localPosition.y, 2);
 		}

@@ -10,44 +10,23 @@ public class LocalisationAchievementsAndPledgeTests
 {
 	static string NewData() => Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
-	static string WaitFor(Play play, string command, string what, float seconds = 60f)
-	{
-		string text = play.Type(command);
-		for (float t = 0; t < seconds && !text.Contains(what); t += 0.5f)
-			text = play.Type("wait 0.5") + play.Type(command);
-		Assert.Contains(what, text);
-		return text;
-	}
-
-	static Play ToMap(string data = null)
-	{
-		var play = new Play(data);
-		play.Start();
-		play.Type("wait 1");
-		play.Type("click Btn_Play");
-		play.Type("wait 2");
-		play.Type("click Btn_Confirm"); // the one-time update popup
-		play.Type("wait 3");
-		return play;
-	}
-
 	// A debug round of the pole (won by not tapping) until the score is reached, then lost by tapping.
 	static void PoleRound(Play play, string score)
 	{
-		WaitFor(play, "state", "score: " + score, 120f);
+		play.WaitFor("state", "score: " + score, 120f);
 		for (int i = 0; i < 60 && !play.Type("state").Contains("state: GameOver"); i++)
 		{
 			play.Type("tap");
 			play.Type(play.Type("screen").Contains("Do you want to watch an ad") ? "click Btn_Cancel" : "wait 1");
 		}
-		WaitFor(play, "screen", "Btn_ToMap", 10f);
+		play.WaitFor("screen", "Btn_ToMap", 10f);
 	}
 
 	[Fact]
 	public void ChangingTheLanguageSwitchesTextsAndLogoAtOnceAndTheNextStartOpensInIt()
 	{
 		string data = NewData();
-		using (Play play = ToMap(data))
+		using (Play play = Play.OnMap(null, data))
 		{
 			play.Type("click Btn_Settings");
 			play.Type("click Btn_Lang_Japanese");
@@ -64,7 +43,7 @@ public class LocalisationAchievementsAndPledgeTests
 				Assert.Contains("Txt_Label: \"" + label + "\"", screen);
 			play.Type("click Btn_ShopBack");
 			play.Type("tap 207 1708"); // the station popup's PLAY x1.5
-			Assert.Contains("Txt_Label: \"プレイ x1.5\"", WaitFor(play, "screen", "Btn_PlayMulti", 4f));
+			Assert.Contains("Txt_Label: \"プレイ x1.5\"", play.WaitFor("screen", "Btn_PlayMulti", 4f));
 			play.Type("click Btn_Back");
 			play.Type("click Btn_Settings"); // reopened, it still follows the language
 			play.Type("click Btn_Lang_Spanish");
@@ -89,9 +68,9 @@ public class LocalisationAchievementsAndPledgeTests
 			PoleRound(play, "100");
 			Assert.True(Unlockables.achievements.Get("win_minigame").IsComplete());
 			Achievement daily = Unlockables.achievements.allActiveList.First(a => a.def.daily);
-			Assert.Contains(LocManager.Instance.Get(LocManager.Categories.Achievements, daily.def.GetDescLocaleId()), WaitFor(play, "screen", "AchievementItem"));
+			Assert.Contains(LocManager.Instance.Get(LocManager.Categories.Achievements, daily.def.GetDescLocaleId()), play.WaitFor("screen", "AchievementItem"));
 		}
-		using (Play play = ToMap(data))
+		using (Play play = Play.OnMap(null, data))
 		{
 			Assert.Equal(3, Unlockables.achievements.allActiveList.Count(a => a.def.daily));
 			play.Type("click Btn_Achievements");
@@ -104,14 +83,14 @@ public class LocalisationAchievementsAndPledgeTests
 			Assert.Contains("no active button named Btn_Claim", play.Type("click Btn_Claim"));
 			Assert.False(Unlockables.achievements.Claim(Unlockables.achievements.Get("win_minigame")));
 		}
-		using (Play play = ToMap(data))
+		using (Play play = Play.OnMap(null, data))
 			Assert.True(Unlockables.achievements.Get("win_minigame").IsClaimed());
 	}
 
 	[Fact]
 	public void AStationsMarkerShowsWhileItsAchievementIsOpen()
 	{
-		using (Play play = ToMap())
+		using (Play play = Play.OnMap())
 		{
 			Func<bool> marker = () => GameObject.Find("Station_Winter").transform.Find("AchievementMarker").gameObject.activeSelf;
 			Assert.True(marker());
@@ -129,7 +108,7 @@ public class LocalisationAchievementsAndPledgeTests
 	[Fact]
 	public void TappingACharacterPlaysItsReactionAndSendsItsEvent()
 	{
-		using (Play play = ToMap())
+		using (Play play = Play.OnMap())
 		{
 			CharacterDef touched = null;
 			Observers.game.ListenSignal<GameObserver.MapCharacterInteraction>(this, ev => touched = ev.def);
@@ -163,12 +142,12 @@ public class LocalisationAchievementsAndPledgeTests
 	[Fact]
 	public void TheDailyPledgePicksACharacterInTheCarouselAndTheTravelCompletes()
 	{
-		using (Play play = ToMap())
+		using (Play play = Play.OnMap())
 		{
 			play.Type("tap 207 1708"); // Extreme, where the train stands
-			WaitFor(play, "screen", "Btn_Play", 3f);
+			play.WaitFor("screen", "Btn_Play", 3f);
 			play.Type("click Btn_Play");
-			WaitFor(play, "screen", "Menu_", 3f);
+			play.WaitFor("screen", "Menu_", 3f);
 			play.Type("press 900 960");
 			play.Type("move 100 960");
 			play.Type("release");
@@ -178,7 +157,7 @@ public class LocalisationAchievementsAndPledgeTests
 			if (screen.Contains("Btn_PledgeCharacter")) play.Type("click Btn_PledgeCharacter");
 			else play.Type("click Btn_AlreadyPledged");
 			Assert.Equal(second, ((PledgeCharacterType)SaveState.GetInt("pledgedCharacter")).ToString());
-			WaitFor(play, "state", "scene: Game, state: InMinigame", 3f);
+			play.WaitFor("state", "scene: Game, state: InMinigame", 3f);
 			Assert.True(Unlockables.achievements.Get("event_pledge").IsComplete());
 		}
 	}
@@ -186,7 +165,7 @@ public class LocalisationAchievementsAndPledgeTests
 	[Fact]
 	public void TheWeeklyLeaderboardShowsTheTenCharactersTheSameAllWeek()
 	{
-		using (Play play = ToMap())
+		using (Play play = Play.OnMap())
 		{
 			play.Type("click Btn_Leaderboard");
 			string screen = play.Type("screen");
@@ -204,7 +183,7 @@ public class LocalisationAchievementsAndPledgeTests
 	[Fact]
 	public void LocaleLookupsFillPlaceholdersMatchEnglishTextAndShowAMissingId()
 	{
-		using (Play play = ToMap())
+		using (Play play = Play.OnMap())
 		{
 			LocManager loc = LocManager.Instance;
 			Assert.Equal("You earned 5 tokens!", loc.Get(LocManager.Categories.Overworld, "OFFERWALL_DESC", 5));
@@ -218,7 +197,7 @@ public class LocalisationAchievementsAndPledgeTests
 	[Fact]
 	public void AchievementRowsReadEmptyCellsAndUnknownIdsAndTheDailySetKeepsItsCaps()
 	{
-		using (Play play = ToMap())
+		using (Play play = Play.OnMap())
 		{
 			var star = new StarAchievementDef("s,1,true,stars,token,,,,Water,2".Split(','));
 			Assert.Equal(StationType.None, star.location);
@@ -243,7 +222,7 @@ public class LocalisationAchievementsAndPledgeTests
 	[Fact]
 	public void CompletingThreeAchievementsCompletesTheTotal()
 	{
-		using (Play play = ToMap())
+		using (Play play = Play.OnMap())
 		{
 			Assert.False(Unlockables.achievements.Get("total_3").IsComplete());
 			play.Type("tap 74 1459");

@@ -7,7 +7,7 @@ public class MapHudTests
 	static string Map(Play play, HostOptions options)
 	{
 		play.Start(options);
-		foreach (string c in new[] { "wait 2", "click Btn_Play", "wait 3", "click Btn_Confirm", "wait 3" }) play.Type(c);
+		play.ToMap();
 		return play.Type("screen");
 	}
 

@@ -16,17 +16,8 @@ public class OutdoorsRioSpaceMinigameTests
 	{
 		var play = new Play();
 		play.Start(new HostOptions { debugGame = id });
-		Until(play, () => Playing);
+		play.Until(() => Playing, step: 1f / 60f);
 		return play;
-	}
-
-	static void Until(Play play, Func<bool> done, float seconds = 20f)
-	{
-		for (int i = 0; !done(); i++)
-		{
-			Assert.True(i < seconds * 60f, "timed out");
-			play.Type("wait 0.01");
-		}
 	}
 
 	static bool Playing => Game != null && Game.state == MinigameStates.InPlay;
@@ -34,37 +25,27 @@ public class OutdoorsRioSpaceMinigameTests
 	static T[] Active<T>() where T : Component => Game.GetComponentsInChildren<T>();
 
 	// Where the game's camera shows an object.
-	static string At(Component c, float dx = 0f, float dy = 0f)
-	{
-		Vector3 s = Game.GetComponentInChildren<TouchCamera>().GetComponent<Camera>().WorldToScreenPoint(c.transform.position);
-		return (s.x + dx) + " " + (s.y + dy);
-	}
-
-	static void Drag(Play play, Component c, string to)
-	{
-		play.Type("press " + At(c));
-		play.Type("move " + to);
-		play.Type("release");
-	}
+	static string Seen(Component c, float dx = 0f, float dy = 0f) =>
+		Play.At(c.transform.position, Game.GetComponentInChildren<TouchCamera>().GetComponent<Camera>(), dx, dy);
 
 	// The game ends with that result, its score reaches the interstitial, and the round goes on to the next minigame.
 	static void Ends(Play play, bool won)
 	{
 		string id = Game.def.id;
-		Until(play, () => play.Type("state").Contains("state: Interstitial"));
+		play.Until(() => play.Type("state").Contains("state: Interstitial"), step: 1f / 60f);
 		play.Type("wait 0.1");
 		Assert.Contains("Minigame:" + id + (won ? ":Won " : ":Lost 0"), play.Log);
 		Assert.Equal(won ? 3 : 2, GameStateManager.Instance.Lives);
 		int score = int.Parse(Regex.Match(play.Type("screen"), "Txt_LevelScore: \"(\\d+)\"").Groups[1].Value);
 		Assert.True(won ? score > 0 : score == 0);
-		Until(play, () => Playing && Game.def.id == id);
+		play.Until(() => Playing && Game.def.id == id, step: 1f / 60f);
 	}
 
 	static void Check(string id, bool won, Action<Play> player)
 	{
 		using (Play play = Start(id))
 		{
-			Until(play, () => { if (Playing && player != null) player(play); return !Playing; });
+			play.Until(() => { if (Playing && player != null) player(play); return !Playing; }, step: 1f / 60f);
 			Ends(play, won);
 		}
 	}
@@ -74,7 +55,7 @@ public class OutdoorsRioSpaceMinigameTests
 	{
 		foreach (KumbayaIndicator k in Active<KumbayaIndicator>())
 			if (early || k.IsClickable)
-				play.Type("tap " + At(k));
+				play.Type("tap " + Seen(k));
 	}
 
 	// The ` @X Y` points `screen` shows for the objects of those names.
@@ -85,7 +66,7 @@ public class OutdoorsRioSpaceMinigameTests
 	static void TapAll<T>(Play play) where T : Component
 	{
 		foreach (T t in Active<T>())
-			play.Type("tap " + At(t));
+			play.Type("tap " + Seen(t));
 	}
 
 	// What wins each game, as the player reads the screen.
@@ -113,16 +94,16 @@ public class OutdoorsRioSpaceMinigameTests
 				.Any(o => Mathf.Abs(o.y - me.y - 250f) < 10f && Mathf.Abs(o.x - me.x) < 40f))
 				p.Type("tap 540 1500");
 		},
-		["Rio/Rio_Samba"] = p => Array.ForEach(Active<SambaFeather>(), f => Drag(p, f, At(f, 250f))),
+		["Rio/Rio_Samba"] = p => Array.ForEach(Active<SambaFeather>(), f => p.Drag(Seen(f), Seen(f, 250f))),
 		["Space/Space_CowAbduction"] = p => Array.ForEach(Active<SpaceAbductionCow>(), cow =>
 		{
 			if (cow.State == SpaceAbductionCow.Status.Abducted)
-				Drag(p, cow, "540 500");
+				p.Drag(Seen(cow), "540 500");
 		}),
 		["Space/Space_Extraction"] = p => Array.ForEach(Active<PluckableObject>(), polyp =>
 		{
 			if (!polyp.IsComplete())
-				Drag(p, polyp, At(polyp, 0f, 250f));
+				p.Drag(Seen(polyp), Seen(polyp, 0f, 250f));
 		}),
 		// Each dish (the first is hidden at the lowest difficulty) dragged to point at the next receiver.
 		["Space/Space_Satellite"] = p =>
@@ -130,9 +111,9 @@ public class OutdoorsRioSpaceMinigameTests
 			SatelliteReciever[] chain = Active<SatelliteReciever>();
 			for (int i = 0; i + 1 < chain.Length; i++)
 				if (chain[i].OwningSatellite.gameObject.activeInHierarchy)
-					Drag(p, chain[i].OwningSatellite, At(chain[i + 1]));
+					p.Drag(Seen(chain[i].OwningSatellite), Seen(chain[i + 1]));
 		},
-		["Space/Space_Tea"] = p => p.Type("press " + At(Active<SpaceTeaCharacter>()[0])),
+		["Space/Space_Tea"] = p => p.Type("press " + Seen(Active<SpaceTeaCharacter>()[0])),
 	};
 
 	// Kumbaya can't be lost: early taps only sound wrong. Carol is lost by them, the river by hopping into the water at
@@ -162,28 +143,26 @@ public class OutdoorsRioSpaceMinigameTests
 		Check(id, id.EndsWith("Kumbaya"), wrong);
 	}
 
-	// A round from the world's station on the map: its minigames follow one another (Outdoors is reached through a
+	// A round from the Outdoors station on the map: its minigames follow one another (the station is reached through a
 	// junction, where the safety game plays first).
-	[Theory]
-	[InlineData("Outdoors", "207 1209")]
-	public void AStationsRoundPlaysItsWorldsMinigames(string world, string station)
+	[Fact]
+	public void AStationsRoundPlaysItsWorldsMinigames()
 	{
-		using (var play = new Play())
+		const string world = "Outdoors";
+		using (Play play = Play.OnMap())
 		{
-			play.Start();
-			foreach (string command in new[] { "wait 2", "click Btn_Play", "wait 3", "click Btn_Confirm", "wait 3", "tap " + station })
-				play.Type(command);
-			Until(play, () => play.Type("click Btn_SafetyOK") != "" && play.Type("screen").Contains("Title_" + world + ": "), 40f);
+			play.Type("tap 207 1209");
+			play.Until(() => play.Type("click Btn_SafetyOK") != "" && play.Type("screen").Contains("Title_" + world + ": "), 40f, 1f / 60f);
 			play.Type("click Btn_Play");
 			play.Type("wait 3");
 			play.Type("click Btn_Pledge");
 			for (int i = 0; i < 2; i++)
 			{
-				Until(play, () => Playing);
+				play.Until(() => Playing, step: 1f / 60f);
 				string id = Game.def.id;
 				Assert.StartsWith(world + "/", id);
 				Winners.TryGetValue(id, out Action<Play> player);
-				Until(play, () => { if (Playing && player != null) player(play); return play.Type("state").Contains("state: Interstitial"); });
+				play.Until(() => { if (Playing && player != null) player(play); return play.Type("state").Contains("state: Interstitial"); }, step: 1f / 60f);
 				Assert.Contains("Minigame:" + id + (player != null ? ":Won" : ":"), play.Log);
 			}
 		}

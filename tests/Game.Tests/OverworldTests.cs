@@ -6,22 +6,10 @@ using Xunit;
 // The map, played through the host's commands; stations are tapped where Overworld.cs says.
 public class OverworldTests
 {
-	static Play ToMap()
-	{
-		var play = new Play();
-		play.Start();
-		play.Type("wait 2");
-		play.Type("click Btn_Play");
-		play.Type("wait 3");
-		play.Type("click Btn_Confirm"); // the one-time update popup
-		play.Type("wait 3"); // the train's first move, to Extreme
-		return play;
-	}
-
 	[Fact]
 	public void TappedStationSendsTheTrainAlongTheShortestRouteAndOpensItsPopup()
 	{
-		using (Play play = ToMap())
+		using (Play play = Play.OnMap())
 		{
 			var path = new List<Node>();
 			NodeMap.SearchAStar(OverworldLogic.Instance.NodeMap.AllNodes[2], OverworldLogic.Instance.NodeMap.AllNodes[7], ref path);
@@ -52,7 +40,7 @@ public class OverworldTests
 	[Fact]
 	public void PassingTheSafetyNodePlaysTheSafetyGameOnTheMap()
 	{
-		using (Play play = ToMap())
+		using (Play play = Play.OnMap())
 		{
 			play.Type("tap 873 1209"); // Rio, through Junction_1
 			play.Type("wait 2");

@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using BELMEZA.Minigame;
 using Xunit;
 
@@ -9,17 +7,6 @@ using Xunit;
 // and the server keeps what it is told in the play's data folder.
 public class TournamentTests
 {
-	// The events client's statics, as a new process has them (the tests start the host many times in one process).
-	internal static void ForgetClient()
-	{
-		const BindingFlags any = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-		ValreVoManager.startState = ValreVoManager.StartStates.RegOrAuth;
-		foreach (var (field, value) in new (string, object)[] { ("currentMatch", new ValreVoManager.MatchInfo(null, null)), ("currentSessionId", null),
-			("highestScore", 0), ("activeWebRequests", 0), ("awardedPrizeClaimTimes", new Dictionary<string, float>()) })
-			typeof(ValreVoManager).GetField(field, any).SetValue(null, value);
-		typeof(ValreVoManager).GetProperty("lastTournamentEntered", any).SetValue(null, null);
-	}
-
 	const string Weekly = "{id:'weekly',title:'Weekly Challenge',subtitle:'Every world',endsIn:3600,attempts:3,prizes:[{title:'First place',rankFrom:1,rankTo:1},{title:'Second place',rankFrom:2,rankTo:2}]";
 
 	static string Data(params string[] tournaments)
@@ -37,11 +24,7 @@ public class TournamentTests
 		File.WriteAllText(settings, "{ValreVo_EventsEnabled:true}");
 		play.Start(new HostOptions { tournaments = data, remoteSettings = settings });
 		File.Delete(settings);
-		play.Type("wait 2");
-		play.Type("click Btn_Play");
-		play.Type("wait 3");
-		play.Type("click Btn_Confirm");
-		play.Type("wait 3");
+		play.ToMap();
 		play.Type("click EVENTS");
 		play.Type("wait 1");
 		return play;

@@ -16,28 +16,13 @@ public class TrackWaterWinterMinigameTests
 	// Runs frames until a minigame other than `after` is in play.
 	static MiniGame InPlay(Play play, MiniGame after = null)
 	{
-		for (int i = 0; i < 800 && !(Current && Current != after && Current.state == MinigameStates.InPlay); i++)
-			play.Type("wait 0.05");
-		Assert.Equal(MinigameStates.InPlay, Current.state);
+		play.Until(() => Current && Current != after && Current.state == MinigameStates.InPlay, 40f, 0.05f);
 		return Current;
 	}
 
 	static bool Playing(MiniGame game) => game && game.state == MinigameStates.InPlay;
 
 	static Transform Find(MiniGame game, string path) => game.transform.Find(path);
-
-	static string At(string command, Vector3 world)
-	{
-		Vector3 p = Camera.main.WorldToScreenPoint(world);
-		return string.Format(CultureInfo.InvariantCulture, "{0} {1:0} {2:0}", command, p.x, p.y);
-	}
-
-	static void Drag(Play play, Vector3 from, Vector3 to)
-	{
-		play.Type(At("press", from));
-		play.Type(At("move", to));
-		play.Type("release");
-	}
 
 	// Plays the minigame to a win, then (the debug round plays it again) to a loss: the win's score reaches the
 	// interstitial and the round's score; the loss adds nothing and takes a life.
@@ -48,16 +33,14 @@ public class TrackWaterWinterMinigameTests
 			play.Start(new HostOptions { debugGame = id });
 			MiniGame game = InPlay(play);
 			win(play, game);
-			for (int i = 0; i < 200 && !play.Type("state").Contains("state: Interstitial"); i++)
-				play.Type("wait 0.1");
+			play.WaitFor("state", "state: Interstitial", 20f);
 			int score = GameStateManager.Instance.Score;
 			Assert.True(score > 0, id + " was not won");
 			Assert.Contains("Minigame:" + id + ":Won " + score, play.Log);
 			Assert.Contains("Txt_LevelScore: \"" + score, play.Type("screen"));
 			game = InPlay(play, game);
 			lose?.Invoke(play, game);
-			for (int i = 0; i < 400 && !play.Log.Contains(id + ":Lost"); i++)
-				play.Type("wait 0.1");
+			play.Until(() => play.Log.Contains(id + ":Lost"), 40f, 0.1f);
 			Assert.Contains("Minigame:" + id + ":Lost", play.Log);
 			Assert.Equal(score, GameStateManager.Instance.Score);
 			Assert.Equal(2, GameStateManager.Instance.Lives);
@@ -110,7 +93,7 @@ public class TrackWaterWinterMinigameTests
 
 	[Fact]
 	public void TrackDynamite() => WinThenLose("Track/Track_Dynamite", (play, g) =>
-		Drag(play, Find(g, "PlayerArm").position, Find(g, "OtherArm").position));
+		play.Drag(Play.At(Find(g, "PlayerArm").position), Play.At(Find(g, "OtherArm").position)));
 
 	// Each Vault in turn is won by a swipe up while the bar is in the middle.
 	[Fact]
@@ -170,7 +153,7 @@ public class TrackWaterWinterMinigameTests
 		while (Playing(g))
 		{
 			foreach (Transform swimmer in g.transform.Cast<Transform>().Where(t => t.name.StartsWith("Swimmer") && Mathf.Abs(t.position.x) > 0.5f))
-				Drag(play, swimmer.position, new Vector3(0f, swimmer.position.y));
+				play.Drag(Play.At(swimmer.position), Play.At(new Vector3(0f, swimmer.position.y)));
 			play.Type("wait 0.2");
 		}
 	});
@@ -185,7 +168,7 @@ public class TrackWaterWinterMinigameTests
 	public void WinterAvalanche() => WinThenLose("Winter/Winter_Avalanche", (play, g) =>
 	{
 		foreach (Animator shutter in g.GetComponentsInChildren<Animator>().Where(a => a.CurrentStateName == "Open"))
-			play.Type(At("tap", shutter.transform.position));
+			play.Type("tap " + Play.At(shutter.transform.position));
 	});
 
 	[Fact]
@@ -227,7 +210,7 @@ public class TrackWaterWinterMinigameTests
 	public void YetiWaxing() => WinThenLose("Winter/Winter_YetiWaxing", (play, g) =>
 	{
 		foreach (YetiWaxStrip strip in g.GetComponentsInChildren<YetiWaxStrip>())
-			Drag(play, strip.transform.position, strip.transform.position + Vector3.up * 2f);
+			play.Drag(Play.At(strip.transform.position), Play.At(strip.transform.position + Vector3.up * 2f));
 	});
 
 	// A short pull lets the strip stick back; a long one rips it off.
@@ -239,10 +222,10 @@ public class TrackWaterWinterMinigameTests
 			play.Start(new HostOptions { debugGame = "Winter/Winter_YetiWaxing" });
 			YetiWaxStrip strip = InPlay(play).GetComponentsInChildren<YetiWaxStrip>().First();
 			Vector3 home = strip.transform.position;
-			Drag(play, home, home + Vector3.up);
+			play.Drag(Play.At(home), Play.At(home + Vector3.up));
 			Assert.Equal(home, strip.transform.position);
 			Assert.False(strip.IsComplete());
-			Drag(play, home, home + Vector3.left * 1.6f);
+			play.Drag(Play.At(home), Play.At(home + Vector3.left * 1.6f));
 			Assert.True(strip.IsComplete());
 			Assert.False(strip.gameObject.activeSelf);
 		}
@@ -258,7 +241,7 @@ public class TrackWaterWinterMinigameTests
 			MiniGame game = InPlay(play);
 			Transform shark = Find(game, "Swimmer_2");
 			float y = shark.position.y;
-			Drag(play, shark.position, new Vector3(2f, y));
+			play.Drag(Play.At(shark.position), Play.At(new Vector3(2f, y)));
 			Assert.Equal(y, shark.position.y);
 			for (int i = 0; i < 60 && !play.Type("screen").Contains("Outro_Shark"); i++)
 				play.Type("wait 0.1");
