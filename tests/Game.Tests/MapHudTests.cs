@@ -18,6 +18,7 @@ public class MapHudTests
 		return file;
 	}
 
+	// Also after a station's popup: its Back brings the HUD back, without the token counter in kids mode.
 	[Fact]
 	public void KidsModeWithAdFreeHidesTheShopAndNoAdsButtons()
 	{
@@ -32,6 +33,13 @@ public class MapHudTests
 			screen = play.Type("screen");
 			Assert.DoesNotContain("Btn_Shop", screen);
 			Assert.DoesNotContain("Btn_NoAds", screen);
+			play.Type("tap 207 1708");
+			play.WaitFor("screen", "Btn_Back", 4f);
+			play.Type("click Btn_Back");
+			screen = play.Type("screen");
+			Assert.Contains("Btn_QuickPlay", screen);
+			Assert.DoesNotContain("Btn_Plus", screen);
+			Assert.DoesNotContain("Btn_Shop", screen);
 		}
 	}
 
