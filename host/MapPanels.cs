@@ -46,9 +46,8 @@ public static class MapPanels
 		logoSwitch.Category = LocManager.Categories.Resources;
 		logoSwitch.englishText = "logo";
 
-		// Settings: a button a language, the region, videos and the website.
+		// Settings: a button a language, videos and the website.
 		Transform settings = canvas.Find("Settings");
-		settings.gameObject.AddComponent<DisableMapControls>();
 		var language = settings.gameObject.AddComponent<LanguageSettings>();
 		Scenes.Label(settings, "Txt_Title", "SETTINGS");
 		Scenes.Label(settings, "Txt_Language", "LANGUAGE");

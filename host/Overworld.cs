@@ -169,8 +169,7 @@ public static class Overworld
 
 		MinigamePopup minigamePopup = BuildMinigamePopup(canvas, popups);
 
-		GameObject dotd = Scenes.Page(canvas, "DOTDPopup", true);
-		dotd.AddComponent<DisableMapControls>();
+		GameObject dotd = Scenes.Page(canvas, "DOTDPopup", true, typeof(DisableMapControls));
 		var dotdPopup = dotd.AddComponent<DOTDPopup>();
 		Scenes.Label(dotd.transform, "Txt_Title", "DUMBEST OF THE DUMB");
 		Scenes.Label(dotd.transform, "Txt_Minigames", "Minigames from every world");
@@ -186,7 +185,7 @@ public static class Overworld
 
 		panels.panels = new[] {
 			Scenes.PanelOf(hud, PanelID.MapHUD), Scenes.PanelOf(inventory, PanelID.Inventory), popupsPanel,
-			Scenes.PanelOf(Scenes.Page(canvas, "Settings", true), PanelID.Settings), Scenes.PanelOf(OutsideServices.Shop(Scenes.Page(canvas, "Shop", true), hud, currency), PanelID.Shop),
+			Scenes.PanelOf(Scenes.Page(canvas, "Settings", true, typeof(DisableMapControls)), PanelID.Settings), Scenes.PanelOf(OutsideServices.Shop(Scenes.Page(canvas, "Shop", true), hud, currency), PanelID.Shop),
 			Scenes.PanelOf(minigamePopup.gameObject, PanelID.MinigamePopup),
 		};
 		controller.popupController = popups;
@@ -202,8 +201,7 @@ public static class Overworld
 
 	static MinigamePopup BuildMinigamePopup(Transform canvas, PopupWindowUI popups)
 	{
-		GameObject go = Scenes.Page(canvas, "MinigamePopup", true);
-		go.AddComponent<DisableMapControls>();
+		GameObject go = Scenes.Page(canvas, "MinigamePopup", true, typeof(DisableMapControls));
 		var popup = go.AddComponent<MinigamePopup>();
 		Transform t = go.transform;
 

@@ -161,7 +161,7 @@ public static class Scenes
 	// (x, y) at screen (540 + 192 x, 960 + 192 (y - its y)).
 	public static GameObject MinigameCamera(Transform parent, string name, float y = 0f)
 	{
-		GameObject go = Child(parent, name, 0f, y);
+		GameObject go = GameScenes.Go(parent, name);
 		go.transform.localPosition = new Vector3(0f, y, -10f);
 		go.AddComponent<Camera>().orthographic = true;
 		return go;
