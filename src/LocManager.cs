@@ -126,10 +126,11 @@ public class LocManager : MonoBehaviour
 
         public string Get(Languages language)
         {
-            // Rows with fewer columns fall back to the first language column, English.
+            // Rows with fewer columns fall back to the first language column, English; a row with
+            // no language column reads as an empty cell.
             if ((int)language >= this.Strings.Length)
             {
-                return this.Strings[0];
+                return this.Strings.Length > 0 ? this.Strings[0] : string.Empty;
             }
 
             return Strings[(int)language];
@@ -405,7 +406,7 @@ public class LocManager : MonoBehaviour
 
                 output = lang;
 
-                if (context != null)
+                if (context != null && context.Length > 0)
                 {
                     // Placeholders such as {0} in the table are filled from context.
                     output = string.Format(output, context);

@@ -187,6 +187,7 @@ public class LocalisationAchievementsAndPledgeTests
 		{
 			LocManager loc = LocManager.Instance;
 			Assert.Equal("You earned 5 tokens!", loc.Get(LocManager.Categories.Overworld, "OFFERWALL_DESC", 5));
+			Assert.Equal("You earned {0} tokens!", loc.Get("offerwall_desc")); // no arguments: the text as written
 			Assert.Equal("no_such_id", loc.Get("no_such_id"));
 			loc.SetLanguage(LocManager.Languages.Korean);
 			Assert.Equal("플레이", loc.Get("PLAY"));
