@@ -41,9 +41,9 @@ public abstract class AchievementDef {
     /// </summary>
     protected AchievementDef(string[] data) {
         id = data[0];
-        // Convert parses with the current culture and turns a null string into 0; malformed text
-        // throws.
-        weight = Convert.ToSingle(data[1]);
+        // Convert parses with the invariant culture (the CSV's dot decimals) and turns a null string
+        // into 0; malformed text throws.
+        weight = Convert.ToSingle(data[1], System.Globalization.CultureInfo.InvariantCulture);
         daily = Helpers.ParseBool(data[2]);
         groupId = data[3];
         rewardId = Convert.ToString(data[4]); // reward id shouldnt be an object reference but the name
@@ -178,7 +178,7 @@ public class EventAchievementDef : AchievementDef {
     public override Dictionary<string, System.Object> ToDictionary() {
         return new Dictionary<string, System.Object>() {
             { "category", category },
-            { "name", nameType.ToString() }
+            { "name", nameType?.ToString() }
         };
     }
 }
@@ -194,7 +194,7 @@ public class FinishMinigameAchievementDef : AchievementDef {
         // Convert.ToBoolean accepts only "True" or "False" in any case, and a null string reads as
         // false.
         this.success = Convert.ToBoolean(data[kOffset + 1]);
-        this.requiredTime = Convert.ToSingle(data[kOffset + 2]);
+        this.requiredTime = Convert.ToSingle(data[kOffset + 2], System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public override AchievementConditionType GetConditionType() {

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using BELMEZA.Minigame;
@@ -210,6 +211,15 @@ public class LocalisationAchievementsAndPledgeTests
 			Assert.Equal(2, required);
 			Assert.Null(new EventAchievementDef("e,1,false,events,,,,,Game,NoSuchEvent".Split(',')).nameType);
 			Assert.Equal(typeof(GameObserver.SafetyPledge), ((EventAchievementDef)Defs.achievements.Get("event_pledge")).nameType);
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE"); // a device with comma decimals
+			try
+			{
+				var fast = new FinishMinigameAchievementDef("f,0.5,true,minigames,token,,,,Extreme/Extreme_Anvil,True,2.5".Split(','));
+				Assert.Equal(0.5f, fast.weight);
+				Assert.Equal(2.5f, fast.requiredTime);
+			}
+			finally { CultureInfo.CurrentCulture = culture; }
 			for (int seed = 0; seed < 20; seed++)
 			{
 				var set = Unlockables.achievements.PickDaily(new System.Random(seed));
