@@ -234,14 +234,16 @@ public abstract class BaseObserver<Event> : IBaseObserver where Event : IEvent
 
 	public virtual void Poll()
 	{
-		// Queued events are delivered newest first.
-		for (int i = polledEvents.Count - 1; i >= 0; --i)
+		// Queued events are delivered newest first. Events dispatched by these callbacks stay queued
+		// for the next Poll.
+		int count = polledEvents.Count;
+		for (int i = count - 1; i >= 0; --i)
 		{
 			var poll = polledEvents[i];
 			Dispatch(poll.type, ListenType.Poll, poll.ev);
 		}
 
-		polledEvents.Clear();
+		polledEvents.RemoveRange(0, count);
 	}
 
 	public virtual void Dispatch<T>(T newEvent) where T : Event
@@ -302,20 +304,26 @@ public abstract class BaseObserver<Event> : IBaseObserver where Event : IEvent
 		dispatches.AddRange(eventListeners);
 		++listenerDispatchIndex;
 		
-		for (int i=0; i<dispatches.Count; ++i)
+		try
 		{
-			Listener listener = dispatches[i];
-			
-			listener.Invoke(newEvent);
-			
-			// remove if type/call count matches
-			// otherwise ignore
-			// using a shadow copy. Indexes should never shift.
-			if (!listener.cannotDestroy && listener.maxInvokes >= 0 && listener.numInvokes >= listener.maxInvokes)
-				eventListeners.Remove(listener);
+			for (int i=0; i<dispatches.Count; ++i)
+			{
+				Listener listener = dispatches[i];
+				
+				listener.Invoke(newEvent);
+				
+				// remove if type/call count matches
+				// otherwise ignore
+				// using a shadow copy. Indexes should never shift.
+				if (!listener.cannotDestroy && listener.maxInvokes >= 0 && listener.numInvokes >= listener.maxInvokes)
+					eventListeners.Remove(listener);
+			}
 		}
-		
-		--listenerDispatchIndex;
+		finally
+		{
+			// A callback that throws still leaves this depth.
+			--listenerDispatchIndex;
+		}
 	}
 
 	public string ToString()

@@ -107,6 +107,23 @@ public class LocalisationAchievementsAndPledgeTests
 	}
 
 	[Fact]
+	public void AnAchievementCompletedFromAPolledEventStillReachesTheStationsMarker()
+	{
+		using (Play play = Play.OnMap())
+		{
+			Func<bool> marker = () => GameObject.Find("Station_Winter").transform.Find("AchievementMarker").gameObject.activeSelf;
+			// Polled on the next frame; its score completes the achievement while the hub is polling.
+			Observers.system.ListenOnce<SystemObserver.RefreshLocales>(this, ev => Observers.game.Dispatch(new GameObserver.NewRoundMinigameScore { score = 100, roundType = RoundType.Normal, minigameType = MinigameType.Winter, station = StationType.Winter }));
+			play.Type("click Btn_Settings");
+			play.Type("click Btn_Lang_Spanish");
+			play.Type("click Btn_CloseSettings");
+			play.Type("wait 0.1");
+			Assert.True(Unlockables.achievements.Get("score_winter_100").IsComplete());
+			Assert.False(marker());
+		}
+	}
+
+	[Fact]
 	public void TappingACharacterPlaysItsReactionAndSendsItsEvent()
 	{
 		using (Play play = Play.OnMap())
