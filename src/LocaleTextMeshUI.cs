@@ -35,7 +35,7 @@ public class LocaleTextMeshUI : LocaleTextUIBase<LocaleTextMeshUI.LanguageInfo>
 			if (other == null)
 				return false;
 
-			if (vertexCurve != other.vertexCurve)
+			if (!vertexCurve.Equals(other.vertexCurve))
 				return false;
 			
 			if (curveScale != other.curveScale)

@@ -24,6 +24,12 @@ public class LocalisedURLOpener : MonoBehaviour
 		this.RefreshText();
 	}
 	
+	void OnDisable()
+	{
+		LocNotifier.instance.OnRefreshTextEvent -= this.RefreshText;
+		registered = false;
+	}
+	
 	public void RefreshText()
 	{
 		bool found = LocManager.Instance.Get(Category, englishText, out urlToOpen);

@@ -394,6 +394,10 @@ namespace UnityEngine
         [JsonIgnore] public WrapMode preWrapMode { get => m_PreInfinity; set => m_PreInfinity = value; }
         [JsonIgnore] public WrapMode postWrapMode { get => m_PostInfinity; set => m_PostInfinity = value; }
 
+        // Same keys and wrap modes.
+        public bool Equals(AnimationCurve other) => other != null && m_PreInfinity == other.m_PreInfinity
+            && m_PostInfinity == other.m_PostInfinity && System.Linq.Enumerable.SequenceEqual(m_Curve, other.m_Curve);
+
         static Keyframe[] Sorted(Keyframe[] k)
         {
             k = (Keyframe[])k.Clone();
