@@ -58,7 +58,6 @@ public class SeamlessTravelRequest
 			LoadDestination();
 		}
 		if(loadedDestination && Time.fixedTime > timeLoadedDestination + loadDelay) {
-			FinishedLoadingDest( this );
 			loadedDestination = false;
 			if(tranitionImmediately) {
 				TransitionToDestination();

@@ -112,7 +112,12 @@ public class CoreFlowTests
 			play.WaitFor("state", "state: InMinigame, lives: 3, score: 0", 5f);
 			LoseRoundByTapping(play);
 			play.Type("click Btn_ToMap");
+			play.Until(() => GameStateManager.Instance.TravelRequest != null, 5f, 0.05f);
+			int mapLoaded = 0;
+			GameStateManager.Instance.TravelRequest.FinishedLoadingDest += request => mapLoaded++;
 			play.WaitFor("state", "scene: Overworld, state: Overworld", 5f);
+			play.Type("wait 1");
+			Assert.Equal(1, mapLoaded); // the map's state set up once
 		}
 	}
 
