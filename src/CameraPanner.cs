@@ -18,12 +18,12 @@ public class CameraPanner : MonoBehaviour
 
     private void Update()
     {
-        if(Input.GetMouseButton(0) && !ExtensionMethods.IsOverUI())
+        if(Input.GetMouseButton(0) && !Input.GetMouseButtonDown(0) && !ExtensionMethods.IsOverUI())
         {
             Vector3 mousePos = Input.mousePosition;
             if(mousePos != lastMousePos)
             {
-                targetPos += new Vector3(lastMousePos.x - mousePos.x, 0f, lastMousePos.y - mousePos.y) * panSpeed * Time.deltaTime;
+                targetPos += new Vector3(lastMousePos.x - mousePos.x, 0f, lastMousePos.y - mousePos.y) * panSpeed;
                 Debug.Log(targetPos);
                 RestrictToBox();
             }

@@ -128,6 +128,35 @@ public class ComponentTests : IDisposable
 		Assert.Equal(new Vector3(1f, 2f, -10f), cam.transform.localPosition);
 	}
 
+	// A drag moves the camera by its length in pixels times the pan speed, however many frames it takes; a new
+	// touch starts from where it lands.
+	[Fact]
+	public void CameraPansAsFarAsEachDrag()
+	{
+		var bounds = new GameObject("Bounds", typeof(BoxCollider)).GetComponent<BoxCollider>();
+		bounds.size = new Vector3(100f, 1f, 100f);
+		GameObject cam = Go("Camera", typeof(CameraPanner));
+		cam.GetComponent<CameraPanner>().Set("panSpeed", 0.01f).Set("smoothSpeed", 1f).Set("cameraBounds", bounds);
+		cam.SetActive(true);
+		StandIn.Frame();
+		StandIn.Press(new Vector2(600f, 900f));
+		StandIn.Frame();
+		StandIn.Move(new Vector2(500f, 900f));
+		StandIn.Frame();
+		StandIn.Move(new Vector2(400f, 900f));
+		StandIn.Frame();
+		StandIn.Release();
+		StandIn.Frame();
+		AssertNear(new Vector3(2f, 0f, 0f), cam.transform.position);
+		StandIn.Press(new Vector2(100f, 300f));
+		StandIn.Frame();
+		StandIn.Move(new Vector2(100f, 500f));
+		StandIn.Frame();
+		StandIn.Release();
+		StandIn.Frame();
+		AssertNear(new Vector3(2f, 0f, -2f), cam.transform.position);
+	}
+
 	[Fact]
 	public void DisableInFinalKeepsItsObjectHidden()
 	{
