@@ -88,7 +88,7 @@ public class GameOverScreen : MonoBehaviour
 	private LeaderboardUI friendsLeaderboard, globalLeaderboard;
 
 	private int numStarsHighscore;
-	private List<StarUI> stars;
+	private List<StarUI> stars = new List<StarUI>();
 
 	private bool introFinished;
 	private bool characterIsLeft;

@@ -97,6 +97,7 @@ public class UTimerAlwaysActive : IUTimer
 		this.onComplete = onComplete;
 		paused = false;
 		autoLoop = false;
+		startTimer = Time.realtimeSinceStartup;
 	}
 
 	/// <summary>
