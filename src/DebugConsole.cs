@@ -32,9 +32,9 @@ public class DebugConsole : MonoBehaviour
 	private List<DebugLogEntry> entries = new List<DebugLogEntry>();
 
 	/// <summary>
-	/// Size is read from Screen once, when the component is created, and not updated later.
+	/// Size is read from Screen once, when the component wakes, and not updated later.
 	/// </summary>
-	private Rect rect = new Rect(PaddingX, PaddingY, Screen.width - (PaddingX * 2), Screen.height - (PaddingY * 2));
+	private Rect rect;
 
 	/// <summary>
 	/// Drops the oldest entries from the front so at most maxCount lines remain.
@@ -87,6 +87,7 @@ public class DebugConsole : MonoBehaviour
 
     private void Awake()
     {
+		rect = new Rect(PaddingX, PaddingY, Screen.width - (PaddingX * 2), Screen.height - (PaddingY * 2));
 		// Removes this component as soon as it wakes, so OnGUI never draws from it.
 		Destroy(this);
     }

@@ -24,7 +24,8 @@ public class PlaySoundNotify : MonoBehaviour {
     public void TriggerSoundStop(string sound)
     {
         AudioController.Stop(sound);
-        playingSound = string.Empty;
+        if (sound == playingSound)
+            playingSound = string.Empty;
     }
 
     void OnDestroy()

@@ -35,7 +35,7 @@ public class StraightLine : MonoBehaviour
         // Index 0 is the container itself; nested grandchildren are included too, in hierarchy
         // order.
         var allIMPointsIncludingThis = pointContainer.GetComponentsInChildren<Transform>();
-        if (allIMPointsIncludingThis.Length <= 0) return;
+        if (allIMPointsIncludingThis.Length <= 1) return;
 
         // Example: a container with 3 child points and loop on gives 4 transforms, so 3 + 1 = 4
         // positions.
