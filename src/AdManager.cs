@@ -219,6 +219,7 @@ public class AdManager
       }
 
       if (!IronSource.Agent.isRewardedVideoAvailable()) {
+        AudioController.MuteSound(false);
         if (_failedAction != null)
           _failedAction();
         return;

@@ -157,6 +157,7 @@ public class AdsShopAndPromoTests
 			ToGameOver(play);
 			Type(play, "click Btn_PlayAgainMulti", "wait 1");
 			Assert.True(GameOverShown);
+			Assert.False(AudioController.SoundMuted); // the sound muted for the video comes back
 			Assert.Equal(1f, Gsm.ScoreMultiplier);
 			Assert.Equal(0, Gsm.Lives);
 			Assert.Equal(0, Count(play, "rewarded video shown"));
