@@ -423,20 +423,32 @@ public partial class ValreVoManager : MonoBehaviour
 			activeWebRequests = 0;
 			busyPopup.SetActive(false);
 		}
-		if (webRequest.isNetworkError)
+		try
 		{
-			Debug.LogError(webRequest.error);
-			ShowError("NETWORK ERROR", "Unable to reach network");
+			if (webRequest.isNetworkError)
+			{
+				Debug.LogError(webRequest.error);
+				ShowError("NETWORK ERROR", "Unable to reach network");
+			}
+			else
+			{
+				string downloadString = Encoding.UTF8.GetString(webRequest.downloadHandler.data);
+
+				if (webRequest.responseCode >= 400 && _failureCallback != null)
+				{
+					_failureCallback(webRequest.responseCode, downloadString);
+				}
+				else
+				{
+					_successCallback(webRequest.responseCode, downloadString);
+				}
+			}
 		}
-		else
+		finally
 		{
-			string downloadString = Encoding.UTF8.GetString(webRequest.downloadHandler.data);
-
-			_successCallback(webRequest.responseCode, downloadString);
+			webRequest.Dispose();
+			webRequest = null;
 		}
-
-		webRequest.Dispose();
-		webRequest = null;
 	}
 
 	private void ValreVoGetRequest(string _url, string _apiKey, Action<long, string> _successCallback, Action<long, string> _failureCallback)
@@ -1276,6 +1288,7 @@ public partial class ValreVoManager : MonoBehaviour
 		}, (responseCode, text) =>
 		{
 			DebugLog("Failed to submitted score! Response text:\n" + text);
+			ShowError("NETWORK ERROR", text);
 		});
 	}
 

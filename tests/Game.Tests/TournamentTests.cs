@@ -38,10 +38,11 @@ public class TournamentTests
 	}
 
 	// Enters the weekly tournament, plays the round out and goes back to the map; returns the round's score.
-	static string PlayedRound(Play play)
+	static string PlayedRound(Play play, Action entered = null)
 	{
 		play.Type("click Weekly Challenge");
 		play.Type("click Btn_Enter");
+		entered?.Invoke();
 		for (int i = 0; i < 400 && !play.Type("state").Contains("state: GameOver"); i++)
 		{
 			if (GameStateManager.Instance.Lives > 1) GameStateManager.Instance.SetStats(1, GameStateManager.Instance.Score); // the first loss ends the round
@@ -145,6 +146,24 @@ public class TournamentTests
 			Assert.Contains("\"4\"\n            Txt_Player: \"Cal\"", yours);
 			Assert.DoesNotContain("Ann", yours);
 			Assert.Contains("Txt_Player: \"Ann\"", screen);
+		}
+	}
+
+	[Fact]
+	public void AScoreTheServerRefusesShowsAnErrorAndIsNotKeptAsPlayed()
+	{
+		using (Play play = Events(Data(Weekly + "}")))
+		{
+			Registered(play);
+			PlayedRound(play, () => { play.Type("wait 3"); Tournaments.Server.End("weekly"); }); // it ends while the round is played
+			string screen = play.Type("screen");
+			Assert.Contains("NETWORK ERROR: {\"message\":\"Tournament has ended\"}", screen);
+			Assert.DoesNotContain("Txt_EventTitle", screen);
+			play.Type("click Btn_Confirm");
+			play.Type("click EVENTS");
+			screen = play.Type("wait 1") + play.Type("screen");
+			Assert.Contains("Txt_NoEvents", screen);
+			Assert.DoesNotContain("Txt_Rank", screen);
 		}
 	}
 
