@@ -722,7 +722,7 @@ public partial class ValreVoManager : MonoBehaviour
 							GameObject listItemGO = Instantiate<GameObject>(tournamentListItemPrefab, tournamentListParent);
 
 							// Pin Featured Tournaments to top
-							listItemGO.transform.SetSiblingIndex(IsFeaturedTournament(thisTournament.title) ? 0 : listItemGO.transform.childCount - 1);
+							listItemGO.transform.SetSiblingIndex(IsFeaturedTournament(thisTournament.title) ? 0 : tournamentListParent.childCount - 1);
 
 							TournamentListItem item = listItemGO.GetComponent<TournamentListItem>();
 							item.Init(this, thisTournament);
