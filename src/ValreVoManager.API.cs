@@ -205,7 +205,7 @@ public partial class ValreVoManager : MonoBehaviour
 	public class GetMatchListResponse_PlayerGeneratedMatch
 	{
 		public int attemptsRemaining;
-		public string creatorPlayername;
+		public string creatorPlayerName;
 		public long dateEnd;
 		public long dateStart;
 		public string imageUrl;

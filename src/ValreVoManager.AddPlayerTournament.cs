@@ -15,7 +15,7 @@ public partial class ValreVoManager
 	{
 		public long dateEnd;
 		public long dateStart;
-		public string descriptiosn;
+		public string description;
 		public bool generateAccessKey;
 		public string metadata;
 		public int playerAttemptsPerMatch;
@@ -70,7 +70,7 @@ public partial class ValreVoManager
 	{
 		public string accessKey;
 		public string creatorPlayerName;
-		public string creatorEcternalPlayerId;
+		public string creatorExternalPlayerId;
 		public long dateEnd;
 		public long dateStart;
 		public string description;
@@ -282,7 +282,7 @@ public partial class ValreVoManager
 		public short matchesPerPlayer;
 		public string metadata;
 		public short playerAttemptsPerMatch;
-		public int playerPerMatch;
+		public int playersPerMatch;
 		public AddTournament_PrizeBundle[] prizeBundles;
 		public string scoreType;
 		public string subtitle;
