@@ -47,7 +47,7 @@ public class ValreVoEncryption
 
         public static KeyPair Generate(bool _using4096BitOAEP)
         {
-            short encryptionLength = (short) (_using4096BitOAEP ? 2048 : 1024);
+            short encryptionLength = 2048;
             var kpgen = new RsaKeyPairGenerator();
             kpgen.Init (new KeyGenerationParameters (new SecureRandom (), encryptionLength));
             var keyPair = kpgen.GenerateKeyPair();
@@ -80,7 +80,7 @@ public class ValreVoEncryption
             } else {
                 RsaKeyParameters rsaPublicKeyParameters = (RsaKeyParameters)Org.BouncyCastle.Security.PublicKeyFactory.CreateKey(Convert.FromBase64String(_publicKey));
                 RSAParameters rsaParameters = Org.BouncyCastle.Security.DotNetUtilities.ToRSAParameters (rsaPublicKeyParameters);
-                RSACryptoServiceProvider rsaCryptoServiceProvider = new RSACryptoServiceProvider ();
+                using RSACryptoServiceProvider rsaCryptoServiceProvider = new RSACryptoServiceProvider ();
                 rsaCryptoServiceProvider.ImportParameters (rsaParameters);
 
                 // Data to encrypt
@@ -104,7 +104,7 @@ public class ValreVoEncryption
             } else {
                 RsaPrivateCrtKeyParameters rsaPrivateCrtKeyParameters = (RsaPrivateCrtKeyParameters)Org.BouncyCastle.Security.PrivateKeyFactory.CreateKey(Convert.FromBase64String(_privateKey));
                 RSAParameters rsaParameters = Org.BouncyCastle.Security.DotNetUtilities.ToRSAParameters (rsaPrivateCrtKeyParameters);
-                RSACryptoServiceProvider rsaCryptoServiceProvider = new RSACryptoServiceProvider ();
+                using RSACryptoServiceProvider rsaCryptoServiceProvider = new RSACryptoServiceProvider ();
                 rsaCryptoServiceProvider.ImportParameters (rsaParameters);
 
                 byte[] decryptedData = rsaCryptoServiceProvider.Decrypt (Convert.FromBase64String(_encryptedPayload), false);
