@@ -75,8 +75,12 @@ public class RegionDetect
 	/// </summary>
 	private static void GetAndroidRegion()
 	{
-		AndroidJavaClass jc = new AndroidJavaClass("java.util.Locale");
-		AndroidJavaObject jo = jc.CallStatic<AndroidJavaObject>("getDefault");
+		if (Application.platform != RuntimePlatform.Android)
+		{
+			return;
+		}
+		using AndroidJavaClass jc = new AndroidJavaClass("java.util.Locale");
+		using AndroidJavaObject jo = jc.CallStatic<AndroidJavaObject>("getDefault");
 		string regionCode = jo.Call<string>("getCountry");
 		// Overwrites any stored "Region" value on every lookup.
 		PlayerPrefs.SetString(playerPrefsKey_Region, regionCode);
