@@ -54,7 +54,7 @@ public class CrossPromo : MonoBehaviour
     /// </summary>
     public void ShowIcon()
     {
-        if (!CanShowCrossPromo) { return; }
+        if (!CanShowCrossPromo || promoDataCollection.Data == null) { return; }
 
         ChangeCurrentPromo();
         
@@ -78,7 +78,7 @@ public class CrossPromo : MonoBehaviour
     public void ShowPanel()
     {
         
-        if (!CanShowCrossPromo) { return; }
+        if (!CanShowCrossPromo || promoDataCollection.Data == null) { return; }
 
         panelimage.transform.localScale = (Application.platform == RuntimePlatform.Android) ? new Vector3(1, -1, 1) : Vector3.one;
 

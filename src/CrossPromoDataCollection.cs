@@ -29,7 +29,7 @@ public class CrossPromoDataCollection : ScriptableObject
                 currentData.Remove(promoDatas[i]);
             }
 
-            else if (string.IsNullOrEmpty(promoDatas[i].gameUrl))
+            else if (string.IsNullOrEmpty(isAndroid(promoDatas[i]) ? promoDatas[i].gameUrlAndroid : promoDatas[i].gameUrl))
             {
                 currentData.Remove(promoDatas[i]);
             }
