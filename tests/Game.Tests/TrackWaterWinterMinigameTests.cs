@@ -183,6 +183,36 @@ public class TrackWaterWinterMinigameTests
 		play.Type("release");
 	});
 
+	// Where the device does not report its screen density, a press alone does not win: the bar fills as the player sweeps.
+	[Fact]
+	public void CurlingIsWonBySweepingWhereTheScreenDensityIsUnknown()
+	{
+		using (var play = new Play())
+		{
+			Screen.dpi = 0f;
+			try
+			{
+				play.Start(new HostOptions { debugGame = "Winter/Winter_Curling" });
+				MiniGame game = InPlay(play);
+				Slider bar = Find(game, "SweepBar").GetComponent<Slider>();
+				play.Type("press 540 500");
+				play.Type("wait 0.2");
+				Assert.True(Playing(game) && bar.value > 0f && bar.value < 1f, "swept " + bar.value);
+				for (int i = 0; i < 3; i++)
+				{
+					play.Type("move 540 1400");
+					play.Type("move 540 500");
+				}
+				play.Type("release");
+				Assert.Contains("Minigame:Winter/Winter_Curling:Won", play.Log);
+			}
+			finally
+			{
+				Screen.dpi = 320f;
+			}
+		}
+	}
+
 	[Fact]
 	public void WinterPenguin() => WinThenLose("Winter/Winter_Penguin", (play, g) =>
 	{

@@ -30,7 +30,8 @@ namespace BELMEZA.Minigame
             speed = 0;
             targetSpeed = 0;
             requiredSweep.UpdateScaling(GameStateManager.Instance.Difficulty);
-            dpi = Screen.dpi;
+            // Screen.dpi is 0 where the device does not report its density: Android's baseline density then.
+            dpi = Screen.dpi > 0f ? Screen.dpi : 160f;
         }
 
         protected override void Update() {
