@@ -143,6 +143,19 @@ public class OutdoorsRioSpaceMinigameTests
 		Check(id, id.EndsWith("Kumbaya"), wrong);
 	}
 
+	// However long the game has run before, the first salmon leaps only after the initial delay (2.5 s at the start).
+	[Fact]
+	public void TheFirstSalmonLeapsAfterTheInitialDelay()
+	{
+		using (Play play = Start("Outdoors/Outdoors_Salmon"))
+		{
+			play.Type("wait 2.3");
+			Assert.Empty(Active<Salmon>());
+			play.Type("wait 0.3");
+			Assert.Single(Active<Salmon>());
+		}
+	}
+
 	// A round from the Outdoors station on the map: its minigames follow one another (the station is reached through a
 	// junction, where the safety game plays first).
 	[Fact]

@@ -45,13 +45,12 @@ namespace BELMEZA.Minigame
 
             jumpDuration.UpdateScaling(GameStateManager.Instance.Difficulty);
 
-            // This reads initialDelay before it is rescaled below, and UpdateGamePlay compares it
-            // with Time.time.
+            initialDelay.UpdateScaling(GameStateManager.Instance.Difficulty);
+            // UpdateGamePlay compares it with the time since play started.
             nextSpawnTime = initialDelay.CurrentVal;
             // At least 6, and only used to size the game time. Difficulty 8 gives 3 + 4 = 7.
             float numSpawns = Mathf.Max(3f + GameStateManager.Instance.Difficulty * 0.5f, 6f);
 
-            initialDelay.UpdateScaling(GameStateManager.Instance.Difficulty);
             delayBetweenSalmon.UpdateScaling(GameStateManager.Instance.Difficulty);
             // For example, 6 spawns at 1.5 s each is 9 s, plus a random amount between the range's
             // two values.
@@ -64,13 +63,13 @@ namespace BELMEZA.Minigame
         {
             base.UpdateGamePlay();
 
-            if (Time.time > nextSpawnTime)
+            if (TimeSinceGameStarted > nextSpawnTime)
             {
                 SpawnHeight spawnHeight = salmonSpawnHeights[Random.Range(0, salmonSpawnHeights.Length)];
 
                 // The spacing is fixed at delayBetweenSalmon. delayRandomRange only affects the
                 // total time.
-                nextSpawnTime = Time.time + delayBetweenSalmon.CurrentVal;
+                nextSpawnTime = TimeSinceGameStarted + delayBetweenSalmon.CurrentVal;
 
                 GameObject newSalmon = recycleStackSalmon.RetrieveOrCreate(salmonPrefab, autoEnable: true);
                 Helpers.ParentAndResetTransform(newSalmon.transform, gameplayParent);
