@@ -156,6 +156,29 @@ public class OutdoorsRioSpaceMinigameTests
 		}
 	}
 
+	// Shaken, the maracas are won; once the round goes faster (after the third), the time to shake them is shorter
+	// (5.5 s, not the first difficulty's 7 s).
+	[Fact]
+	public void TheMaracasTimeShortensOnceTheRoundGoesFaster()
+	{
+		using (Play play = Start("Rio/Rio_Maracas"))
+		{
+			for (int won = 1; won <= 3; won++)
+			{
+				play.Until(() => Playing, step: 1f / 60f);
+				for (int i = 0; Playing; i++)
+					play.Type(i % 2 == 0 ? "tilt 1 0 -1" : "tilt -1 0 -1");
+				Assert.Equal(won, play.Log.Split("Rio/Rio_Maracas:Won").Length - 1);
+			}
+			play.WaitFor("state", "state: Faster", 10f);
+			play.Until(() => Playing, step: 1f / 60f);
+			float played = 0f;
+			for (; Playing; played += 0.1f)
+				play.Type("wait 0.1");
+			Assert.InRange(played, 5f, 6f);
+		}
+	}
+
 	// A round from the Outdoors station on the map: its minigames follow one another (the station is reached through a
 	// junction, where the safety game plays first).
 	[Fact]

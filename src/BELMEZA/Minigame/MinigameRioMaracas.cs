@@ -55,6 +55,7 @@ namespace BELMEZA.Minigame
 
             shakePower.UpdateScaling(GameStateManager.Instance.Difficulty);
             shakeFriction.UpdateScaling(GameStateManager.Instance.Difficulty);
+            gameTime.UpdateScaling(GameStateManager.Instance.Difficulty);
         }
 
         public override void UpdateGamePlay()
