@@ -143,6 +143,19 @@ public class OutdoorsRioSpaceMinigameTests
 		Check(id, id.EndsWith("Kumbaya"), wrong);
 	}
 
+	// Rubbing after a wait shows on the fire's bar at once: the wait does not leave a deficit to make up first.
+	[Fact]
+	public void TheFireBarRisesWithTheFirstRubAfterAWait()
+	{
+		using (Play play = Start("Outdoors/Outdoors_Fire"))
+		{
+			play.Type("wait 3");
+			play.Type("twist 90");
+			float bar = Game.GetComponentInChildren<UnityEngine.UI.Slider>().value;
+			Assert.True(bar > 0.2f, "bar at " + bar);
+		}
+	}
+
 	// However long the game has run before, the first salmon leaps only after the initial delay (2.5 s at the start).
 	[Fact]
 	public void TheFirstSalmonLeapsAfterTheInitialDelay()

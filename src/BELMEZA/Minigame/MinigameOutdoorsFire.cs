@@ -60,7 +60,7 @@ namespace BELMEZA.Minigame
       normalizedRotation = (1f - normalizedRotation) * 0.99f;
       characterAnim.Play("Idle", 0, normalizedRotation);
 
-      currentProgress -= friction.CurrentVal * Time.deltaTime;
+      currentProgress = Mathf.Max(0f, currentProgress - friction.CurrentVal * Time.deltaTime);
 
       progressSlider.value = currentProgress / progressGoal.CurrentVal;
 
