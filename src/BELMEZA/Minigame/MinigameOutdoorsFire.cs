@@ -71,7 +71,7 @@ namespace BELMEZA.Minigame
     }
 
 		private void ShowSmoke() {
-			int numSmokers = Mathf.FloorToInt(currentProgress * (smoke.Length + 3));
+			int numSmokers = Mathf.FloorToInt(currentProgress / progressGoal.CurrentVal * (smoke.Length + 3));
 
 			for (int i = 0; i < smoke.Length; ++i) {
 				if (i < numSmokers) {
