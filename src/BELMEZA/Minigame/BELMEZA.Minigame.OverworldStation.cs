@@ -193,11 +193,11 @@ namespace BELMEZA.Minigame
 
 			if(this.trainDestDelayTimer > 0f) return;
 
+			hasTrainDestDelay = false;
 			// Acts only if this station is still the destination when the timer runs out.
 			if(OverworldLogic.Instance.lastStationDestination == this)
 			{
 				OverworldLogic.SetTrainDestination(stationNode);
-				hasTrainDestDelay = false;
 			}
 		}
 		
