@@ -49,6 +49,9 @@ namespace BELMEZA.Minigame
 
                 if (!AudioController.IsPlaying(audioNervousState1))
                     AudioController.Play(audioNervousState1);
+
+                AudioController.Stop(audioNervousState2);
+                AudioController.Stop(audioNervousState3);
             }
             else if (currentWobble > maxWobble.CurrentVal / 4 && currentWobble < (maxWobble.CurrentVal / 4) * 2.5f)
             {
@@ -58,6 +61,7 @@ namespace BELMEZA.Minigame
                     AudioController.Play(audioNervousState2);
 
                  AudioController.Stop(audioNervousState1);
+                 AudioController.Stop(audioNervousState3);
             }
             else
             {
