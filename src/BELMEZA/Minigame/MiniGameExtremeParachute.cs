@@ -81,6 +81,7 @@ namespace BELMEZA.Minigame
             acc.z = 0;
 
             playerVel += playerMoveForce.CurrentVal * acc * acceleration.CurrentVal * Time.deltaTime;
+            playerVel = Vector3.ClampMagnitude(playerVel, playerMaxVelocity.CurrentVal);
             playerBody.position += playerVel * Time.deltaTime;
 
             Vector3 oldPos = playerBody.position;
