@@ -104,6 +104,7 @@ namespace BELMEZA.Minigame
             GetRandomBranches(ref normalizedPool, jumpCount, branchPrefabs);
 
             GenerateWorld(normalizedPool, heightBetweenBranches, spawnX, true, nodeHeightOffset, out targetPoints, out nodes);
+            float playerDistance = totalDistance;
 
 
             ClimbingBranch[] monkeyBranchPool = new ClimbingBranch[0];
@@ -111,8 +112,8 @@ namespace BELMEZA.Minigame
             GetRandomBranches(ref monkeyBranchPool, jumpCount + 2, monkeyBranchPrefabs);
 
             List<ClimbingIndicator> stupidMonkeysCantBeHere;
-            // GenerateWorld resets totalDistance, so after this call it holds the monkey path's
-            // length, and the time budget below is built from that.
+            // GenerateWorld resets totalDistance, so the player's path length was kept above for the
+            // time budget below.
             GenerateWorld(monkeyBranchPool, monkeyHeightBetweenBranches, monkeySpawnX, false, monkeyNodeHeightOffset, out monkeyTargetPoints, out stupidMonkeysCantBeHere);
 
             timeBufferPerBranch.UpdateScaling(GameStateManager.Instance.Difficulty);
@@ -120,7 +121,7 @@ namespace BELMEZA.Minigame
 
             // Whole seconds of travel, rounded down. For example, 130 units at speed 25 is 5.2,
             // which gives 5.
-            float jumpDuration = Mathf.Floor(totalDistance / characterSpeed);
+            float jumpDuration = Mathf.Floor(playerDistance / characterSpeed);
             // One buffer per gap between branches. With 6 branches and a 1.5 s buffer this is 5 ×
             // 1.5 = 7.5 s.
             float totalBufferTime = timeBufferPerBranch.CurrentVal * (jumpCount - 1);
