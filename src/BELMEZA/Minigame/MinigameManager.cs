@@ -413,12 +413,12 @@ public class MinigameManager : GameStateObject
 		case MinigameStates.PostGameDelayDefeat:
 		{
 			SetMinigameState(MinigameStates.PostGameDelay);
-			break;
+			return; // that call has refreshed the state
 		}
 		case MinigameStates.PostGameDelayVictory:
 		{
 			SetMinigameState(MinigameStates.PostGameDelay);
-			break;
+			return;
 		}
 		case MinigameStates.InPlay:
 		{			
