@@ -143,6 +143,55 @@ public class OutdoorsRioSpaceMinigameTests
 		Check(id, id.EndsWith("Kumbaya"), wrong);
 	}
 
+	// Rubbing after a wait shows on the fire's bar at once: the wait does not leave a deficit to make up first.
+	[Fact]
+	public void TheFireBarRisesWithTheFirstRubAfterAWait()
+	{
+		using (Play play = Start("Outdoors/Outdoors_Fire"))
+		{
+			play.Type("wait 3");
+			play.Type("twist 90");
+			float bar = Game.GetComponentInChildren<UnityEngine.UI.Slider>().value;
+			Assert.True(bar > 0.2f, "bar at " + bar);
+		}
+	}
+
+	// However long the game has run before, the first salmon leaps only after the initial delay (2.5 s at the start).
+	[Fact]
+	public void TheFirstSalmonLeapsAfterTheInitialDelay()
+	{
+		using (Play play = Start("Outdoors/Outdoors_Salmon"))
+		{
+			play.Type("wait 2.3");
+			Assert.Empty(Active<Salmon>());
+			play.Type("wait 0.3");
+			Assert.Single(Active<Salmon>());
+		}
+	}
+
+	// Shaken, the maracas are won; once the round goes faster (after the third), the time to shake them is shorter
+	// (5.5 s, not the first difficulty's 7 s).
+	[Fact]
+	public void TheMaracasTimeShortensOnceTheRoundGoesFaster()
+	{
+		using (Play play = Start("Rio/Rio_Maracas"))
+		{
+			for (int won = 1; won <= 3; won++)
+			{
+				play.Until(() => Playing, step: 1f / 60f);
+				for (int i = 0; Playing; i++)
+					play.Type(i % 2 == 0 ? "tilt 1 0 -1" : "tilt -1 0 -1");
+				Assert.Equal(won, play.Log.Split("Rio/Rio_Maracas:Won").Length - 1);
+			}
+			play.WaitFor("state", "state: Faster", 10f);
+			play.Until(() => Playing, step: 1f / 60f);
+			float played = 0f;
+			for (; Playing; played += 0.1f)
+				play.Type("wait 0.1");
+			Assert.InRange(played, 5f, 6f);
+		}
+	}
+
 	// A round from the Outdoors station on the map: its minigames follow one another (the station is reached through a
 	// junction, where the safety game plays first).
 	[Fact]

@@ -60,7 +60,7 @@ namespace BELMEZA.Minigame
       normalizedRotation = (1f - normalizedRotation) * 0.99f;
       characterAnim.Play("Idle", 0, normalizedRotation);
 
-      currentProgress -= friction.CurrentVal * Time.deltaTime;
+      currentProgress = Mathf.Max(0f, currentProgress - friction.CurrentVal * Time.deltaTime);
 
       progressSlider.value = currentProgress / progressGoal.CurrentVal;
 
@@ -71,7 +71,7 @@ namespace BELMEZA.Minigame
     }
 
 		private void ShowSmoke() {
-			int numSmokers = Mathf.FloorToInt(currentProgress * (smoke.Length + 3));
+			int numSmokers = Mathf.FloorToInt(currentProgress / progressGoal.CurrentVal * (smoke.Length + 3));
 
 			for (int i = 0; i < smoke.Length; ++i) {
 				if (i < numSmokers) {
