@@ -39,7 +39,8 @@ public class TouchGestures : MonoBehaviour {
         }
         instance = this;
 
-        float swipeDistancePixels = Screen.dpi * swipeDistanceInches;
+        // Screen.dpi is 0 where the device does not report its density: Android's baseline density then.
+        float swipeDistancePixels = (Screen.dpi > 0f ? Screen.dpi : 160f) * swipeDistanceInches;
         swipeRecogniseDistanceSqr = swipeDistancePixels * swipeDistancePixels;
 
         ResetGestures();

@@ -115,6 +115,32 @@ public class TrackWaterWinterMinigameTests
 		}
 	}
 
+	// Where the device does not report its screen density, a tap that slips a few pixels is no swipe.
+	[Fact]
+	public void TrackVaultTakesNoSlippedTapForASwipeWhereTheScreenDensityIsUnknown()
+	{
+		using (var play = new Play())
+		{
+			Screen.dpi = 0f;
+			try
+			{
+				play.Start(new HostOptions { debugGame = "Track/Track_Vault" });
+				MiniGame game = InPlay(play);
+				Slider bar = Find(game, "Bar").GetComponent<Slider>();
+				while (Playing(game) && Mathf.Abs(bar.value - 0.5f) > 0.05f)
+					play.Type("wait 0.01");
+				play.Type("press 540 960");
+				play.Type("move 540 964");
+				play.Type("release");
+				Assert.DoesNotContain("Track/Track_Vault:Won", play.Log);
+			}
+			finally
+			{
+				Screen.dpi = 320f;
+			}
+		}
+	}
+
 	[Fact]
 	public void TrackJerk() => WinThenLose("Track/Track_Jerk", (play, g) => StopTheLean(play, Find(g, "Gameplay/Body")));
 
