@@ -115,32 +115,6 @@ public class TrackWaterWinterMinigameTests
 		}
 	}
 
-	// Where the device does not report its screen density, a tap that slips a few pixels is no swipe.
-	[Fact]
-	public void TrackVaultTakesNoSlippedTapForASwipeWhereTheScreenDensityIsUnknown()
-	{
-		using (var play = new Play())
-		{
-			Screen.dpi = 0f;
-			try
-			{
-				play.Start(new HostOptions { debugGame = "Track/Track_Vault" });
-				MiniGame game = InPlay(play);
-				Slider bar = Find(game, "Bar").GetComponent<Slider>();
-				while (Playing(game) && Mathf.Abs(bar.value - 0.5f) > 0.05f)
-					play.Type("wait 0.01");
-				play.Type("press 540 960");
-				play.Type("move 540 964");
-				play.Type("release");
-				Assert.DoesNotContain("Track/Track_Vault:Won", play.Log);
-			}
-			finally
-			{
-				Screen.dpi = 320f;
-			}
-		}
-	}
-
 	[Fact]
 	public void TrackJerk() => WinThenLose("Track/Track_Jerk", (play, g) => StopTheLean(play, Find(g, "Gameplay/Body")));
 
@@ -209,14 +183,15 @@ public class TrackWaterWinterMinigameTests
 		play.Type("release");
 	});
 
-	// Where the device does not report its screen density, a press alone does not win: the bar fills as the player sweeps.
+	// Where the device does not report its screen density, a press alone does not win Curling: the bar fills as the
+	// player sweeps; and a tap that slips a few pixels is no swipe for Vault.
 	[Fact]
-	public void CurlingIsWonBySweepingWhereTheScreenDensityIsUnknown()
+	public void WhereTheScreenDensityIsUnknownCurlingIsWonBySweepingAndASlippedTapIsNoSwipe()
 	{
-		using (var play = new Play())
+		Screen.dpi = 0f;
+		try
 		{
-			Screen.dpi = 0f;
-			try
+			using (var play = new Play())
 			{
 				play.Start(new HostOptions { debugGame = "Winter/Winter_Curling" });
 				MiniGame game = InPlay(play);
@@ -232,10 +207,22 @@ public class TrackWaterWinterMinigameTests
 				play.Type("release");
 				Assert.Contains("Minigame:Winter/Winter_Curling:Won", play.Log);
 			}
-			finally
+			using (var play = new Play())
 			{
-				Screen.dpi = 320f;
+				play.Start(new HostOptions { debugGame = "Track/Track_Vault" });
+				MiniGame game = InPlay(play);
+				Slider bar = Find(game, "Bar").GetComponent<Slider>();
+				while (Playing(game) && Mathf.Abs(bar.value - 0.5f) > 0.05f)
+					play.Type("wait 0.01");
+				play.Type("press 540 960");
+				play.Type("move 540 964");
+				play.Type("release");
+				Assert.DoesNotContain("Track/Track_Vault:Won", play.Log);
 			}
+		}
+		finally
+		{
+			Screen.dpi = 320f;
 		}
 	}
 
