@@ -482,13 +482,15 @@ public partial class ValreVoManager : MonoBehaviour
 
 	private IEnumerator DownloadAndSetSprite([NotNull]RawImage _rawImage, [NotNull]string _url)
 	{
-		WWW www = new WWW(_url);
-		yield return www;
-		if (!cachedImages.ContainsKey(_url))
+		using (WWW www = new WWW(_url))
 		{
-			cachedImages.Add(_url, www.texture);
+			yield return www;
+			if (string.IsNullOrEmpty(www.error) && !cachedImages.ContainsKey(_url))
+			{
+				cachedImages.Add(_url, www.texture);
+			}
+			_rawImage.texture = cachedImages.ContainsKey(_url) ? cachedImages[_url] : www.texture;
 		}
-		_rawImage.texture = cachedImages[_url];
 	}
 
 	[SerializeField]

@@ -124,7 +124,7 @@ namespace UnityEngine.Networking
 namespace UnityEngine
 {
     // The old download class: a real GET; yielded until the answer is in. Images are not decoded: texture is blank.
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         readonly Networking.UnityWebRequestAsyncOperation op;
         readonly string url;
@@ -132,5 +132,7 @@ namespace UnityEngine
         public WWW(string url) { this.url = url; op = Networking.UnityWebRequest.Get(url).SendWebRequest(); }
         public override bool keepWaiting => !op.isDone;
         public Texture2D texture => blank ?? (blank = new Texture2D { name = url });
+        public string error => op.webRequest.error;
+        public void Dispose() { op.webRequest.Dispose(); }
     }
 }
