@@ -10,11 +10,11 @@ public class ConnectionData {
 
     public ConnectionType connectionType;
 
-    public ConnectionData(Node _nodeA, Node _nodeB, ConnectionType _connection, Spline _connectionSpline) {
+    public ConnectionData(Node _nodeA, Node _nodeB, ConnectionType _connectionType, Spline _connectionSpline) {
         this.nodeA = _nodeA;
         this.nodeB = _nodeB;
         this.splinePath = _connectionSpline;
-        this.connectionType = _connection;
+        this.connectionType = _connectionType;
     }
 
     public float GetCost()

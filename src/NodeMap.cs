@@ -123,11 +123,11 @@ public class NodeMap : MonoBehaviour
         return closestNode;
     }
 
-    public Node GetNodeFromID(int _node)
+    public Node GetNodeFromID(int _nodeId)
     {
-        if (AllNodes.IsValidIndex(_node))
+        if (AllNodes.IsValidIndex(_nodeId))
         {
-            return AllNodes[_node];
+            return AllNodes[_nodeId];
         }
         return null;
     }

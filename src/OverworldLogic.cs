@@ -215,11 +215,9 @@ public class OverworldLogic : MonoBehaviour
 
 	void Update()
 	{
-		int frameCount = Time.frameCount;
 		// Masking with 63 is zero every 64th frame (0, 64, 128...), so the clock is checked about
 		// once a second at 60 fps.
-		int evalCount = (frameCount & 63);
-		if(evalCount == 0) {
+		if((Time.frameCount & 63) == 0) {
 			var oldTimeOfDay = TimeOfDay;
 			TimeOfDay = SystemTimeOfDay;
 			if(oldTimeOfDay != TimeOfDay) {

@@ -61,8 +61,8 @@ public class OverworldTrain : MonoBehaviour
 		/// <summary>
 		/// -1 means unset. IsValid needs both ids set.
 		/// </summary>
-		private int targetNode = -1;
-		private int fromNode = -1;
+		private int targetNodeId = -1;
+		private int fromNodeId = -1;
 		
 		public SavedTrainData() 
 		{}
@@ -70,21 +70,21 @@ public class OverworldTrain : MonoBehaviour
 		public Node TargetNode
 		{
 			get {
-				return OverworldLogic.Instance.NodeMap.GetNodeFromID(targetNode);
+				return OverworldLogic.Instance.NodeMap.GetNodeFromID(targetNodeId);
 			}
 		}
 
 		public Node FromNode
 		{
 			get {
-				return OverworldLogic.Instance.NodeMap.GetNodeFromID(fromNode);
+				return OverworldLogic.Instance.NodeMap.GetNodeFromID(fromNodeId);
 			}
 		}
 
 		public void Save(Node _target, Node _from)
 		{
-			targetNode = OverworldLogic.Instance.NodeMap.GetNodeID(_target);
-			fromNode = OverworldLogic.Instance.NodeMap.GetNodeID(_from);
+			targetNodeId = OverworldLogic.Instance.NodeMap.GetNodeID(_target);
+			fromNodeId = OverworldLogic.Instance.NodeMap.GetNodeID(_from);
 
 			GameStateManager.Instance.SavedTrainData = this;
 		}
@@ -96,14 +96,14 @@ public class OverworldTrain : MonoBehaviour
 		{
 			if(GameStateManager.Instance.SavedTrainData != null)
 			{
-				targetNode = OverworldLogic.Instance.NodeMap.GetNodeID(GameStateManager.Instance.SavedTrainData.TargetNode);
-				fromNode = OverworldLogic.Instance.NodeMap.GetNodeID(GameStateManager.Instance.SavedTrainData.FromNode);
+				targetNodeId = OverworldLogic.Instance.NodeMap.GetNodeID(GameStateManager.Instance.SavedTrainData.TargetNode);
+				fromNodeId = OverworldLogic.Instance.NodeMap.GetNodeID(GameStateManager.Instance.SavedTrainData.FromNode);
 			}
 		}
 		
 		public bool IsValid()
 		{
-			return targetNode != -1 && fromNode != -1;
+			return targetNodeId != -1 && fromNodeId != -1;
 		}
 	}
 	SavedTrainData savedTrainData;
@@ -181,11 +181,10 @@ public class OverworldTrain : MonoBehaviour
 			return true;
 		}
 
-		Node NodeClosest = OverworldLogic.Instance.NodeMap.GetClosestNode(leader.transform.position);
+		Node closestNode = OverworldLogic.Instance.NodeMap.GetClosestNode(leader.transform.position);
 
-		float leadLength = trainSpline.Length;
-		trainPath.SetDestination(NodeClosest, _dest);
-		savedTrainData.Save(_dest, NodeClosest);
+		trainPath.SetDestination(closestNode, _dest);
+		savedTrainData.Save(_dest, closestNode);
 
 		this.Target = trainPath.TargetNode;
 
