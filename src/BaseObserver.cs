@@ -339,7 +339,7 @@ public abstract class BaseObserver<Event> : IBaseObserver where Event : IEvent
 					continue;
 				
 				ListenType listenType = listenPair.Key;
-                Type T = eventPair.Key;
+                Type eventType = eventPair.Key;
 				string listenInfo = string.Empty;
 
 				Dictionary<string, int> map = new Dictionary<string, int>();
@@ -373,7 +373,7 @@ public abstract class BaseObserver<Event> : IBaseObserver where Event : IEvent
 					listenInfo += string.Format("({0}: {1}) ", className, numListeners);
 				}
 
-				result += string.Format("{0}: {1} {2} listener(s) total - {3}\n", T.FullName, count, listenType, listenInfo);
+				result += string.Format("{0}: {1} {2} listener(s) total - {3}\n", eventType.FullName, count, listenType, listenInfo);
 			}
 		}
 		return result;

@@ -36,9 +36,9 @@ public class DragEventListener : MonoBehaviour, IDWDraggable, IDWDragConditionVa
 		if (redirectDragsTo != null) redirectDragsTo.OnDragUpdate(_pos);
 	}
 
-	public void OnDragEnd(Vector3 _startPos)
+	public void OnDragEnd(Vector3 _pos)
 	{
-		if (redirectDragsTo != null) redirectDragsTo.OnDragEnd(_startPos);
+		if (redirectDragsTo != null) redirectDragsTo.OnDragEnd(_pos);
 	}
 
     public bool AutoMove()

@@ -34,18 +34,18 @@ public class StraightLine : MonoBehaviour
 
         // Index 0 is the container itself; nested grandchildren are included too, in hierarchy
         // order.
-        var allIMPointsIncludingThis = pointContainer.GetComponentsInChildren<Transform>();
-        if (allIMPointsIncludingThis.Length <= 1) return;
+        var allPointsIncludingThis = pointContainer.GetComponentsInChildren<Transform>();
+        if (allPointsIncludingThis.Length <= 1) return;
 
         // Example: a container with 3 child points and loop on gives 4 transforms, so 3 + 1 = 4
         // positions.
-        points = new Vector3[(allIMPointsIncludingThis.Length - 1) + (loop ? 1 : 0)]; //minus is for the first transform parent object which is excluded. and conditional is to either add an extra vector3 if 'loop' is enabled.
+        points = new Vector3[(allPointsIncludingThis.Length - 1) + (loop ? 1 : 0)]; //minus is for the first transform parent object which is excluded. and conditional is to either add an extra vector3 if 'loop' is enabled.
 
         lineRenderer.positionCount = points.Length;
 
-        for (int i = 1; i < allIMPointsIncludingThis.Length; i++)
+        for (int i = 1; i < allPointsIncludingThis.Length; i++)
         {
-            points[i - 1] = allIMPointsIncludingThis[i].position;
+            points[i - 1] = allPointsIncludingThis[i].position;
             points[i - 1] += offset;
         }
 
@@ -53,7 +53,7 @@ public class StraightLine : MonoBehaviour
         {
             // Closing the loop reuses the first child point, index 1, because index 0 is the
             // container.
-            points[points.Length - 1] = allIMPointsIncludingThis[1].position;
+            points[points.Length - 1] = allPointsIncludingThis[1].position;
             points[points.Length - 1] += offset;
         }
         lineRenderer.SetPositions(points);

@@ -218,7 +218,6 @@ public class TouchGestures : MonoBehaviour {
     private static float Angle(Vector2 pos1, Vector2 pos2)
     {
         Vector3 from = pos2 - pos1;
-        float result = Mathf.Atan2(from.y, from.x);
-        return result * Mathf.Rad2Deg;
+        return Mathf.Atan2(from.y, from.x) * Mathf.Rad2Deg;
     }
 }
