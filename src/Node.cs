@@ -35,8 +35,8 @@ public class Node : MonoBehaviour {
     }
 
     public bool HasConnectionToNode(Node _otherNode) {
-        ConnectionData tConnState = null;
-        return this.HasConnectionToNode(_otherNode, out tConnState);
+        ConnectionData tConnection = null;
+        return this.HasConnectionToNode(_otherNode, out tConnection);
     }
 
     public bool HasConnectionToNode(Node _otherNode, out ConnectionData _outConnection) {
