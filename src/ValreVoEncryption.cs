@@ -95,9 +95,9 @@ public class ValreVoEncryption
             if (_use4096BitOAEP) {
                 byte[] data = Convert.FromBase64String(_encryptedPayload);
 
-                RsaPrivateCrtKeyParameters rsaPublicKeyParameters = (RsaPrivateCrtKeyParameters)Org.BouncyCastle.Security.PrivateKeyFactory.CreateKey(Convert.FromBase64String(_privateKey));
+                RsaPrivateCrtKeyParameters rsaPrivateKeyParameters = (RsaPrivateCrtKeyParameters)Org.BouncyCastle.Security.PrivateKeyFactory.CreateKey(Convert.FromBase64String(_privateKey));
                 OaepEncoding oaepCipher = new OaepEncoding (new RsaEngine (), new Sha256Digest ());
-                oaepCipher.Init (false, rsaPublicKeyParameters);
+                oaepCipher.Init (false, rsaPrivateKeyParameters);
 
                 byte[] decryptedData = oaepCipher.ProcessBlock (data, 0, data.Length);
                 return Encoding.UTF8.GetString (decryptedData);

@@ -424,7 +424,7 @@ public partial class ValreVoManager : MonoBehaviour
 		public string encryptedPrizeInfo;  // prototype one, only works in debug
 		/// <summary>
 		/// Preferred over encryptedPrizeInfo. It is decrypted with the device private key with the
-		/// base64 flag set, while encryptedPrizeInfo is decrypted with the flag cleared. Plain
+		/// OAEP flag set, while encryptedPrizeInfo is decrypted with the flag cleared. Plain
 		/// prizeInfo is the last fallback, and having none throws.
 		/// </summary>
 		public string encryptedPrizeInfoV2;  // v2 works with release

@@ -201,9 +201,9 @@ public partial class ValreVoManager : MonoBehaviour
 			{
 				GeneratePublicAndPrivateKey();
 			}
-			string text = PlayerPrefs.GetString(playerPrefsKey_publicKey);
-			DebugLog("Public key (encrypted) is: " + text);
-			return text;
+			string key = PlayerPrefs.GetString(playerPrefsKey_publicKey);
+			DebugLog("Public key (encrypted) is: " + key);
+			return key;
 		}
 	}
 
@@ -215,9 +215,9 @@ public partial class ValreVoManager : MonoBehaviour
 			{
 				GeneratePublicAndPrivateKey();
 			}
-			string text = PlayerPrefs.GetString(playerPrefsKey_privateKey);
+			string key = PlayerPrefs.GetString(playerPrefsKey_privateKey);
 			DebugLog("Private key (encrypted) loaded.");
-			return text;
+			return key;
 		}
 	}
 
@@ -1213,8 +1213,7 @@ public partial class ValreVoManager : MonoBehaviour
 
 			for (int i = 0; i < _response.leaderboard.Length; i++)
 			{
-				GetMatchLeaderboardResponse_LeaderboardItem _player = _response.leaderboard[i];
-				PopulateLeaderboardItem(_player, _isYourScore);
+				PopulateLeaderboardItem(_response.leaderboard[i], _isYourScore);
 			}
 		}
 		else
@@ -1449,18 +1448,18 @@ public partial class ValreVoManager : MonoBehaviour
 					// V2 is encrypted with the device's public key, to ensure it gets to the right person, V1 is the "old" way which is the same for all users
 					ClaimPrizeListResponse_ClaimedPrize prize = response.prizes[0];
 					string encryptedPrizeInfo = prize.encryptedPrizeInfoV2;
-					bool isBase64 = true;
+					bool use4096BitOAEP = true;
 					if (string.IsNullOrEmpty(encryptedPrizeInfo))
 					{
 						encryptedPrizeInfo = prize.encryptedPrizeInfo;
-						isBase64 = false;
+						use4096BitOAEP = false;
 					}
 					DebugLog("Claimed prize '" + encryptedPrizeInfo + "' for match '" + prize.matchId + "', opening URL '" + prize.prizeInfo + "'");
 
 					string prizeInfoUrl;
 					if (!string.IsNullOrEmpty(encryptedPrizeInfo))
 					{
-						prizeInfoUrl = ValreVoEncryption.Crypto.Decrypt(privateKey, encryptedPrizeInfo, isBase64);
+						prizeInfoUrl = ValreVoEncryption.Crypto.Decrypt(privateKey, encryptedPrizeInfo, use4096BitOAEP);
 						DebugLog("Decrypted prize.encryptedPrizeInfo '" + encryptedPrizeInfo + "' into claim URL '" + prizeInfoUrl + "'");
 					}
 					else if (!string.IsNullOrEmpty(prize.prizeInfo))
@@ -1707,9 +1706,7 @@ public partial class ValreVoManager : MonoBehaviour
 	private PlayerSkills GetPlayerSkill()
 	{
 		// Every device currently reports as a beginner
-		PlayerSkills skillReported = PlayerSkills.Beginner;
-
-		return skillReported;
+		return PlayerSkills.Beginner;
 	}
 
 
@@ -1756,7 +1753,6 @@ public partial class ValreVoManager : MonoBehaviour
 	private bool IsEventsVersionSupported(out int _remoteVersion)
 	{
 		_remoteVersion = RemoteSettingsHandler.GetInt(RemoteSettingsHandler.Keys_Ints.ValreVo_EventsVersion, 0);
-		bool isSupported = remoteSettingsVersionSupported >= _remoteVersion;
-		return isSupported;
+		return remoteSettingsVersionSupported >= _remoteVersion;
 	}
 }
