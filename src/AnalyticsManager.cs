@@ -81,16 +81,16 @@ public class AnalyticsManager
 
     // The receipt must decode to JSON with "Store" and "Payload" keys. Payload is itself a JSON
     // string holding "json" and "signature".
-    Dictionary<string, object> dict = (Dictionary<string, object>)MiniJson.JsonDecode(_product.receipt);
+    Dictionary<string, object> receiptDict = (Dictionary<string, object>)MiniJson.JsonDecode(_product.receipt);
 
-    if (dict != null) {
+    if (receiptDict != null) {
       // get the store name
-      string store = (string)dict["Store"];
+      string store = (string)receiptDict["Store"];
       // get the transaction Payload
-      string transactionPayload = (string)dict["Payload"];
+      string transactionPayload = (string)receiptDict["Payload"];
       // get the transaction payload name value pairs
 
-      int price_percent = Decimal.ToInt32(price * new Decimal(100));
+      int priceInHundredths = Decimal.ToInt32(price * new Decimal(100));
 
       Dictionary<string, object> payloadDict = (Dictionary<string, object>)MiniJson.JsonDecode(transactionPayload);
       string signature = (string)payloadDict["signature"];
@@ -100,7 +100,7 @@ public class AnalyticsManager
       // reported only once.
       if (PlayerPrefs.GetInt(transactionPayload) != 1) {
 
-        GameAnalytics.NewBusinessEventGooglePlay(currency, price_percent, Application.productName, productID, "Store", receiptJSON, signature);
+        GameAnalytics.NewBusinessEventGooglePlay(currency, priceInHundredths, Application.productName, productID, "Store", receiptJSON, signature);
       }
 
       PlayerPrefs.SetInt(transactionPayload, 1);

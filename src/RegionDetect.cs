@@ -79,9 +79,9 @@ public class RegionDetect
 		{
 			return;
 		}
-		using AndroidJavaClass jc = new AndroidJavaClass("java.util.Locale");
-		using AndroidJavaObject jo = jc.CallStatic<AndroidJavaObject>("getDefault");
-		string regionCode = jo.Call<string>("getCountry");
+		using AndroidJavaClass localeClass = new AndroidJavaClass("java.util.Locale");
+		using AndroidJavaObject defaultLocale = localeClass.CallStatic<AndroidJavaObject>("getDefault");
+		string regionCode = defaultLocale.Call<string>("getCountry");
 		// Overwrites any stored "Region" value on every lookup.
 		PlayerPrefs.SetString(playerPrefsKey_Region, regionCode);
 	}

@@ -79,13 +79,12 @@ namespace DALSALOR
 			Dictionary<string, AreaTracker.Area>.Enumerator enumerator = this.areas.GetEnumerator();
 			while (enumerator.MoveNext())
 			{
-				KeyValuePair<string, AreaTracker.Area> current = enumerator.Current;
-				AreaTracker.Area value = current.Value;
-				if (!value.active)
+				AreaTracker.Area area = enumerator.Current.Value;
+				if (!area.active)
 				{
 					continue;
 				}
-				value.duration += dt;
+				area.duration += dt;
 			}
 		}
 

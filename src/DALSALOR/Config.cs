@@ -50,8 +50,8 @@ namespace DALSALOR
 
 		public string ToString(string key, Config.KeyType type)
 		{
-			object obj = this.Get(key, type);
-			return (obj == null ? string.Empty : obj.ToString());
+			object value = this.Get(key, type);
+			return (value == null ? string.Empty : value.ToString());
 		}
 
 		private void AssertEditorKey(string key)
@@ -117,9 +117,7 @@ namespace DALSALOR
 
 		public string Dump()
 		{
-			string result = string.Empty;
-			result = "Dump only supported in editor";
-			return result;
+			return "Dump only supported in editor";
 		}
 
 		public enum KeyType

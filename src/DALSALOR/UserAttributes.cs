@@ -27,14 +27,14 @@ namespace DALSALOR
 
 		private bool IsAttribEqual(string key, object value)
 		{
-			object obj;
-			if (!this.attribs.TryGetValue(key, out obj))
+			object storedValue;
+			if (!this.attribs.TryGetValue(key, out storedValue))
 			{
 				return false;
 			}
 			// This is boxed Equals, so types must match as well as values. An int 1 does not equal
 			// a float 1f.
-			return obj.Equals(value);
+			return storedValue.Equals(value);
 		}
 
 		public void SetString(string key, string value)
