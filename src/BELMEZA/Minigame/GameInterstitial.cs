@@ -82,8 +82,7 @@ namespace BELMEZA.Minigame {
 
 		public void Show(MinigameResults results, OnCloseF onClose = null, bool hideOnClose = true) {
 			if (!initialised) {
-				var round = MinigameManager.Instance.roundParams;
-				InitRound(round);
+				InitRound(MinigameManager.Instance.roundParams);
 			}
 
 			this.results = results;
@@ -281,8 +280,7 @@ namespace BELMEZA.Minigame {
 				return false;
 			}
 
-			var win = AdManager.IsIncentivisedReady();
-			if (!win) {
+			if (!AdManager.IsIncentivisedReady()) {
 				return false;
 			}
 

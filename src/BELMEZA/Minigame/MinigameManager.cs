@@ -672,7 +672,7 @@ public class MinigameManager : GameStateObject
 		}
 		GameObject nextPrefab = nextMinigame.asset as GameObject;
 		GameObject next;
-		next = (GameObject)GameObject.Instantiate(nextPrefab, transform);
+		next = GameObject.Instantiate(nextPrefab, transform);
 
 		if (!next)
 			yield break;

@@ -265,7 +265,7 @@ namespace BELMEZA.Minigame
             // won while still InPlay, so a landing after the game has ended changes nothing.
             if (nodes.IsValidIndex(currentJumpHeight + 1))
             {
-                nodes[(int)Mathf.Clamp(currentJumpHeight + 1, 0, nodes.Count - 1)].Show();
+                nodes[Mathf.Clamp(currentJumpHeight + 1, 0, nodes.Count - 1)].Show();
             }
             else
             {
@@ -282,7 +282,7 @@ namespace BELMEZA.Minigame
             if (monkeyTargetPoints.IsValidIndex(monkeyJumpHeight + 1))
             {
                 // At the last point nothing is set, and the monkey stays there.
-                monkeyCharacter.SetTargetLocation(monkeyTargetPoints[(int)Mathf.Clamp(monkeyJumpHeight + 1, 0, monkeyTargetPoints.Count - 1)]);
+                monkeyCharacter.SetTargetLocation(monkeyTargetPoints[Mathf.Clamp(monkeyJumpHeight + 1, 0, monkeyTargetPoints.Count - 1)]);
             }
         }
 

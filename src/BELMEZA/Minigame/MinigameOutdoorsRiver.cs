@@ -120,9 +120,9 @@ namespace BELMEZA.Minigame
 
                 // Row 1 always takes the slowest remaining speed; later rows draw one at random.
                 // Each speed is used once.
-                float speedStepIndex = (float)(i < 2 ? 0 : Random.Range(0, speedSteps.Count));
-                speed = speedSteps[(int)speedStepIndex];
-                speedSteps.RemoveAt((int)speedStepIndex);
+                int speedStepIndex = i < 2 ? 0 : Random.Range(0, speedSteps.Count);
+                speed = speedSteps[speedStepIndex];
+                speedSteps.RemoveAt(speedStepIndex);
                 float travelSpeed = speed * direction;
 
                 float travelDistance = xInterval * travelSpeed;
