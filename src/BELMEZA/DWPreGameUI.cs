@@ -206,15 +206,15 @@ public class MinigamePopup : MonoBehaviour
                 friendsLeaderboard.Refresh(leaderboard, forcePlayer: true);
             }
 
-            var leaderboardItemPrefab2 = Resources.Load<RectTransform>("PreGame/LeaderboardItem");
-			globalLeaderboard = new LeaderboardUI(globalLeaderboardParent, leaderboardItemPrefab2);
+            var globalItemPrefab = Resources.Load<RectTransform>("PreGame/LeaderboardItem");
+			globalLeaderboard = new LeaderboardUI(globalLeaderboardParent, globalItemPrefab);
             globalLeaderboard.SetMinItems(kMinBillboardItems);
-            var leaderboard2 = Leaderboards.instance.GetLeaderboard(roundType, minigameType);
-            if (leaderboard2 != null)
+            var globalBoard = Leaderboards.instance.GetLeaderboard(roundType, minigameType);
+            if (globalBoard != null)
             {
-                leaderboard2.range = new Range(1, kMaxLeaderboardItems);
-                leaderboard2.userScope = UserScope.Global;
-                globalLeaderboard.Refresh(leaderboard2, forcePlayer: true);
+                globalBoard.range = new Range(1, kMaxLeaderboardItems);
+                globalBoard.userScope = UserScope.Global;
+                globalLeaderboard.Refresh(globalBoard, forcePlayer: true);
             }
         }
         else

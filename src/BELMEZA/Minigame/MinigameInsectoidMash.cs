@@ -48,9 +48,9 @@ namespace BELMEZA.Minigame
             for (int spawnCount = 0; spawnCount < numBugsToSpawn; ) {
                 //calculate pos - quit if we've got enough
                 int regionIndex = Random.Range(0, bugRegions.Length);
-                BugRegionInfo pos = bugRegions[regionIndex];
-                Vector3 tmpPos = new Vector3(Random.Range(0, pos.xPositions.Length), Random.Range(0, pos.yPositions.Length), regionIndex);
-                bool valid = invalidPositions.Add(tmpPos);
+                BugRegionInfo region = bugRegions[regionIndex];
+                Vector3 slot = new Vector3(Random.Range(0, region.xPositions.Length), Random.Range(0, region.yPositions.Length), regionIndex);
+                bool valid = invalidPositions.Add(slot);
 
                 if (valid)
                 {
@@ -61,7 +61,7 @@ namespace BELMEZA.Minigame
                         throw new UnityException("Could not find WinterYetiBug component attached to '" + bugObj.name + "'");
 
                     //init bug
-                    bugScript.Init(this, spawnParent, pos.xPositions[(int)tmpPos.x], pos.yPositions[(int)tmpPos.y]);
+                    bugScript.Init(this, spawnParent, region.xPositions[(int)slot.x], region.yPositions[(int)slot.y]);
 
                     //register
                     newBugs.Add(bugScript);

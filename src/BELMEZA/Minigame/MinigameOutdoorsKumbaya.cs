@@ -75,11 +75,11 @@ namespace BELMEZA.Minigame
                 }
             }
 
-            KumbayaIndicator indicator2Activate = deactivatedIndicators.GetRandomInList();
-            if (indicator2Activate)
+            KumbayaIndicator toShow = deactivatedIndicators.GetRandomInList();
+            if (toShow)
             {
-                indicator2Activate.Show(totalIndicatorTime.CurrentVal, clickableTime.CurrentVal, 0.1f);
-                OnIndicatorStarted(indicator2Activate);
+                toShow.Show(totalIndicatorTime.CurrentVal, clickableTime.CurrentVal, 0.1f);
+                OnIndicatorStarted(toShow);
             }
         }
 

@@ -24,7 +24,7 @@ namespace BELMEZA.Minigame
         [SerializeField]
         private TouchCamera touchCamera;
 
-        private int speed;
+        private int trackIndex;
         private float clickTime;
         private float extraTime;
         private float playbackSpeedFactor;
@@ -51,11 +51,11 @@ namespace BELMEZA.Minigame
 
             int musicLength = musicArray.Length;
             // The track index follows whole difficulty levels, clamped to the last track.
-            speed = Mathf.Min((int)GameStateManager.Instance.Difficulty, musicLength - 1);
-            AudioController.Play(musicArray[speed]);
+            trackIndex = Mathf.Min((int)GameStateManager.Instance.Difficulty, musicLength - 1);
+            AudioController.Play(musicArray[trackIndex]);
             // With 4 tracks and index 2 this is Lerp(1, 1.5556, 0.5) ≈ 1.278. The index stays
             // below musicLength, so the top value is never reached.
-            playbackSpeedFactor = Mathf.Lerp(1f, 1.55555555f, (float)speed / musicLength);
+            playbackSpeedFactor = Mathf.Lerp(1f, 1.55555555f, (float)trackIndex / musicLength);
 
             gameAnim.speed = playbackSpeedFactor;
 
@@ -115,7 +115,7 @@ namespace BELMEZA.Minigame
         private void OnDestroy()
         {
             // Stops the track picked in InitGame.
-            AudioController.Stop(musicArray[speed]);
+            AudioController.Stop(musicArray[trackIndex]);
         }
 
         public void ShowIndicator()

@@ -70,7 +70,7 @@ namespace BELMEZA.Minigame
         {
             // There are four lanes. Drawing without replacement keeps successive mines in
             // different lanes until the list drops below 2 and is refilled.
-            var listOfValues = new System.Collections.Generic.List<int>() { 0, 1, 2, 3 };
+            var lanes = new System.Collections.Generic.List<int>() { 0, 1, 2, 3 };
             // Lane 3 sits at 0.99 of the span. Example: minX -3 and maxX 3 put the lanes at -3,
             // -1.02, 0.96 and 2.94.
             float distBetweenPath = (maxX - minX) * 0.33f;
@@ -78,13 +78,13 @@ namespace BELMEZA.Minigame
             Vector3 pos;
             for (int i = 0; i < numMines; i++)
             {
-                if (listOfValues.Count < 2)
+                if (lanes.Count < 2)
                 {
-                    listOfValues = new System.Collections.Generic.List<int>() { 0, 1, 2, 3 };
+                    lanes = new System.Collections.Generic.List<int>() { 0, 1, 2, 3 };
                 }
 
                 pos = Vector3.zero;
-                pos.x = (minX + (listOfValues.RemoveRandomInList() * distBetweenPath));
+                pos.x = (minX + (lanes.RemoveRandomInList() * distBetweenPath));
                 // Mine i sits 9⅓ × i units up, plus an offset of mineDelayFromBottom × speed.
                 pos.y = timeBetweenMines * speed.CurrentVal * i + mineDelayFromBottom * speed.CurrentVal;
                 Instantiate(minePrefab, pos, Quaternion.identity, spawnTrans);

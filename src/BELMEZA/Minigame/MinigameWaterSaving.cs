@@ -31,8 +31,8 @@ namespace BELMEZA.Minigame
             for (int c = 0; c < characters.Length; ++c)
             {
                 float dir = ((Time.frameCount + c) & 0x01) == 0 ? 1 : -1;
-                Vector3 randTmp = new Vector3(Mathf.LerpUnclamped(swimMinOffset.CurrentVal, swimMaxOffset.CurrentVal, Random.Range(0.0f, 1.0f)), 0, 0);
-                characters[c].Init(this, swimSpeed.CurrentVal * dir, randTmp * dir, leftFlagPosX, rightFlagPosX);
+                Vector3 startOffset = new Vector3(Mathf.LerpUnclamped(swimMinOffset.CurrentVal, swimMaxOffset.CurrentVal, Random.Range(0.0f, 1.0f)), 0, 0);
+                characters[c].Init(this, swimSpeed.CurrentVal * dir, startOffset * dir, leftFlagPosX, rightFlagPosX);
             }
         }
 

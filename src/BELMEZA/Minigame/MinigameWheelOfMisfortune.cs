@@ -93,7 +93,7 @@ namespace BELMEZA.Minigame
 			AudioController.StopCategory("Music",0.3f);
       prizeWeights = new Dictionary<WOMPrizes, PrizeData>();
       
-      SetupUpsightValues();
+      SetupPrizeWeights();
 
 			int numLosses = PlayerPrefs.GetInt("consecutiveLosses", 0);
 
@@ -311,7 +311,7 @@ namespace BELMEZA.Minigame
 			return WOMPrizes.Life;
     }
 
-    private void SetupUpsightValues()
+    private void SetupPrizeWeights()
     {
       for(int i = 0; i < prizeData.Length; ++i)
       {
