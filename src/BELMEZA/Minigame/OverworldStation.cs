@@ -160,13 +160,13 @@ namespace BELMEZA.Minigame
 				if(shieldAnimator != null) {
 
 					string key = SaveState.ToStationKey(stationType, "shieldActive");
-					int val = SaveState.GetInt(key, 0);
+					int shieldState = SaveState.GetInt(key, 0);
 					// shieldActive is 0 for no shield, 1 for newly earned (pulse once) and 2 for
 					// already shown. Saving 2 keeps the pulse to one time.
-					if(val > 0) {
+					if(shieldState > 0) {
 						shieldAnimator.gameObject.SetActive(true);
 
-						if(val == 1) { //pulse state
+						if(shieldState == 1) { //pulse state
 							StartCoroutine(WaitThenPlayShieldPulseAnim());
 							SaveState.Save(key, 2);
 						}
