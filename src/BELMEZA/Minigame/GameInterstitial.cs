@@ -73,9 +73,9 @@ namespace BELMEZA.Minigame {
 			Helpers.RemoveAllChildren(lifeFramesContainer);
 			lives = new InterstitialLifeUI[3];
 			for (var i = 0; i < 3; i++) {
-				var gameobject = Instantiate(life, lifeFramesContainer);
-				gameobject.transform.position = new Vector3(-(i - 1) * def.spacing, gameobject.transform.position.y, gameobject.transform.position.z);
-				lives[i] = gameobject.GetComponent<InterstitialLifeUI>();
+				var lifeFrame = Instantiate(life, lifeFramesContainer);
+				lifeFrame.transform.position = new Vector3(-(i - 1) * def.spacing, lifeFrame.transform.position.y, lifeFrame.transform.position.z);
+				lives[i] = lifeFrame.GetComponent<InterstitialLifeUI>();
 				lives[i].Init(def);
 			}
 		}
