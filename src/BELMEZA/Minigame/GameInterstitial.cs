@@ -73,17 +73,16 @@ namespace BELMEZA.Minigame {
 			Helpers.RemoveAllChildren(lifeFramesContainer);
 			lives = new InterstitialLifeUI[3];
 			for (var i = 0; i < 3; i++) {
-				var gameobject = Instantiate(life, lifeFramesContainer);
-				gameobject.transform.position = new Vector3(-(i - 1) * def.spacing, gameobject.transform.position.y, gameobject.transform.position.z);
-				lives[i] = gameobject.GetComponent<InterstitialLifeUI>();
+				var lifeFrame = Instantiate(life, lifeFramesContainer);
+				lifeFrame.transform.position = new Vector3(-(i - 1) * def.spacing, lifeFrame.transform.position.y, lifeFrame.transform.position.z);
+				lives[i] = lifeFrame.GetComponent<InterstitialLifeUI>();
 				lives[i].Init(def);
 			}
 		}
 
 		public void Show(MinigameResults results, OnCloseF onClose = null, bool hideOnClose = true) {
 			if (!initialised) {
-				var round = MinigameManager.Instance.roundParams;
-				InitRound(round);
+				InitRound(MinigameManager.Instance.roundParams);
 			}
 
 			this.results = results;
@@ -281,8 +280,7 @@ namespace BELMEZA.Minigame {
 				return false;
 			}
 
-			var win = AdManager.IsIncentivisedReady();
-			if (!win) {
+			if (!AdManager.IsIncentivisedReady()) {
 				return false;
 			}
 
