@@ -171,8 +171,8 @@ public class GameOverScreen : MonoBehaviour
 			friendsLeaderboardParent.parent.gameObject.SetActive(true);
 			globalLeaderboardParent.parent.gameObject.SetActive(true);
 
-			RectTransform resPrefab = Resources.Load<RectTransform>("PreGame/LeaderboardItem");
-			friendsLeaderboard = new LeaderboardUI(friendsLeaderboardParent, resPrefab, null);
+			RectTransform friendsItemPrefab = Resources.Load<RectTransform>("PreGame/LeaderboardItem");
+			friendsLeaderboard = new LeaderboardUI(friendsLeaderboardParent, friendsItemPrefab, null);
 			friendsLeaderboard.SetMinItems(kMinLeaderboardItems);
 
 			ILeaderboard friendsLeader = Leaderboards.instance.GetLeaderboard( 
@@ -185,8 +185,8 @@ public class GameOverScreen : MonoBehaviour
 				friendsLeaderboard.Refresh(friendsLeader, true);
 			}
 
-			RectTransform resPrefab2 = Resources.Load<RectTransform>("PreGame/LeaderboardItem");
-			globalLeaderboard = new LeaderboardUI(globalLeaderboardParent, resPrefab2, null);
+			RectTransform globalItemPrefab = Resources.Load<RectTransform>("PreGame/LeaderboardItem");
+			globalLeaderboard = new LeaderboardUI(globalLeaderboardParent, globalItemPrefab, null);
 			globalLeaderboard.SetMinItems(kMinLeaderboardItems);
 
 			ILeaderboard globalLeader = Leaderboards.instance.GetLeaderboard(
@@ -250,8 +250,7 @@ public class GameOverScreen : MonoBehaviour
 
 		float scoreMultiplier = 1.5f;
 		
-		PopupWindowNotifierWithPopulate droppableNotifier = this.popup;
-		droppableNotifier.popupInfo.message = string.Format("Do you want to watch an ad to play another game with a {0}x score multiplier?", scoreMultiplier);
+		popup.popupInfo.message = string.Format("Do you want to watch an ad to play another game with a {0}x score multiplier?", scoreMultiplier);
 
 		if (roundResults.roundType == RoundType.QuickPlay)
 		{
@@ -329,11 +328,11 @@ public class GameOverScreen : MonoBehaviour
 
 		// Turn off stars for a temporary effect. Turn them on later.
 		for (int i = 0; i < 3; i++) {
-			Transform tgar = starsContainer.transform.Find("Star_0" + (i + 1));
+			Transform starTransform = starsContainer.transform.Find("Star_0" + (i + 1));
 
 			bool unlocked = i < numStarsHighscore;
 
-			stars.Add(new StarUI(tgar.gameObject, unlocked));
+			stars.Add(new StarUI(starTransform.gameObject, unlocked));
 		}
 	}
 
@@ -490,9 +489,7 @@ public class GameOverScreen : MonoBehaviour
 			Inventory.Save();
         }
 
-		bool playAgain = true;
-		bool spendToken = _spendToken;
-		LogLeaveGameOver(playAgain, false, _watchInterstitial, spendToken: spendToken);
+		LogLeaveGameOver(playAgain: true, watchInterstitial: _watchInterstitial, spendToken: _spendToken);
 
 		if (_watchInterstitial)
 		{
@@ -592,7 +589,7 @@ public class GameOverScreen : MonoBehaviour
 				AudioController.Stop("UI_GameOverTick");
 			}
 
-			scoreText.text = (roundResults.baseScore + ((int)roundResults.safetyBonus - (int)safetyBonusRemaining)).ToString();
+			scoreText.text = (roundResults.baseScore + (roundResults.safetyBonus - (int)safetyBonusRemaining)).ToString();
 			safetyBonusText.text = ((int)safetyBonusRemaining).ToString();
 		}
 	}
