@@ -100,9 +100,7 @@ public static class Config {
 	}
 
 	public static string Dump() {
-		string ret = string.Empty;
-        ret = "Dump only supported in editor";
-        return ret;
+        return "Dump only supported in editor";
     }
 
 	public static void LogDump() {

@@ -86,8 +86,8 @@ public class GameShopScreen : GameStateObject
 
     private void RefreshBonusTokenItem()
 	{
-		int pigeonMasters = StationUnlockables.GetTotalShieldCount();
-		pigeonMasters = Mathf.Min(pigeonMasters, 6);  // Cap at 6, though we probably won't ever have this many.
+		int shieldCount = StationUnlockables.GetTotalShieldCount();
+		shieldCount = Mathf.Min(shieldCount, OverworldStation.StationShieldsToEarnToken);  // Cap at 6, though we probably won't ever have this many.
 
 		victoriesParent.gameObject.SetActive(true);
 		collectTokensButton.gameObject.SetActive(false);
@@ -95,7 +95,7 @@ public class GameShopScreen : GameStateObject
 		{
 			Transform child = victoriesParent.GetChild(i);
 
-			bool enabled = i < pigeonMasters;
+			bool enabled = i < shieldCount;
 
 			child.GetComponent<Image>().enabled = !enabled;
 			child.Find("Filled").GetComponent<Image>().enabled = enabled;

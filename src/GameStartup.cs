@@ -76,25 +76,25 @@ public class GameStartup : MonoBehaviour
     void DebugLogObbPaths()
     {
         //debug log
-        string s = string.Empty;
+        string pathsText = string.Empty;
         string[] paths = ObbExtensions.GetAllPaths();
         if (paths != null)
         {
             foreach (string p in paths)
             {
-                s += (p != null ? p : "unknown") + ", ";
+                pathsText += (p != null ? p : "unknown") + ", ";
             }
         }
         else
         {
-            s = "none found";
+            pathsText = "none found";
         }
 
         string primary = ObbExtensions.GetPrimaryPath();
 
         logger.Log(string.Format("obb primary path: {0}, all paths: {1}",
             primary != null ? primary : "unknown",
-            s));
+            pathsText));
     }
 
     void onConfirmRequest()

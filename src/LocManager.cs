@@ -62,7 +62,7 @@ public class LocManager : MonoBehaviour
             {
                 if (_instance == null)
                 {
-                    _instance = (LocManager)FindObjectOfType<LocManager>();
+                    _instance = FindObjectOfType<LocManager>();
                 }
                 if (_instance == null)
                 {
